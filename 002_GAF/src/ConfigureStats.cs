@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the selected character and opponent name for the inspector.
+/// </summary>
+public class ConfigureStats : MonoBehaviour 
+{
+	public int currentChar;
+	
+	public string currentOpponent;
+}

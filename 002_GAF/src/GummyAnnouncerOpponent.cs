@@ -1,0 +1,9 @@
+/// <summary>
+/// Uses BasicRingOpponent behaviour unchanged.
+/// </summary>
+public class GummyAnnouncerOpponent : BasicRingOpponent
+{
+	public GummyAnnouncerOpponent()
+	{
+	}
+}

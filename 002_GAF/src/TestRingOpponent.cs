@@ -1,0 +1,9 @@
+/// <summary>
+/// Uses BasicRingOpponent behaviour unchanged.
+/// </summary>
+public class TestRingOpponent : BasicRingOpponent
+{
+	public TestRingOpponent()
+	{
+	}
+}

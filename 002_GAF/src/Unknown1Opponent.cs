@@ -1,0 +1,9 @@
+/// <summary>
+/// Uses BasicRingOpponent behaviour unchanged.
+/// </summary>
+public class Unknown1Opponent : BasicRingOpponent
+{
+	public Unknown1Opponent()
+	{
+	}
+}

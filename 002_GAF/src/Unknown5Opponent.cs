@@ -1,0 +1,9 @@
+/// <summary>
+/// Uses BasicRingOpponent behaviour unchanged.
+/// </summary>
+public class Unknown5Opponent : BasicRingOpponent
+{
+	public Unknown5Opponent()
+	{
+	}
+}
