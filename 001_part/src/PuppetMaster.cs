@@ -50,11 +50,17 @@ public class PuppetMaster : MonoBehaviour
     }
 
     //delay event
-    public static void WaitToDo(Action action, int time, string tag = null, GameState activeState = GameState.Play, int priority = 0,
+    public static void WaitToDo(Action action, int time = 0, string tag = null, GameState activeState = GameState.Play, int priority = 0,
         UpdatePhase phase = UpdatePhase.Update)
     {
         Puppet pup = GetStaticPuppet(activeState);
         pup.WaitToDo(action, time, tag, phase, priority);
+    }
+
+    //the same with the phase 4th, as Puppet.WaitToDo takes it (FPI)
+    public static void WaitToDo(Action action, int time, string tag, UpdatePhase phase, int priority = 0)
+    {
+        WaitToDo(action, time, tag, GameState.Play, priority, phase);
     }
 
     //sets an event that happens every frame
@@ -104,7 +110,7 @@ public class PuppetMaster : MonoBehaviour
     /// Creates the puppet for a state on first use. The null check also catches a puppet whose
     /// GameObject was destroyed, for example by CycleGameplay.
     /// </summary>
-    public static Puppet GetStaticPuppet(GameState activeState)
+    public static Puppet GetStaticPuppet(GameState activeState = GameState.Play)
 	{
         Puppet pup;
         if (!staticPuppets.TryGetValue(activeState, out pup) || pup == null)

@@ -7,7 +7,6 @@ using Vectrosity;
 using DG.Tweening;
 using com.ootii.Messages;
 using GAF.Core;
-using KongregateAPI;
 using Achievement;
 using UnityEngine.SocialPlatforms;
 

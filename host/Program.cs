@@ -1,0 +1,85 @@
+// The start: does the Unity player's part for the game's code. It registers the scenes and prefabs (Scenes.cs),
+// loads the first scene, runs frames and feeds the player's input, read one command a line from standard input or
+// from a file given as argument:
+//   frames N        runs N frames
+//   tap X Y         a touch at screen point X,Y: down for one frame, then up
+//   press X Y       a touch held down at X,Y (moves it if already down)
+//   release         lifts the touch
+//   key NAME        taps a key (a KeyCode name)
+//   button NAME     taps the UI button of that name at its place on the screen
+//   screen          prints the shown pages and the text of the active text meshes under them
+// Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string saveDir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
+        Boot(string.IsNullOrEmpty(saveDir) ? null : saveDir);
+        TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        string line;
+        while ((line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            Run(line, Console.Out);
+        }
+        return 0;
+    }
+
+    // Registers the scenes and prefabs and loads the first scene, as the player does at launch.
+    public static void Boot(string saveDir = null)
+    {
+        if (saveDir != null) Application.persistentDataPath = saveDir;
+        Scenes.Register();
+        Scenes.LoadFirst();
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) Engine.RunFrame();
+    }
+
+    public static void Run(string line, TextWriter output)
+    {
+        string[] p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        switch (p[0])
+        {
+            case "frames": Frames(int.Parse(p[1])); break;
+            case "tap": Tap(new Vector2(float.Parse(p[1]), float.Parse(p[2]))); break;
+            case "press": Input.SetTouch(0, new Vector2(float.Parse(p[1]), float.Parse(p[2])), pressed ? TouchPhase.Moved : TouchPhase.Began); pressed = true; Frames(1); break;
+            case "release": Release(); break;
+            case "key":
+                KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), p[1], true);
+                Input.PressKey(k); Frames(1); Input.ReleaseKey(k); Frames(1);
+                break;
+            case "button": output.WriteLine(Screens.TapButton(p[1])); break;
+            case "screen": output.Write(Screens.Describe()); break;
+            default: output.WriteLine("unknown command: " + p[0]); break;
+        }
+    }
+
+    static bool pressed;
+
+    public static void Tap(Vector2 at)
+    {
+        Input.SetTouch(0, at, TouchPhase.Began);
+        Frames(1);
+        Input.SetTouch(0, at, TouchPhase.Ended);
+        Frames(1);
+        pressed = false;
+    }
+
+    static void Release()
+    {
+        if (!pressed) return;
+        Touch t = Input.GetTouch(0);
+        Input.SetTouch(0, t.position, TouchPhase.Ended);
+        Frames(1);
+        pressed = false;
+    }
+}

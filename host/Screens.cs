@@ -1,0 +1,39 @@
+// What the player sees and where the buttons are: the renderer's part of the start.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Screens
+{
+    // Taps the UI button of that name at its place on the screen, through UIButton's own touch path.
+    public static string TapButton(string name)
+    {
+        UIButton b = UI.GetButton(name);
+        if (b == null || !b.gameObject.activeInHierarchy) return "no button " + name + " on the screen";
+        Collider2D c = b.GetComponentInChildren<Collider2D>(true);
+        Camera cam = b.gameObject.layer == LayerMask.NameToLayer("UI") ? UI.camera : GameObject.Find("gameCamera").GetComponent<Camera>();
+        Vector3 at = cam.WorldToScreenPoint(c != null ? c.bounds.center : b.transform.position);
+        Program.Tap(at);
+        return "tapped " + name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
+    }
+
+    // The shown pages, and the text of each active text mesh under them.
+    public static string Describe()
+    {
+        StringBuilder s = new StringBuilder();
+        foreach (UIPage page in UnityEngine.Object.FindObjectsOfType<UIPage>().Where(p => p.isShown).OrderBy(p => p.name, StringComparer.Ordinal))
+        {
+            s.AppendLine("[" + page.name + "]");
+            foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
+                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
+        }
+        return s.ToString();
+    }
+
+    public static List<string> ShownPages()
+    {
+        return UnityEngine.Object.FindObjectsOfType<UIPage>().Where(p => p.isShown).Select(p => p.name).ToList();
+    }
+}

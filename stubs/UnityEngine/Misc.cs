@@ -1,0 +1,101 @@
+// Stand-in for small UnityEngine pieces: Animator (records what it is told), Gizmos (no-op), GUI (buttons are
+// never pressed headless) and the Android bridge (no Java here: calls do nothing and answer defaults).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+
+        // The state last asked for with Play (empty when stopped).
+        public string currentStateName { get; private set; } = "";
+
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            currentStateName = stateName ?? "";
+        }
+
+        public void Stop() { currentStateName = ""; }
+        public void Rebind() { }
+
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void ResetTrigger(string name) { parameters.Remove(name); }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+    }
+
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+        public static bool enabled { get; set; } = true;
+
+        public static bool Button(Rect position, string text) { return false; }
+        public static void Label(Rect position, string text) { }
+        public static void Box(Rect position, string text) { }
+    }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            ClassName = className;
+        }
+
+        internal AndroidJavaObject()
+        {
+            ClassName = "";
+        }
+
+        internal string ClassName { get; private set; }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
+        public T Get<T>(string fieldName) { return Default<T>(); }
+        public void Set<T>(string fieldName, T val) { }
+        public T GetStatic<T>(string fieldName) { return Default<T>(); }
+        public void SetStatic<T>(string fieldName, T val) { }
+        public void Dispose() { }
+
+        // Java objects asked for come back as inert objects, so chained calls do nothing rather than fail.
+        private static T Default<T>()
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject();
+            if (typeof(T) == typeof(string)) return (T)(object)"";
+            return default(T);
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
+}
