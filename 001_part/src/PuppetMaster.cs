@@ -373,6 +373,12 @@ public class PuppetMaster : MonoBehaviour
                 ii = GetTaskIndex(l, pa, ii);
                 l.Insert(ii, pa);
             }
+            else
+            {
+                // Out of every list, so resuming it queues it again.
+                pa.inList = false;
+                if (pa.destroyed) pa.Destroy2();
+            }
         }
         tasksO.Clear();
     }

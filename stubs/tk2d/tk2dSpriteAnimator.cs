@@ -62,7 +62,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
         Play(GetClip(clipName));
     }
 
-    public void Play(tk2dSpriteAnimationClip clip)
+    void Play(tk2dSpriteAnimationClip clip)
     {
         currentClip = clip;
         clipTime = 0f;

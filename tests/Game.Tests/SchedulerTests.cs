@@ -88,6 +88,21 @@ public class SchedulerTests
     }
 
     [Fact]
+    public void AnUpdateSuspendedInTheFrameItWasAddedRunsWhenItsStateReturns()
+    {
+        Fresh();
+        PuppetMaster.gameState = GameState.PLAY;
+        Puppet play = PuppetMaster.GetStaticPuppet(GameState.PLAY);
+        int runs = 0;
+        PuppetMaster.WaitToDo(() => { play.SetUpdate(() => runs++, "u"); PuppetMaster.gameState = GameState.BLANK; }, 0);
+        Frames(3);
+        Assert.Equal(0, runs);
+        PuppetMaster.gameState = GameState.PLAY;
+        Frames(2);
+        Assert.Equal(2, runs);
+    }
+
+    [Fact]
     public void EchoCollectsEveryAnswerAndCallReachesTypedListeners()
     {
         var c = new Caller();
