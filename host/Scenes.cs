@@ -9,17 +9,14 @@ public static class Scenes
 
     public static void Register()
     {
-        SceneManager.Register(First, BuildFirst);
+        Prefabs.Register();
+        SceneManager.Register(First, BootScene.Make);
+        SceneManager.Register("Gameplay", GameplayScene.Make);
+        SceneManager.Register("Dummy", () => { });
     }
 
     public static void LoadFirst()
     {
         SceneManager.LoadScene(First);
-    }
-
-    // The first scene: the scheduler first, as the game's script order wants.
-    static void BuildFirst()
-    {
-        new GameObject("PuppetMaster").AddComponent<PuppetMaster>();
     }
 }
