@@ -1,12 +1,344 @@
 // The first scene: the scheduler, the services, the audio loader and the UI root with FPI, its pages, items and
-// buttons, found by the game's code by name.
+// buttons, found by the game's code by name. Positions are world units of the UI camera (1920x1080 around 0,0).
+using System;
+using GAF.Core;
+using I2.Loc;
 using UnityEngine;
 
 public static class BootScene
 {
+    static GameObject ui;
+
     public static void Make()
     {
         // The scheduler wakes first, as the game's script order wants.
-        Build.Obj("PuppetMaster", (Transform)null, typeof(PuppetMaster));
+        GameObject master = Build.Obj("PuppetMaster", (Transform)null, typeof(PuppetMaster));
+        Build.Obj("KongregateGameObject", (Transform)null, typeof(KongregateGameObject));
+        Build.Prefab("AudioController", null, typeof(AudioController));
+        Build.Obj("LoadAudioController", (Transform)null, typeof(LoadAudioController));
+
+        // The UI root: nothing in the code keeps it across scene loads, so it sits under the scheduler's object,
+        // which is kept. It wakes after everything under it is built.
+        ui = Build.Obj("UI", master);
+        ui.SetActive(false);
+        UI root = ui.AddComponent<UI>();
+        root.functions = ui.AddComponent<FPI>();
+        GameObject cam = Build.Obj("UICamera", ui, typeof(Camera), typeof(tk2dCamera));
+        cam.transform.localPosition = new Vector3(0f, 0f, -100f);
+        cam.GetComponent<Camera>().orthographic = true;
+
+        Page<Transition>("Transition", null);
+        Page("FocusLost", null);
+        Page("pop_minimizeMe", null, p =>
+        {
+            Build.Button("bt_yesQuit", p, "Minimize", new Vector2(-150f, -100f), new Vector2(200f, 100f));
+            Build.Button("bt_noQuit", p, "HideMe", new Vector2(150f, -100f), new Vector2(200f, 100f));
+        });
+
+        TitleScreen();
+        Comics();
+        HubAndShop();
+        Settings();
+        Hud();
+        DebriefPages();
+
+        ui.SetActive(true);
+    }
+
+    // ---- title and comics ----
+
+    // The title page is destroyed when hidden (FPI.OnHideTitleScreen), so it is a pack the UI loads from Resources
+    // each time FPI.GotoTitleScreen shows it.
+    static void TitleScreen()
+    {
+        Build.Prefab("sc_titleScreen", p =>
+        {
+            Item("text_to_play", p, typeof(tk2dTextMesh), typeof(Localize));
+            Build.Button("bt_titleStart", p, "TitleScreenStart", Vector2.zero, new Vector2(1920f, 1080f));
+            Hook(Page(p, "main"), "OnShowTitleScreen", "OnHideTitleScreen");
+        }, typeof(UIPack));
+    }
+
+    static void Comics()
+    {
+        Page("comicStrip_begin1", "comicStrips", p => Build.Button("bt_comicNext1", p, "showComicStripBegin2", new Vector2(750f, -450f), new Vector2(300f, 120f)));
+        Page("comicStrip_begin2", "comicStrips", p => Build.Button("bt_comicNext2", p, "showComicStripBegin3", new Vector2(750f, -300f), new Vector2(300f, 120f)));
+        Page("comicStrip_begin3", "comicStrips", p => Build.Button("bt_comicPlay", p, "PlayGame", new Vector2(750f, -150f), new Vector2(300f, 120f)));
+        Page("comicStrip_end1", "comicStrips", p => Build.Button("bt_comicEndNext", p, "showComicStripEnd2", new Vector2(750f, 0f), new Vector2(300f, 120f)));
+        Page("comicStrip_end2", "comicStrips", p => Build.Button("bt_comicEndDone", p, "endComicEnd", new Vector2(750f, 150f), new Vector2(300f, 120f)));
+    }
+
+    // ---- hub and shop ----
+
+    static void HubAndShop()
+    {
+        Page("sc_mainBG", "mainBG", p =>
+        {
+            Item("money", p, typeof(tk2dTextMesh), typeof(ShopMoneyField));
+            Build.Button("bt_settings", p, "ShowSettings", new Vector2(850f, 480f), new Vector2(150f, 100f));
+        });
+        Hook(Page("sc_hub", "main", p =>
+        {
+            Item("showChestPoster", p);
+            Item("noChestPoster", p);
+            Item("showRecipePoster", p);
+            Item("noRecipePoster", p);
+            Item("numRecipesInMain", p, typeof(tk2dTextMesh));
+            Build.Button("bt_hubToShop", p, "GotoShopFromHub", new Vector2(750f, -420f), new Vector2(300f, 150f));
+        }), "OnShowHub", "");
+        Hook(Page("sc_shop", "main", p =>
+        {
+            Build.Button("launch", p, "PlayGame", new Vector2(750f, -420f), new Vector2(300f, 150f));
+            Build.Button("tabMainchar", p, "ShowShopMain", new Vector2(-750f, 380f), new Vector2(250f, 100f));
+            Build.Button("tabOpponent", p, "ShowTabOpponents", new Vector2(-450f, 380f), new Vector2(250f, 100f));
+            Build.Button("tabConsumables", p, "ShowTabConsumables", new Vector2(-150f, 380f), new Vector2(250f, 100f));
+            Build.Button("bt_shopToHub", p, "GotoMainScreen", new Vector2(-800f, -420f), new Vector2(250f, 150f));
+            Item("doubleMoneyText", p, typeof(tk2dTextMesh));
+            Item("tacoText", p, typeof(tk2dTextMesh));
+            Item("bombText", p, typeof(tk2dTextMesh));
+            Item("rocketText", p, typeof(tk2dTextMesh));
+            Item("KeyText1", p, typeof(tk2dTextMesh));
+            Item("numRecipesInMain1", p, typeof(tk2dTextMesh));
+            Item("recipeSection", p);
+            Item("recipeSectionLocked", p);
+        }), "OnShowShop", "OnHideShop");
+        foreach (string section in new[] { "mainShop", "opponentShop", "consumableShop", "enemyShop" })
+            Hook(Page(section, "shopSections"), "OnShowShopSection", "");
+        // Holds the recipe count the hub and shop refresh (FPI.UpdateRecipeNumber).
+        Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh))), "OnRecipesOpen", "");
+    }
+
+    // ---- settings (FPI.Start reads its buttons) ----
+
+    static readonly string[] languages = { "English", "French", "Italian (Italy)", "Portuguese (Brazil)", "Spanish (Castilian)",
+        "German (Germany)", "Russian", "Japanese", "Korean", "Chinese (Traditional)", "Chinese (Simplified)" };
+
+    static void Settings()
+    {
+        Hook(Page("sc_settings", null, p =>
+        {
+            Slider("SFXSlider", p, "OnSFXSliderUpdated", new Vector2(0f, 300f));
+            Slider("BGMSlider", p, "OnBGMSliderUpdated", new Vector2(0f, 150f));
+            UIButton push = Build.Button("bt_pushNoti", p, "TooglePushNotifications", new Vector2(500f, 200f), new Vector2(200f, 100f));
+            Build.Obj("shader", push.gameObject, typeof(MeshRenderer));
+            Build.Button("bt_Restart", p, "ResetGameMaybePopup", new Vector2(250f, 50f), new Vector2(200f, 100f));
+            Build.Button("bt_credits", p, "CreditPopup", new Vector2(500f, -100f), new Vector2(200f, 100f));
+            Build.Button("bt_restorePurchases", p, "RestorePurchases", new Vector2(500f, -250f), new Vector2(200f, 100f));
+            Build.Button("bt_support", p, "SupportEmailUs", new Vector2(-500f, -250f), new Vector2(200f, 100f));
+            Build.Button("bt_closeSettings", p, "HideMe", new Vector2(850f, 330f), new Vector2(150f, 100f));
+            for (int i = 0; i < languages.Length; i++)
+                Build.Button("btChangeLanguage" + languages[i], p, "ChangeLanguage", new Vector2(-850f + 170f * i, -420f), new Vector2(150f, 80f)).group = "languages";
+        }), "OnShowSettings", "");
+        Page("sc_reallyReset", null, p =>
+        {
+            Build.Button("bt_yesReset", p, "ResetGame", new Vector2(-150f, -250f), new Vector2(200f, 100f));
+            Build.Button("bt_noReset", p, "HideMe", new Vector2(150f, -250f), new Vector2(200f, 100f));
+        });
+        Page("sc_credits", null, p => Build.Button("bt_closeCredits", p, "HideMe", new Vector2(850f, 180f), new Vector2(150f, 100f)));
+    }
+
+    // A slider: the track's ends (point0, point1), its peg and its fill.
+    static void Slider(string name, GameObject parent, string function, Vector2 at)
+    {
+        GameObject go = Build.Obj(name, parent);
+        go.layer = LayerMask.NameToLayer("UI");
+        go.transform.localPosition = new Vector3(at.x, at.y, 0f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(400f, 60f);
+        GameObject p0 = Build.Obj("point0", go);
+        p0.transform.localPosition = new Vector3(-200f, 0f, 0f);
+        GameObject p1 = Build.Obj("point1", go);
+        p1.transform.localPosition = new Vector3(200f, 0f, 0f);
+        GameObject peg = Build.Obj("peg", go);
+        GameObject fill = Build.Obj("fill", go, typeof(tk2dClippedSprite));
+        UISlider s = go.AddComponent<UISlider>();
+        s.function = function;
+        s.point0 = p0.transform;
+        s.point1 = p1.transform;
+        s.peg = peg.transform;
+        s.fill = fill.GetComponent<tk2dClippedSprite>();
+    }
+
+    // ---- the HUD of a run ----
+
+    static void Hud()
+    {
+        // "hud": shown from the launch on.
+        Page("hud_pucks", "hud", p =>
+        {
+            Build.Obj("highest", p).transform.localPosition = new Vector3(0f, 200f, 0f);
+            Build.Obj("lowest", p).transform.localPosition = new Vector3(0f, -200f, 0f);
+            Build.Obj("whiteFlashMe", p, typeof(tk2dSprite));
+            PucksCollection pucks = p.GetComponent<PucksCollection>();
+            pucks.puckPrefab = Puck("hud_pucks/puck", false);
+            pucks.puckPrefab2 = Puck("hud_pucks/puckFajita", true);
+            pucks.pucks = new Puck[0];
+            pucks.total = 1f;
+            pucks.valPerPuck = 1f;
+            pucks.highest = p.transform.FindChild("highest");
+            pucks.lowest = p.transform.FindChild("lowest");
+        }, typeof(PucksCollection));
+        Page("hud_currentSpeed", "hud", p => Build.Text("max", p), typeof(tk2dTextMesh), typeof(Speedometer));
+        Page("hud_lengthThisRun", "hud", p =>
+        {
+            Build.Obj("leftPeg", p).transform.localPosition = new Vector3(-400f, 0f, 0f);
+            Build.Obj("rightPeg", p).transform.localPosition = new Vector3(400f, 0f, 0f);
+        }, typeof(DistanceLine));
+        Page("hud_cashThisRun", "hud", p => Item("fieldRiftLevelHud", p, typeof(tk2dTextMesh)), typeof(tk2dTextMesh));
+        // The pegs of the distance line (DistanceLine.AddPeg), by Resources path.
+        Build.Prefab("Peg", null);
+        Build.Prefab("PegHiDistance", null);
+        Build.Prefab("PegCharacter", p => Build.Obj("char", p, typeof(tk2dSprite)));
+        foreach (string nature in new[] { "UnlockPinata", "NewCharPineapple", "UnlockLuck", "UnlockCopControl", "UnlockStrength",
+            "RatingFlowBeginning", "NewCharPollo", "ThirdDoorPassed", "UnlockLuckyGummy" })
+            Build.Prefab("Peg" + nature, p => Build.Obj("hide", p, typeof(tk2dSprite)));
+        // Where the stars of the run gather (NotificationStar), outside any page.
+        Item("starTray", ui, typeof(CenterMe));
+
+        // "pauseHud": the pause button, from the ring on.
+        Page("hud_pause", "pauseHud", p => Build.Button("bt_pause", p, "TogglePause", new Vector2(-850f, 480f), new Vector2(150f, 100f)));
+        Page("sc_pause", null, p =>
+        {
+            Build.Button("bt_resume", p, "ResumeGame", new Vector2(0f, 150f), new Vector2(300f, 100f));
+            Build.Button("bt_restartFromPause", p, "RestartGameFromPause", new Vector2(0f, 0f), new Vector2(300f, 100f));
+            Build.Button("bt_shopFromPause", p, "GotoShopFromPause", new Vector2(0f, -150f), new Vector2(300f, 100f));
+        });
+
+        // "battleGroup": the ring's life bars, names and portraits, until the run is under way.
+        Page("opponentHealth", "battleGroup", p =>
+        {
+            Meter(p);
+            Item("opponentName", p, typeof(tk2dTextMesh), typeof(Localize));
+            Item("opponents", p, typeof(DisplayItems)).GetComponent<DisplayItems>().sprites = new tk2dSprite[0];
+        });
+        Page("myHealth", "battleGroup", p =>
+        {
+            Meter(p);
+            Item("allyName", p, typeof(tk2dTextMesh), typeof(Localize));
+            DisplayItems allies = Item("allies", p, typeof(DisplayItems)).GetComponent<DisplayItems>();
+            allies.sprites = new tk2dSprite[0];
+            allies.isAllies = true;
+        });
+        Page("bossHealth", null, p =>
+        {
+            GameObject content = Build.Obj("content", p);
+            Meter(content);
+            Item("bossName", content, typeof(tk2dTextMesh), typeof(Localize));
+        });
+
+        // Flashes, pointers and the run's popups.
+        foreach (string name in new[] { "RedFlash", "WhiteFade", "WhiteFlash", "WhiteFlash2", "SlidePointer", "hud_debriefCash" })
+            Page(name, null);
+        Hook(Page("pop_tutoStomp", null), "BeginStompListenForPopup", "");
+        foreach (string name in new[] { "Barrel", "Cactus", "Flappy", "Pollo", "PunchGlove", "Worm" })
+            Page("pop_tuto" + name, null, p => Build.Button("bt_okTuto" + name, p, "HideMe", new Vector2(0f, -350f), new Vector2(300f, 100f)));
+    }
+
+    // A life bar: meter/fill and meter/fill2, clipped to the health left.
+    static void Meter(GameObject parent)
+    {
+        GameObject meter = Build.Obj("meter", parent);
+        Build.Obj("fill", meter, typeof(tk2dClippedSprite));
+        Build.Obj("fill2", meter, typeof(tk2dClippedSprite));
+    }
+
+    // A piece of the stomp meter (PucksCollection): the fill, clipped to the value, over its background.
+    static GameObject Puck(string path, bool fajita)
+    {
+        return Build.Prefab(path, p =>
+        {
+            Build.Obj("fill", p, typeof(tk2dClippedSprite));
+            Build.Obj("fillBehind", p, typeof(tk2dSprite));
+            p.GetComponent<StompPuck>().isFajita = fajita;
+        }, typeof(MeshRenderer), typeof(StompPuck));
+    }
+
+    // ---- the debrief ----
+
+    static void DebriefPages()
+    {
+        Hook(Page("sc_debrief", null, p =>
+        {
+            Item("fieldCashThisRun", p, typeof(tk2dTextMesh)).transform.localPosition = new Vector3(0f, 300f, 0f);
+            Item("pickpocketMultiplier", p, typeof(tk2dTextMesh));
+            Item("fieldTotalMultiplier", p, typeof(tk2dTextMesh));
+            Item("fieldTotalCashThisRun", Item("TotalCashThisRun", p), typeof(tk2dTextMesh));
+            Item("fieldTotalCash", Item("startingCashField", p), typeof(tk2dTextMesh));
+            Item("fieldRiftLevel", Item("riftLevel", p), typeof(tk2dTextMesh));
+            foreach (string card in new[] { "pickpocketCard", "timedDoubleCard", "permaDoubleCard" })
+                PageIn<UIDebriefCard>(card, p, null);
+            PageIn<UIPage>("allButtons", p, null, b =>
+            {
+                Build.Button("bt_GoToShopInDebrief", b, "GotoShopFromGameplayInDebrief", new Vector2(700f, -420f), new Vector2(300f, 150f));
+                Build.Button("bt_restartInDebrief", b, "RestartGameInDebrief", new Vector2(300f, -420f), new Vector2(300f, 150f));
+                Build.Button("bt_hiScoresInDebrief", b, "ShowHiScoresInDebrief", new Vector2(-100f, -420f), new Vector2(300f, 150f));
+            });
+        }), "OnShowDebrief", "");
+
+        // The missions screen: its Continue hides it, and hiding it goes on to the next debrief screen.
+        UIPage missions = Page("sc_missionsInDebrief", null, p =>
+            Build.Button("missionContinue", p, "ClickContinueMissionDebrief", new Vector2(700f, -250f), new Vector2(300f, 150f)));
+        missions.gameObject.AddComponent<MissionPageForDebrief>();
+        Hook(missions, "VerifyIfMissionsCompleted", "DecideNextDebriefScreen");
+
+        // The unlock popup: shown inside its clip (FPI.ShowUnlockPopup); closing it goes on to the next screen.
+        GameObject clip = Build.Obj("pop_unlock", ui, typeof(GAFMovieClip), typeof(MovieClip));
+        clip.GetComponent<MovieClip>().clip = clip.GetComponent<GAFMovieClip>();
+        GameObject card = Build.Obj("card", clip);
+        Hook(PageIn<UIBBPopup>("pop_forDebrief", card, null, p =>
+        {
+            Build.Obj("title", p, typeof(tk2dTextMesh), typeof(Localize));
+            Build.Obj("cardTitle", p, typeof(tk2dTextMesh), typeof(Localize));
+            Build.Obj("description", p, typeof(tk2dTextMesh), typeof(Localize));
+            Build.Obj("icon", p, typeof(tk2dSprite));
+            Build.Button("bt_closeUnlock", p, "HideMe", new Vector2(700f, -100f), new Vector2(300f, 150f));
+        }), "", "DecideNextDebriefScreen");
+        Page("card_glow", null);
+        Hook(Page("pop_rateMe", null, p =>
+            Build.Button("bt_rateLater", p, "HideMe", new Vector2(700f, 50f), new Vector2(300f, 150f))), "", "DecideNextDebriefScreen");
+    }
+
+    // ---- helpers ----
+
+    // A page under the UI root: its children (fill) and first components are made before the page itself, so they
+    // wake before the page hides itself, as the code expects of items it reads while their page is hidden.
+    static UIPage Page(string name, string group, Action<GameObject> fill = null, params Type[] first)
+    {
+        return Page<UIPage>(name, group, fill, first);
+    }
+
+    static T Page<T>(string name, string group, Action<GameObject> fill = null, params Type[] first) where T : UIPage
+    {
+        return PageIn<T>(name, ui, group, fill, first);
+    }
+
+    // A page inside another object (a page shown and hidden with its parent page).
+    static T PageIn<T>(string name, GameObject parent, string group, Action<GameObject> fill = null, params Type[] first) where T : UIPage
+    {
+        GameObject go = Build.Obj(name, parent, first);
+        if (fill != null) fill(go);
+        return (T)Page(go, group, typeof(T));
+    }
+
+    static UIPage Page(GameObject go, string group, Type type = null)
+    {
+        UIPage page = (UIPage)go.AddComponent(type ?? typeof(UIPage));
+        page.group = group ?? "";
+        return page;
+    }
+
+    // The page-show hook: FPI handlers called when the page is shown and hidden.
+    static void Hook(UIPage page, string show, string hide)
+    {
+        UIPageFunction f = page.gameObject.AddComponent<UIPageFunction>();
+        f.showFunction = show;
+        f.hideFunction = hide;
+    }
+
+    // An item found by name (UI.Get), with its components.
+    static GameObject Item(string name, GameObject parent, params Type[] components)
+    {
+        GameObject go = Build.Obj(name, parent, components);
+        go.AddComponent<UIItem>();
+        return go;
     }
 }

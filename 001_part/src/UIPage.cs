@@ -69,15 +69,16 @@ public class UIPage : UIGrouped {
 	public void ShowGroup (bool instant = false, bool openAnyway = false) {
 		ShowInside (true, instant, openAnyway);
 	}
-	public virtual void Show (bool instant = false, bool openAnyway = false) {
-		ShowInside (false, instant, openAnyway);
+	public virtual void Show (bool applyImmediately = false, bool openAnyway = false) {
+		ShowInside (false, applyImmediately, openAnyway);
 		alreadyShown = true;
 
 	}
 	/// <summary>
 	/// A page already hidden is only processed again for an instant hide of a still-active object.
 	/// </summary>
-	public virtual void Hide (bool instant = false, bool noReaction = false) {
+	public virtual void Hide (bool applyImmediately = false, bool noReaction = false) {
+		bool instant = applyImmediately;
 		if (!_isShown) {
 			if (!instant) return;
 			if (instant && !gameObject.activeSelf) return;

@@ -1016,7 +1016,7 @@ public class FPI : MonoBehaviour {
 		afterAdUnavailable();
 	}
 
-	public void NoPinata(UIItem itm){
+	public void NoPinata(UIItem itm=null){
 		if(GameMaster.ingame){
 			UIControl.canControl=false;
 			PuppetMaster.WaitToDo(()=>{

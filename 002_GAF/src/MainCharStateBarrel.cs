@@ -69,7 +69,7 @@ public class MainCharStateBarrel : MainCharState {
 		GameHelper.instance.spawnParticles(myChar, "enemies/02_particles/BarrelPart", 0, 0, 0, 12);
         pup.WaitToDo(()=>{
             GameObject myPart = Puppet.instantiate("enemies/02_particles/BarrelPartGummy", myChar.transform.position);
-            myPart.GetComponent<EnemyVictim>().Start2(isHeavy: false, repositionCamOnItsOwn: true, controlAppear: false);
+            myPart.GetComponent<EnemyVictim>().Start2(barrel: true);
         }, 2);
         myChar.repositionCam(new Vector2(myChar.defaultCamPos.x, 300), 0.5f, Ease.OutQuad, overshoot: 1.70158f);
 

@@ -32,6 +32,7 @@ public class MainCharStateDrill : MainCharState {
   int numDiamonds;
   
   int numMoles = 0;
+  ControllerButton controlButton = ControllerButton.E;
   
   public override void OnStart()
   {

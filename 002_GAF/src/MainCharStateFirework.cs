@@ -74,7 +74,7 @@ public class MainCharStateFirework : MainCharState
     else {
       var explosion = Puppet.instantiate("MainCharEffects/ExplosionFirework", MainCharState.myChar.transform.position);
       explosion.GetComponent<Explosion>().init2(1f);
-      GameHelper.instance.spawnParticles(myChar, "enemies/02_particles/FireworkPart", 4, 60, -5, 25, loop:true);
+      GameHelper.instance.spawnParticles(myChar, "enemies/02_particles/FireworkPart", 4, 60, -5, 25);
       receiveVerticalBoost(GummyStats.fireworkVertical, Mathf.Floor(UnityEngine.Random.Range(13f, 15f)), isBigBoost:false, forceBoost: true);
       receiveHorizontalBoost(GummyStats.fireworkHorizontal, 0.5f, true);
       GameHelper.instance.shaker.Shake(0.2f, new Vector2(30, 30), 20, 90);

@@ -329,7 +329,7 @@ public class MainCharStateHoneyPot : MainCharState {
 		// the mode ends early. Example: 100 frames elapsed leaves 220/320 of it.
 		AddSpeedOverTime (onIncreaseSpdTimeLeft);
 		myChar.receiveHorizontalBoost (0.15f * GummyStats.stickyBallHorizontal, 0.25f, true);
-		Destroy (honeyPotParent.gameObject);
+		Object.Destroy (honeyPotParent.gameObject);
 		
 		
 	}

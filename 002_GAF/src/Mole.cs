@@ -66,7 +66,7 @@ public class Mole : BasicEnemy
         
         base.transform.parent = null;
 
-        init2();
+        init2(1);
 
         pup.CancelListen("doorCovered", pup.Pool);
     }

@@ -67,7 +67,7 @@ public class UIReactionShowLauncha : UIReaction
 	{
 		UI.GetPage("WhiteFlash", true).Show(false, true);
 		FPI.inst.HideMe(GetComponent<UIPage>());
-		FPI.inst.DecideNextDebriefScreen(null, false);
+		FPI.inst.DecideNextDebriefScreen(null);
 	}
 	
 	void TransitFlash()
