@@ -203,16 +203,16 @@ public static class BootScene
             Build.Button("bt_shopFromPause", p, "GotoShopFromPause", new Vector2(0f, -150f), new Vector2(300f, 100f));
         });
 
-        // "battleGroup": the ring's life bars, names and portraits, until the run is under way.
-        Page("opponentHealth", "battleGroup", p =>
+        // The ring's life bars: GameHelper.LoadOpponent fills them as the session starts, while the battle group
+        // is still hidden, and a hidden page's parts are not found (GetComponentInChildren), so they are outside it.
+        GameObject bars = Build.Obj("battleBars", ui);
+        Meter(Item("opponentHealth", bars));
+        Meter(Item("myHealth", bars));
+        // "battleGroup": the ring's names and portraits, until the run is under way.
+        Page("battleHud", "battleGroup", p =>
         {
-            Meter(p);
             Item("opponentName", p, typeof(tk2dTextMesh), typeof(Localize));
             Item("opponents", p, typeof(DisplayItems)).GetComponent<DisplayItems>().sprites = new tk2dSprite[0];
-        });
-        Page("myHealth", "battleGroup", p =>
-        {
-            Meter(p);
             Item("allyName", p, typeof(tk2dTextMesh), typeof(Localize));
             DisplayItems allies = Item("allies", p, typeof(DisplayItems)).GetComponent<DisplayItems>();
             allies.sprites = new tk2dSprite[0];

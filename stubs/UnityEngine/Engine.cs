@@ -222,6 +222,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) FillSerializedNulls(c, 0);
             c.m_GameObject = go;
             go.m_Components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
@@ -235,6 +236,31 @@ namespace UnityEngine
                 ActivateComponent(c);
             }
             return c;
+        }
+
+        // As Unity's serializer leaves them on scene and prefab objects, a script's serialised fields are never null:
+        // strings are empty, lists and arrays empty, [Serializable] classes new.
+        private static void FillSerializedNulls(object o, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && Attribute.IsDefined(ft, typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        v = Activator.CreateInstance(ft);
+                        FillSerializedNulls(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(o, v);
+                }
+            }
         }
 
         private static RectTransform ReplaceTransform(GameObject go)
