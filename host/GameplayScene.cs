@@ -34,7 +34,7 @@ public static class GameplayScene
         GameObject grab = Build.Obj("GrabMeIfNothing", ring);
         grab.transform.position = new Vector3(600f, -300f, 129.5f);
         GameObject opponentSpot = Build.Obj("opponentSpot", ring);
-        opponentSpot.transform.position = new Vector3(560f, -470f, 130f);
+        opponentSpot.transform.position = new Vector3(560f, -480f, 130f);
         GameObject opponentSlot = Build.Obj("opponentSlot", opponentSpot);
         Build.Obj("opponentPlaceholder", opponentSlot, typeof(BasicRingOpponent));
 

@@ -14,6 +14,7 @@ public static class Prefabs
         Build.Prefab("AudioController", null, typeof(AudioController));
         Characters();
         Opponents();
+        DistancePegs();
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----
@@ -94,12 +95,26 @@ public static class Prefabs
         {
             Play(go);
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
+            // The body, standing on the ring floor: its middle is some 130 above the opponent's feet.
             GameObject coll = Build.Obj("coll", go, typeof(FakeCollider));
             coll.layer = 10;
+            coll.transform.localPosition = new Vector3(0f, 130f, 0f);
             FakeCollider c = coll.GetComponent<FakeCollider>();
-            c.radius = 120f;
+            c.radius = 150f;
             c.attachedRigidbody = go.transform;
         }, typeof(Puppet), typeof(Timeline), typeof(GAFMovieClip), typeof(MovieClip), typeof(T));
+    }
+
+    // ---- the distance meter's pegs (DistanceLine.AddPeg): "Peg" (doors) and "PegHiDistance" stay blank ----
+
+    static void DistancePegs()
+    {
+        // The character's peg shows the current character's face.
+        Build.Prefab("PegCharacter", go => Sprite("char", go));
+        // An event's peg holds the mark it reveals when the event is reached (Level1's special events).
+        foreach (string nature in new[] { "UnlockPinata", "NewCharPineapple", "UnlockLuck", "UnlockCopControl", "UnlockStrength",
+            "RatingFlowBeginning", "NewCharPollo", "ThirdDoorPassed", "UnlockLuckyGummy" })
+            Build.Prefab("Peg" + nature, go => Sprite("hide", go));
     }
 
     // ---- helpers ----
