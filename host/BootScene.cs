@@ -31,8 +31,8 @@ public static class BootScene
         Page("FocusLost", null);
         Page("pop_minimizeMe", null, p =>
         {
-            Build.Button("bt_yesQuit", p, "Minimize", new Vector2(-150f, -100f), new Vector2(200f, 100f));
-            Build.Button("bt_noQuit", p, "HideMe", new Vector2(150f, -100f), new Vector2(200f, 100f));
+            Btn("bt_yesQuit", p, "Minimize", 4, 10);
+            Btn("bt_noQuit", p, "HideMe", 5, 10);
         });
 
         TitleScreen();
@@ -61,11 +61,11 @@ public static class BootScene
 
     static void Comics()
     {
-        Page("comicStrip_begin1", "comicStrips", p => Build.Button("bt_comicNext1", p, "showComicStripBegin2", new Vector2(750f, -450f), new Vector2(300f, 120f)));
-        Page("comicStrip_begin2", "comicStrips", p => Build.Button("bt_comicNext2", p, "showComicStripBegin3", new Vector2(750f, -300f), new Vector2(300f, 120f)));
-        Page("comicStrip_begin3", "comicStrips", p => Build.Button("bt_comicPlay", p, "PlayGame", new Vector2(750f, -150f), new Vector2(300f, 120f)));
-        Page("comicStrip_end1", "comicStrips", p => Build.Button("bt_comicEndNext", p, "showComicStripEnd2", new Vector2(750f, 0f), new Vector2(300f, 120f)));
-        Page("comicStrip_end2", "comicStrips", p => Build.Button("bt_comicEndDone", p, "endComicEnd", new Vector2(750f, 150f), new Vector2(300f, 120f)));
+        Page("comicStrip_begin1", "comicStrips", p => Btn("bt_comicNext1", p, "showComicStripBegin2", 11, 11));
+        Page("comicStrip_begin2", "comicStrips", p => Btn("bt_comicNext2", p, "showComicStripBegin3", 11, 10));
+        Page("comicStrip_begin3", "comicStrips", p => Btn("bt_comicPlay", p, "PlayGame", 11, 9));
+        Page("comicStrip_end1", "comicStrips", p => Btn("bt_comicEndNext", p, "showComicStripEnd2", 11, 8));
+        Page("comicStrip_end2", "comicStrips", p => Btn("bt_comicEndDone", p, "endComicEnd", 11, 7));
     }
 
     // ---- hub and shop ----
@@ -75,7 +75,7 @@ public static class BootScene
         Page("sc_mainBG", "mainBG", p =>
         {
             Item("money", p, typeof(tk2dTextMesh), typeof(ShopMoneyField));
-            Build.Button("bt_settings", p, "ShowSettings", new Vector2(850f, 480f), new Vector2(150f, 100f));
+            Btn("bt_settings", p, "ShowSettings", 11, 0);
         });
         Hook(Page("sc_hub", "main", p =>
         {
@@ -84,15 +84,18 @@ public static class BootScene
             Item("showRecipePoster", p);
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
-            Build.Button("bt_hubToShop", p, "GotoShopFromHub", new Vector2(750f, -420f), new Vector2(300f, 150f));
+            Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12);
         }), "OnShowHub", "");
+        // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
+        // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
+        // "launch" while the debrief shows the shop for an instant, and that must not start a run.
         Hook(Page("sc_shop", "main", p =>
         {
-            Build.Button("launch", p, "PlayGame", new Vector2(750f, -420f), new Vector2(300f, 150f));
-            Build.Button("tabMainchar", p, "ShowShopMain", new Vector2(-750f, 380f), new Vector2(250f, 100f));
-            Build.Button("tabOpponent", p, "ShowTabOpponents", new Vector2(-450f, 380f), new Vector2(250f, 100f));
-            Build.Button("tabConsumables", p, "ShowTabConsumables", new Vector2(-150f, 380f), new Vector2(250f, 100f));
-            Build.Button("bt_shopToHub", p, "GotoMainScreen", new Vector2(-800f, -420f), new Vector2(250f, 150f));
+            Btn("launch", p, "PlayGame", 11, 12);
+            Btn("tabMainchar", p, "ShowShopMain", 1, 1);
+            Btn("tabOpponent", p, "ShowTabOpponents", 2, 1);
+            Btn("tabConsumables", p, "ShowTabConsumables", 3, 1);
+            Btn("bt_shopToHub", p, "GotoMainScreen", 0, 12);
             Item("doubleMoneyText", p, typeof(tk2dTextMesh));
             Item("tacoText", p, typeof(tk2dTextMesh));
             Item("bombText", p, typeof(tk2dTextMesh));
@@ -101,9 +104,11 @@ public static class BootScene
             Item("numRecipesInMain1", p, typeof(tk2dTextMesh));
             Item("recipeSection", p);
             Item("recipeSectionLocked", p);
-        }), "OnShowShop", "OnHideShop");
-        foreach (string section in new[] { "mainShop", "opponentShop", "consumableShop", "enemyShop" })
+        }, typeof(UIControl)), "OnShowShop", "OnHideShop");
+        foreach (string section in new[] { "mainShop", "consumableShop", "enemyShop" })
             Hook(Page(section, "shopSections"), "OnShowShopSection", "");
+        // The first-opponent tutorial points at the second slot of the opponents' section (FPI.ShowTabOpponents).
+        Hook(Page("opponentShop", "shopSections", p => Build.Obj("inside", Build.Obj("Slot2", p))), "OnShowShopSection", "");
         // Holds the recipe count the hub and shop refresh (FPI.UpdateRecipeNumber).
         Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh))), "OnRecipesOpen", "");
     }
@@ -117,24 +122,24 @@ public static class BootScene
     {
         Hook(Page("sc_settings", null, p =>
         {
-            Slider("SFXSlider", p, "OnSFXSliderUpdated", new Vector2(0f, 300f));
-            Slider("BGMSlider", p, "OnBGMSliderUpdated", new Vector2(0f, 150f));
-            UIButton push = Build.Button("bt_pushNoti", p, "TooglePushNotifications", new Vector2(500f, 200f), new Vector2(200f, 100f));
+            Slider("SFXSlider", p, "OnSFXSliderUpdated", new Vector2(-640f, 240f));
+            Slider("BGMSlider", p, "OnBGMSliderUpdated", new Vector2(-640f, 160f));
+            UIButton push = Btn("bt_pushNoti", p, "TooglePushNotifications", 6, 3);
             Build.Obj("shader", push.gameObject, typeof(MeshRenderer));
-            Build.Button("bt_Restart", p, "ResetGameMaybePopup", new Vector2(250f, 50f), new Vector2(200f, 100f));
-            Build.Button("bt_credits", p, "CreditPopup", new Vector2(500f, -100f), new Vector2(200f, 100f));
-            Build.Button("bt_restorePurchases", p, "RestorePurchases", new Vector2(500f, -250f), new Vector2(200f, 100f));
-            Build.Button("bt_support", p, "SupportEmailUs", new Vector2(-500f, -250f), new Vector2(200f, 100f));
-            Build.Button("bt_closeSettings", p, "HideMe", new Vector2(850f, 330f), new Vector2(150f, 100f));
+            Btn("bt_Restart", p, "ResetGameMaybePopup", 6, 4);
+            Btn("bt_credits", p, "CreditPopup", 7, 5);
+            Btn("bt_restorePurchases", p, "RestorePurchases", 8, 5);
+            Btn("bt_support", p, "SupportEmailUs", 8, 6);
+            Btn("bt_closeSettings", p, "HideMe", 10, 0);
             for (int i = 0; i < languages.Length; i++)
-                Build.Button("btChangeLanguage" + languages[i], p, "ChangeLanguage", new Vector2(-850f + 170f * i, -420f), new Vector2(150f, 80f)).group = "languages";
+                Btn("btChangeLanguage" + languages[i], p, "ChangeLanguage", i, 2).group = "languages";
         }), "OnShowSettings", "");
         Page("sc_reallyReset", null, p =>
         {
-            Build.Button("bt_yesReset", p, "ResetGame", new Vector2(-150f, -250f), new Vector2(200f, 100f));
-            Build.Button("bt_noReset", p, "HideMe", new Vector2(150f, -250f), new Vector2(200f, 100f));
+            Btn("bt_yesReset", p, "ResetGame", 4, 9);
+            Btn("bt_noReset", p, "HideMe", 5, 9);
         });
-        Page("sc_credits", null, p => Build.Button("bt_closeCredits", p, "HideMe", new Vector2(850f, 180f), new Vector2(150f, 100f)));
+        Page("sc_credits", null, p => Btn("bt_closeCredits", p, "HideMe", 9, 0));
     }
 
     // A slider: the track's ends (point0, point1), its peg and its fill.
@@ -143,11 +148,11 @@ public static class BootScene
         GameObject go = Build.Obj(name, parent);
         go.layer = LayerMask.NameToLayer("UI");
         go.transform.localPosition = new Vector3(at.x, at.y, 0f);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(400f, 60f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(300f, 60f);
         GameObject p0 = Build.Obj("point0", go);
-        p0.transform.localPosition = new Vector3(-200f, 0f, 0f);
+        p0.transform.localPosition = new Vector3(-150f, 0f, 0f);
         GameObject p1 = Build.Obj("point1", go);
-        p1.transform.localPosition = new Vector3(200f, 0f, 0f);
+        p1.transform.localPosition = new Vector3(150f, 0f, 0f);
         GameObject peg = Build.Obj("peg", go);
         GameObject fill = Build.Obj("fill", go, typeof(tk2dClippedSprite));
         UISlider s = go.AddComponent<UISlider>();
@@ -195,12 +200,14 @@ public static class BootScene
         Item("starTray", ui, typeof(CenterMe));
 
         // "pauseHud": the pause button, from the ring on.
-        Page("hud_pause", "pauseHud", p => Build.Button("bt_pause", p, "TogglePause", new Vector2(-850f, 480f), new Vector2(150f, 100f)));
-        Page("sc_pause", null, p =>
+        Page("hud_pause", "pauseHud", p => Btn("bt_pause", p, "TogglePause", 0, 0));
+        // The pause menu: a main page, so leaving the run for the shop (sc_shop) or restarting it (BeginSession hides
+        // the group) closes it.
+        Page("sc_pause", "main", p =>
         {
-            Build.Button("bt_resume", p, "ResumeGame", new Vector2(0f, 150f), new Vector2(300f, 100f));
-            Build.Button("bt_restartFromPause", p, "RestartGameFromPause", new Vector2(0f, 0f), new Vector2(300f, 100f));
-            Build.Button("bt_shopFromPause", p, "GotoShopFromPause", new Vector2(0f, -150f), new Vector2(300f, 100f));
+            Btn("bt_resume", p, "ResumeGame", 5, 4);
+            Btn("bt_restartFromPause", p, "RestartGameFromPause", 5, 5);
+            Btn("bt_shopFromPause", p, "GotoShopFromPause", 5, 6);
         });
 
         // The ring's life bars: GameHelper.LoadOpponent fills them as the session starts, while the battle group
@@ -229,8 +236,13 @@ public static class BootScene
         foreach (string name in new[] { "RedFlash", "WhiteFade", "WhiteFlash", "WhiteFlash2", "SlidePointer", "hud_debriefCash" })
             Page(name, null);
         Hook(Page("pop_tutoStomp", null), "BeginStompListenForPopup", "");
-        foreach (string name in new[] { "Barrel", "Cactus", "Flappy", "Pollo", "PunchGlove", "Worm" })
-            Page("pop_tuto" + name, null, p => Build.Button("bt_okTuto" + name, p, "HideMe", new Vector2(0f, -350f), new Vector2(300f, 100f)));
+        string[] tutos = { "Barrel", "Cactus", "Flappy", "Pollo", "PunchGlove", "Worm" };
+        for (int i = 0; i < tutos.Length; i++)
+        {
+            string tuto = tutos[i];
+            int col = 2 + i;
+            Page("pop_tuto" + tuto, null, p => Btn("bt_okTuto" + tuto, p, "HideMe", col, 8));
+        }
     }
 
     // A life bar: meter/fill and meter/fill2, clipped to the health left.
@@ -256,7 +268,7 @@ public static class BootScene
 
     static void DebriefPages()
     {
-        Hook(Page("sc_debrief", null, p =>
+        Hook(Page("sc_debrief", "debrief", p =>
         {
             Item("fieldCashThisRun", p, typeof(tk2dTextMesh)).transform.localPosition = new Vector3(0f, 300f, 0f);
             Item("pickpocketMultiplier", p, typeof(tk2dTextMesh));
@@ -264,40 +276,57 @@ public static class BootScene
             Item("fieldTotalCashThisRun", Item("TotalCashThisRun", p), typeof(tk2dTextMesh));
             Item("fieldTotalCash", Item("startingCashField", p), typeof(tk2dTextMesh));
             Item("fieldRiftLevel", Item("riftLevel", p), typeof(tk2dTextMesh));
+            // Skips the tally's animation.
+            Btn("bt_fastForwardDebrief", p, "FastForwardDebrief", 9, 8);
             foreach (string card in new[] { "pickpocketCard", "timedDoubleCard", "permaDoubleCard" })
                 PageIn<UIDebriefCard>(card, p, null);
             PageIn<UIPage>("allButtons", p, null, b =>
             {
-                Build.Button("bt_GoToShopInDebrief", b, "GotoShopFromGameplayInDebrief", new Vector2(700f, -420f), new Vector2(300f, 150f));
-                Build.Button("bt_restartInDebrief", b, "RestartGameInDebrief", new Vector2(300f, -420f), new Vector2(300f, 150f));
-                Build.Button("bt_hiScoresInDebrief", b, "ShowHiScoresInDebrief", new Vector2(-100f, -420f), new Vector2(300f, 150f));
+                Btn("bt_GoToShopInDebrief", b, "GotoShopFromGameplayInDebrief", 9, 12);
+                Btn("bt_restartInDebrief", b, "RestartGameInDebrief", 8, 12);
+                Btn("bt_hiScoresInDebrief", b, "ShowHiScoresInDebrief", 7, 12);
             });
         }), "OnShowDebrief", "");
 
+        // The screens of the debrief (Debrief.DecideNextDebriefScreen shows one at a time) are one group, so each
+        // one shown closes the one before.
         // The missions screen: its Continue hides it, and hiding it goes on to the next debrief screen.
-        UIPage missions = Page("sc_missionsInDebrief", null, p =>
-            Build.Button("missionContinue", p, "ClickContinueMissionDebrief", new Vector2(700f, -250f), new Vector2(300f, 150f)));
+        UIPage missions = Page("sc_missionsInDebrief", "debrief", p =>
+            Btn("missionContinue", p, "ClickContinueMissionDebrief", 9, 11));
         missions.gameObject.AddComponent<MissionPageForDebrief>();
         Hook(missions, "VerifyIfMissionsCompleted", "DecideNextDebriefScreen");
 
-        // The unlock popup: shown inside its clip (FPI.ShowUnlockPopup); closing it goes on to the next screen.
+        // The unlock popup, shown inside its clip (FPI.ShowUnlockPopup); its button goes on to the next screen.
         GameObject clip = Build.Obj("pop_unlock", ui, typeof(GAFMovieClip), typeof(MovieClip));
         clip.GetComponent<MovieClip>().clip = clip.GetComponent<GAFMovieClip>();
         GameObject card = Build.Obj("card", clip);
-        Hook(PageIn<UIBBPopup>("pop_forDebrief", card, null, p =>
+        PageIn<UIBBPopup>("pop_forDebrief", card, "debrief", p =>
         {
             Build.Obj("title", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("cardTitle", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("description", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("icon", p, typeof(tk2dSprite));
-            Build.Button("bt_closeUnlock", p, "HideMe", new Vector2(700f, -100f), new Vector2(300f, 150f));
-        }), "", "DecideNextDebriefScreen");
-        Page("card_glow", null);
-        Hook(Page("pop_rateMe", null, p =>
-            Build.Button("bt_rateLater", p, "HideMe", new Vector2(700f, 50f), new Vector2(300f, 150f))), "", "DecideNextDebriefScreen");
+            Btn("bt_closeUnlock", p, "DecideNextDebriefScreen", 9, 10);
+        });
+        // The glow behind a new card: its reaction hides the page again once the glow has faded.
+        UIPage glow = Page("card_glow", null, p =>
+        {
+            Build.Obj("rays", p, typeof(tk2dSprite));
+            Build.Obj("glow", p, typeof(tk2dSprite));
+        });
+        glow.gameObject.AddComponent<UIReactionGlowMeOnShow>().trigger = ReactionTrigger.Show;
+        Page("pop_rateMe", "debrief", p =>
+            Btn("bt_rateLater", p, "DecideNextDebriefScreen", 9, 9));
     }
 
     // ---- helpers ----
+
+    // Buttons sit each in its own cell of a 12 x 13 grid over the 1920 x 1080 view, so no two overlap and a tap on
+    // one never reaches another on a page behind it: column 0..11 from the left, row 0..12 from the top.
+    static UIButton Btn(string name, GameObject parent, string function, int col, int row)
+    {
+        return Build.Button(name, parent, function, new Vector2(-880f + 160f * col, 480f - 80f * row), new Vector2(150f, 70f));
+    }
 
     // A page under the UI root: its children (fill) and first components are made before the page itself, so they
     // wake before the page hides itself, as the code expects of items it reads while their page is hidden.

@@ -18,21 +18,22 @@ public static class GameplayScene
     {
         // The world that scrolls (GameHelper.levelContainer): the environment, enemies and pegs go under it.
         GameObject levelMover = Build.Obj("LevelMover");
-        // The cotton-candy sky layer, moved by the level events (LevelEventMonitor); above the origin, so a sky pane.
+        // The cotton-candy sky layer, just under the sky line (MainChar.skyPosY - 200, as LevelEventMonitor puts it in
+        // a rift); above the origin, so a sky pane.
         GameObject sky = Build.Obj("SkyCloudsCottonCandy", levelMover, typeof(BGPane));
-        sky.transform.localPosition = new Vector3(0f, 4300f, 0f);
+        sky.transform.localPosition = new Vector3(0f, 3600f, 0f);
+        // The ground point a pineapple hooks when no gummy is in reach (its x is set to the character's).
+        Build.Obj("GrabMeIfNothing", levelMover).transform.localPosition = new Vector3(0f, -600f, 129.5f);
 
-        // The ring: the rope (its sprite's parent turns towards the hook, its grandparent is the ring), the point the
-        // rope springs back from, the thing a pineapple hooks when nothing else is near, and the opponent's spot (the
-        // real opponent goes under the placeholder's parent.parent).
-        GameObject ring = Build.Obj("Ring");
+        // The ring, left behind as the world scrolls: the rope (its sprite's parent turns towards the hook, its
+        // grandparent is the ring), the point the rope springs back from, and the opponent's spot (the real opponent
+        // goes under the placeholder's parent.parent).
+        GameObject ring = Build.Obj("Ring", levelMover);
         GameObject rope = Build.Obj("rope", ring);
         rope.transform.position = RopeAnchor;
         Build.Obj("ropeSprite", rope, typeof(tk2dSlicedSprite));
         GameObject comeback = Build.Obj("ropeComeback", ring);
         comeback.transform.position = RopeAnchor;
-        GameObject grab = Build.Obj("GrabMeIfNothing", ring);
-        grab.transform.position = new Vector3(600f, -300f, 129.5f);
         GameObject opponentSpot = Build.Obj("opponentSpot", ring);
         opponentSpot.transform.position = new Vector3(560f, -480f, 130f);
         GameObject opponentSlot = Build.Obj("opponentSlot", opponentSpot);
@@ -59,7 +60,9 @@ public static class GameplayScene
         Build.Obj("undergroundCam", camContainer, typeof(Camera)).transform.position = CameraStart;
         // The cake and blob views of the doors (Door keeps their start positions and moves them).
         GameObject both = Build.Obj("bothCameras", camContainer);
-        Build.Obj("cakeCam", both, typeof(Camera));
+        // The cake camera's view carries the door's material (DoorGraphics.StartDoor).
+        GameObject cakeCam = Build.Obj("cakeCam", both, typeof(Camera));
+        Build.Obj("cakeView", cakeCam, typeof(MeshRenderer));
         Build.Obj("blobCam", both, typeof(Camera));
 
         // Speed lines at high speed (spawned under it).
@@ -84,8 +87,7 @@ public static class GameplayScene
         gameCamera.AddComponent<Timeline>();
         gameCamera.AddComponent<Camera>();
         gameCamera.AddComponent<tk2dCamera>();
-        Cameraman man = gameCamera.AddComponent<Cameraman>();
-        man._wantedPos = new Vector2(560f, 420f);
+        gameCamera.AddComponent<Cameraman>();
         gameCamera.SetActive(true);
     }
 

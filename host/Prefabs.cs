@@ -8,13 +8,23 @@ using UnityEngine;
 
 public static class Prefabs
 {
+    // The layer of what the character hits (BasicSimpleEntity.Touch attacks only on it).
+    const int Hittable = 10;
+
     public static void Register()
     {
-        // The sound system LoadAudioController instantiates once, at boot.
-        Build.Prefab("AudioController", null, typeof(AudioController));
+        // (The sound system "AudioController" and the distance meter's pegs "Peg*" are registered with the first
+        // scene, BootScene.)
         Characters();
         Opponents();
-        DistancePegs();
+        BestDistanceMarker();
+        DistanceRewards();
+        // Doors() waits for the engine: Engine.FillSerializedNulls gives CakePartManager.allParts (PartSection[,], a
+        // field Unity doesn't serialise) a one-dimensional array and throws. Until then a door is a blank placeholder.
+        Enemies();
+        Fairies();
+        EnemyDebris();
+        Effects();
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----
@@ -26,6 +36,7 @@ public static class Prefabs
         Character("pollo", c => c.isPollo = true);
     }
 
+    // The character's own sprite and animator are on it (its renderer is hidden in a door or the cotton candy).
     static void Character(string path, Action<MainChar> kind)
     {
         Build.Prefab(path, go =>
@@ -33,20 +44,17 @@ public static class Prefabs
             Play(go);
             // The body's collider: the floor is at -635 + radius (MainChar.floorY).
             go.GetComponent<FakeCollider>().radius = 50f;
-            go.layer = 8;
             kind(go.GetComponent<MainChar>());
 
-            // The body: its animator plays the character's clips, its renderer hides it in the cotton candy.
-            Sprite("body", go, true);
             // The ground shadow ShadowCaster copies (a prefab of its own in the game; kept here, inactive).
             GameObject shadow = Sprite("shadow", go);
             shadow.SetActive(false);
             Build.Field(go.GetComponent<ShadowCaster>(), "ShadowOriginal", shadow);
 
-            // The rope's hook (shown while in the ring) and the stomp rockets.
+            // The rope's hook (shown while in the ring) and the stomp rockets' flames (shown while stomping).
             Build.Obj("ropeHook", go).SetActive(false);
-            Build.Obj("rocket1", go, typeof(FXRocketFlame));
-            Build.Obj("rocket2", go, typeof(FXRocketFlame));
+            Build.Obj("rocket1", go, typeof(tk2dSprite), typeof(FXRocketFlame)).SetActive(false);
+            Build.Obj("rocket2", go, typeof(tk2dSprite), typeof(FXRocketFlame)).SetActive(false);
             // The cotton-candy cloud, shown while in it.
             GameObject cotton = Sprite("CottonCandyOver", go);
             cotton.AddComponent<Animator>();
@@ -58,7 +66,7 @@ public static class Prefabs
             // Particles: the dust (with its collision planes) and the cake crumbs.
             Build.Obj("particler", go, typeof(ParticleSystem));
             GameObject cake = Build.Obj("cakeParticles", go);
-            Build.Obj("crumbs", cake, typeof(ParticleSystem));
+            for (int i = 0; i < 6; i++) Build.Obj("crumbs" + i, cake, typeof(ParticleSystem));
             // Where the power-up states attach their effects.
             foreach (string anchor in new[] { "AnchorBoucaneAfterBurn", "AnchorEndBoucaneSlide", "AnchorFireworkBoucane",
                 "AnchorParticlesWizard", "AnchorBalloonFlated", "AnchorPunchGlove" })
@@ -72,7 +80,8 @@ public static class Prefabs
                 Sprite("rope", hook);
                 hook.AddComponent<HookVisual>();
             }
-        }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(ParticlePuppet), typeof(MainChar), typeof(ShadowCaster));
+        }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(ParticlePuppet), typeof(tk2dSprite), typeof(tk2dSpriteAnimator),
+            typeof(MainChar), typeof(ShadowCaster));
     }
 
     // ---- the ring opponents (GameHelper.LoadOpponent: enemies/00_opponents/ + CharacterStats.opponents) ----
@@ -88,7 +97,7 @@ public static class Prefabs
     }
 
     // An opponent: its GAF clip (the stance comes from its frame events), its timeline and the collider the
-    // character hits (layer 10, reporting to the opponent).
+    // character hits (reporting to the opponent).
     static void Opponent<T>(string name) where T : BasicRingOpponent
     {
         Build.Prefab("enemies/00_opponents/" + name, go =>
@@ -97,7 +106,7 @@ public static class Prefabs
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
             // The body, standing on the ring floor: its middle is some 130 above the opponent's feet.
             GameObject coll = Build.Obj("coll", go, typeof(FakeCollider));
-            coll.layer = 10;
+            coll.layer = Hittable;
             coll.transform.localPosition = new Vector3(0f, 130f, 0f);
             FakeCollider c = coll.GetComponent<FakeCollider>();
             c.radius = 150f;
@@ -105,16 +114,218 @@ public static class Prefabs
         }, typeof(Puppet), typeof(Timeline), typeof(GAFMovieClip), typeof(MovieClip), typeof(T));
     }
 
-    // ---- the distance meter's pegs (DistanceLine.AddPeg): "Peg" (doors) and "PegHiDistance" stay blank ----
+    // ---- the best distance's marker along the track (MainChar.StartBestDist), with its record texts ----
 
-    static void DistancePegs()
+    static void BestDistanceMarker()
     {
-        // The character's peg shows the current character's face.
-        Build.Prefab("PegCharacter", go => Sprite("char", go));
-        // An event's peg holds the mark it reveals when the event is reached (Level1's special events).
-        foreach (string nature in new[] { "UnlockPinata", "NewCharPineapple", "UnlockLuck", "UnlockCopControl", "UnlockStrength",
-            "RatingFlowBeginning", "NewCharPollo", "ThirdDoorPassed", "UnlockLuckyGummy" })
-            Build.Prefab("Peg" + nature, go => Sprite("hide", go));
+        Build.Prefab("Backgrounds/HiDistanceField", go =>
+        {
+            HiDistance h = go.GetComponent<HiDistance>();
+            h.newRecordgo = Build.Obj("newRecord", go);
+            h.distance = Build.Text("distance", go);
+            h.distance2 = Build.Text("distance2", go);
+        }, typeof(Puppet), typeof(HiDistance));
+    }
+
+    // ---- the rewards along the track (LevelEventMonitor.spawnBonus: DistanceRewards/ + Level1's event type) ----
+
+    static void DistanceRewards()
+    {
+        Reward<UnlockPinataLevelEvent>("UnlockPinata");
+        Reward<PineappleLevelEvent>("NewCharPineapple");
+        Reward<UnlockLuckLevelEvent>("UnlockLuck");
+        Reward<UnlockCopControlLevelEvent>("UnlockCopControl");
+        Reward<UnlockStrenghtLevelEvent>("UnlockStrength");
+        Reward<RatingFlowBeginningLevelEvent>("RatingFlowBeginning");
+        Reward<PolloLevelEvent>("NewCharPollo");
+        Reward<ThirdDoorPassedLevelEvent>("ThirdDoorPassed");
+        Reward<UnlockLuckyGummyLevelEvent>("UnlockLuckyGummy");
+    }
+
+    // A reward the character passes: it records the event when it reaches the character (LevelEventItem).
+    static void Reward<T>(string type) where T : LevelEventItem
+    {
+        Build.Prefab("DistanceRewards/" + type, Play, typeof(Puppet), typeof(T));
+    }
+
+    // ---- the doors along the track (LevelEventMonitor.spawnDoor: Doors/Door + step; preloaded by NewSession) ----
+
+    static void Doors()
+    {
+        for (int i = 1; i <= 6; i++) Door("Doors/Door" + i);
+        // What a door's cake holds (CakePartManager.assetLookup): a bomb, cash, a chest piece; the character carving
+        // near one sets it off.
+        Build.Prefab("Doors/DoorBomb", Play, typeof(Puppet), typeof(BombInDoor));
+        Build.Prefab("Doors/DoorCash", Play, typeof(Puppet), typeof(CashInDoor));
+        Build.Prefab("Doors/DoorChestPiece", Play, typeof(Puppet), typeof(ChestInDoor));
+        // The pieces the character breaks off on the way out.
+        Build.Prefab("Doors/doorBreak", Play, typeof(Puppet), typeof(NormalParticleExplosion));
+    }
+
+    // A door: a wall of cake (CakePartManager carves it, DoorGraphics draws what is left) some 900 deep, whose
+    // back the character leaves by; its collider clears the gummies it passes; its collision plane stops particles.
+    static void Door(string path)
+    {
+        Build.Prefab(path, go =>
+        {
+            Play(go);
+            go.GetComponent<FakeCollider>().radius = 100f;
+            Build.Obj("back", go).transform.localPosition = new Vector3(900f, 0f, 0f);
+            Build.Obj("particleCollider", go, typeof(RegisterMeToParticleColliders));
+            // The cake from the ground up to the sky line, 3 sections wide and 14 high (CakePartManager.steps).
+            GameObject cake = Build.Obj("cake", go, typeof(MeshRenderer), typeof(DoorGraphics), typeof(CakePartManager));
+            cake.transform.localPosition = new Vector3(0f, -650f, 0f);
+            cake.GetComponent<MeshRenderer>().localBounds = new Bounds(new Vector3(450f, 2200f, 0f), new Vector3(900f, 4400f, 0f));
+        }, typeof(Puppet), typeof(FakeCollider), typeof(Door));
+    }
+
+    // ---- the gummies (NormalSpawner, and Level1's special spawners for a new player) ----
+
+    static void Enemies()
+    {
+        // The stream: walkers, flyers (from the second half of the ramp) and cops.
+        Enemy<BasicEnemy>("enemies/01_base/basic1", true, SpecialEnemyType.none, e => e.isBasicColor = true);
+        Enemy<BasicEnemy>("enemies/01_base/flyingBasic1", false, SpecialEnemyType.none, e => e.isBasicColor = true);
+        Enemy<BasicEnemy>("enemies/01_base/police", true, SpecialEnemyType.police, e => e.isPolice = true);
+        // Cash carriers and bombs (bonus and speed-boost spawners).
+        Enemy<EnemyCash>("enemies/01_base/cashWalker", true, SpecialEnemyType.cash);
+        Enemy<EnemyCash>("enemies/01_base/cashFlying", false, SpecialEnemyType.airCash);
+        Enemy<EnemyExploder>("enemies/01_base/explosiveWalker", true, SpecialEnemyType.explosive);
+        // The flying bomb flaps its wings (EnemyExploder.Awake).
+        GameObject flyingBomb = Enemy<EnemyExploder>("enemies/01_base/explosiveFlying", false, SpecialEnemyType.airExplosive);
+        Build.Obj("wing", Build.Obj("inside", flyingBomb), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
+    }
+
+    // A gummy: it moves on its own timeline, the character hits its collider (on itself), it has a sprite to tint
+    // and an animator for its run. A special one's effect is what the character gets from it.
+    static GameObject Enemy<T>(string path, bool ground, SpecialEnemyType effect, Action<T> more = null) where T : BasicEnemy
+    {
+        return Build.Prefab(path, go =>
+        {
+            Play(go);
+            go.layer = Hittable;
+            go.GetComponent<FakeCollider>().radius = ground ? 45f : 40f;
+            Sprite("body", go, true);
+            T e = go.GetComponent<T>();
+            e.isGroundEnemy = ground;
+            e.specialEffect = effect;
+            e.isSpecial = effect != SpecialEnemyType.none;
+            // The splatter's colour (an unseen one means no splatter); the basic ones take theirs from the palette
+            // of the current door (their colour per door, read up to the rift's colours).
+            e.splurtColor = Color.white;
+            e.colors = new Color[14];
+            for (int i = 0; i < e.colors.Length; i++) e.colors[i] = Color.white;
+            if (more != null) more(e);
+        }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(T));
+    }
+
+    // The pieces a dead gummy scatters (GameHelper.spawnParticles): a particle burst that pools itself.
+    static void EnemyDebris()
+    {
+        foreach (string part in new[] { "cashWalkerPart", "cashFlyingPart", "explosiveWalkerPart", "explosiveFlyingPart", "PolicePartDead",
+            "BombParticle", "CottonCandyPart", "CottonCandyImpactPart", "CottonCandyImpactOozePart" })
+            Build.Prefab("enemies/02_particles/" + part, Play, typeof(Puppet), typeof(NormalParticleExplosion));
+    }
+
+    // ---- the buddies the consumables bring along (MainChar.SpawnFairies); they follow the character ----
+
+    static void Fairies()
+    {
+        Fairy<Tacorazzi>("fairies/Tacorazzi");
+        Fairy<RocketFuel>("fairies/RocketFuel");
+        // The chili bomb flies while the game is held in Destroyed (ChiliBomb.OnUseBomb), so it runs then too.
+        GameObject chili = Fairy<ChiliBomb>("fairies/ChiliBomb");
+        Puppet p = chili.GetComponent<Puppet>();
+        p.activeState = GameState.Multi;
+        p.activeStates = new[] { GameState.PLAY, GameState.Destroyed };
+        // The money pal hangs from its balloon (PayPals swings "pal" behind "palBehind").
+        GameObject pals = Fairy<PayPals>("fairies/Paypals");
+        Build.Obj("pal", pals).transform.localPosition = new Vector3(0f, -60f, 0f);
+        Build.Obj("palBehind", pals);
+    }
+
+    static GameObject Fairy<T>(string path) where T : Fairy
+    {
+        return Build.Prefab(path, Play, typeof(Puppet), typeof(tk2dSprite), typeof(T));
+    }
+
+    // ---- the character's effects (MainCharEffects/...) ----
+
+    static void Effects()
+    {
+        // Coins fly out of a kill and back to the character, who banks them (Currency).
+        Build.Prefab("MainCharEffects/currency", Play, typeof(Puppet), typeof(Timeline), typeof(tk2dSprite), typeof(Currency));
+        // Explosions kill the gummies in their radius and pay for them (Explosion); they end with their animation.
+        Explosion("MainCharEffects/stompExplosion", 150f, true);
+        Explosion("MainCharEffects/burritoStompExplosion", 180f, true);
+        Explosion("MainCharEffects/ExplosionSmall", 120f, false);
+        Explosion("MainCharEffects/ExplosionMid", 200f, false);
+        Explosion("MainCharEffects/ExplosionBig", 300f, false);
+        Explosion("MainCharEffects/ExplosionSoft", 160f, false);
+        // The cotton-candy crash: its explosion keeps exploding what comes in, and boulders of cotton roll on.
+        Explosion("MainCharEffects/cottonExplosion", 250f, false).GetComponent<Explosion>().isCottonExplosion = true;
+        Build.Prefab("MainCharEffects/CottonBoulder", go =>
+        {
+            Play(go);
+            go.GetComponent<FakeCollider>().radius = 60f;
+        }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(tk2dSprite), typeof(CottonExplosionBoulders));
+        // Splatters slide along with the kill and pool when their particles are done.
+        foreach (string splurt in new[] { "EnemySplurt", "EnemySplurtDoor", "EnemySplurtStompSlide", "EnemyExplosionSplurt",
+            "EnemyExplosionByCottonSplurt", "SplurtWizard" })
+            Build.Prefab("MainCharEffects/" + splurt, go =>
+            {
+                Play(go);
+                go.GetComponent<EnemySplurt>().isDoor = splurt == "EnemySplurtDoor";
+            }, typeof(Puppet), typeof(Timeline), typeof(ParticleSystem), typeof(UnityParticleExplosion), typeof(EnemySplurt));
+        // Smoke of the stomp rockets, the slide and the landing: particles the character pools, or that pool
+        // themselves when done.
+        foreach (string smoke in new[] { "boucaneBurst", "boucaneAfterBurn", "boucaneFinishSlide", "SplurtBoucaneHitGround",
+            "BoucaneDieOnPolice" })
+            Build.Prefab("MainCharEffects/" + smoke, Play, typeof(Puppet), typeof(ParticleSystem), typeof(ParticlePuppet),
+                typeof(UnityParticleExplosion));
+        // A cash gummy's bag: it flies under the camera, pops and pays in bursts; the run waits for it to finish.
+        Build.Prefab("MainCharEffects/CashBag", go =>
+        {
+            Play(go);
+            Sprite("bag", go);
+            go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
+        }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
+        // The cash a door holds comes in the same kind of bag.
+        Build.Prefab("MainCharEffects/CashBagDoor", go =>
+        {
+            Play(go);
+            Sprite("bag", go);
+            go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
+        }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
+        // The amount a bag pops, flying off the screen.
+        Build.Prefab("MainCharEffects/popup", go =>
+        {
+            Play(go);
+            Build.Text("amount", go);
+        }, typeof(Puppet), typeof(Popup));
+        // A stomp puck won back: it pops up and flies into the character (StompPuckShow).
+        Build.Prefab("MainCharEffects/stompPuckShow", Play, typeof(Puppet), typeof(StompPuckShow));
+        // The star an unlock earns: it pops on the screen and goes to the tray of stars (a kind of cash bag).
+        Build.Prefab("ui/notificationStar", go =>
+        {
+            Play(go);
+            go.GetComponent<NotificationStar>().posToGo = new Vector2(0f, 200f);
+        }, typeof(Puppet), typeof(Timeline), typeof(tk2dSprite), typeof(NotificationStar));
+        // The glow a star leaves when it is cashed in (a big one for a new character).
+        Build.Prefab("ui/card_glow", null, typeof(Puppet), typeof(UIReactionExpandMeBrief));
+        // Speed lines stream past at high speed and fade (SpeedLine).
+        Build.Prefab("MainCharEffects/SpeedLineFX", Play, typeof(Puppet), typeof(tk2dSprite), typeof(SpeedLine));
+    }
+
+    static GameObject Explosion(string path, float radius, bool stomp)
+    {
+        return Build.Prefab(path, go =>
+        {
+            Play(go);
+            go.GetComponent<FakeCollider>().radius = radius;
+            go.GetComponent<Explosion>().isStompExplosion = stomp;
+            Sprite("blast", go, true);
+        }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(Explosion));
     }
 
     // ---- helpers ----

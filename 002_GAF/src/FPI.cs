@@ -370,12 +370,12 @@ public class FPI : MonoBehaviour {
 	/// </summary>
 	public void TransitTo(System.Action act){
 		System.Action callMe=()=>{
+			act();
 			// Input is given back 30 ticks after act runs, so taps made during the transition are
 			// dropped.
 			PuppetMaster.WaitToDo(()=>{
 				UIControl.canControl=true;
 			},30);
-			act();
 			if(resetRiftDistance){
 				SaveObject.Get<Progress>().rift+=1;
 				Progress prog=SaveObject.Get<Progress>();
