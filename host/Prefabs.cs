@@ -19,8 +19,7 @@ public static class Prefabs
         Opponents();
         BestDistanceMarker();
         DistanceRewards();
-        // Doors() waits for the engine: Engine.FillSerializedNulls gives CakePartManager.allParts (PartSection[,], a
-        // field Unity doesn't serialise) a one-dimensional array and throws. Until then a door is a blank placeholder.
+        Doors();
         Enemies();
         Fairies();
         EnemyDebris();
@@ -210,8 +209,8 @@ public static class Prefabs
             e.isGroundEnemy = ground;
             e.specialEffect = effect;
             e.isSpecial = effect != SpecialEnemyType.none;
-            // The splatter's colour (an unseen one means no splatter); the basic ones take theirs from the palette
-            // of the current door (their colour per door, read up to the rift's colours).
+            // The splatter's colour (a transparent one means no splatter). The basic ones are tinted from colors, by
+            // door step, or in a rift by the rift's gummy colours (Progress.riftGummyColor1/2, up to 13).
             e.splurtColor = Color.white;
             e.colors = new Color[14];
             for (int i = 0; i < e.colors.Length; i++) e.colors[i] = Color.white;

@@ -24,6 +24,7 @@ public class Puppet : MonoBehaviour
     [NonSerialized] bool onStage;   // between OnEnable and OnDisable
     [NonSerialized] bool isPaused;
     [NonSerialized] bool pooled;
+    [NonSerialized] bool made;      // by instantiate, which sends OnInstantiate itself
     [NonSerialized] Stack<GameObject> stack;
     [NonSerialized] float tweenTimeScale = 1f;
 
@@ -44,6 +45,12 @@ public class Puppet : MonoBehaviour
     {
         UpdateBehaviours();
         PuppetMaster.caller.Listen("changeGameState", CheckIfActive);
+    }
+
+    // An object not made by instantiate (a plain Instantiate, or placed in the scene) hears OnInstantiate here.
+    void Start()
+    {
+        if (!made) gameObject.SendMessage("OnInstantiate", SendMessageOptions.DontRequireReceiver);
     }
 
     void OnEnable()
@@ -440,6 +447,7 @@ public class Puppet : MonoBehaviour
         if (p == null) p = go.AddComponent<Puppet>();
         p.poolPath = path;
         p.stack = pool;
+        p.made = true;
         return go;
     }
 

@@ -239,7 +239,7 @@ namespace UnityEngine
         }
 
         // As Unity's serializer leaves them on scene and prefab objects, a script's serialised fields are never null:
-        // strings are empty, lists and arrays empty, [Serializable] classes new.
+        // strings are empty, lists and one-dimensional arrays empty, [Serializable] classes new.
         private static void FillSerializedNulls(object o, int depth)
         {
             if (depth > 7) return;
@@ -251,7 +251,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     object v = null;
                     if (ft == typeof(string)) v = "";
-                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
                     else if (ft.IsClass && !ft.IsAbstract && Attribute.IsDefined(ft, typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
