@@ -47,4 +47,25 @@ public class JobTests
         Assert.Contains("\"golds\": 0,", file);
         Assert.Contains("\"firstLaunch\": true,", file);
     }
+
+    [Fact]
+    public void ARunFromTheRingEndsInTheDebriefAndItsCashIsKeptInTheShopAndTheNextStart()
+    {
+        string save = HostRun.NewSaveFolder();
+        string output = HostRun.Play(save, "frames 120", "button bt_titleStart", "frames 120", "button bt_comicNext1", "frames 60",
+            "button bt_comicNext2", "frames 60", "button bt_comicPlay", "frames 60",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "screen",
+            "tap 640 360", "frames 1460", "screen", "button bt_GoToShopInDebrief", "frames 120", "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[hud_currentSpeed]", screens[0]);
+        var cash = System.Text.RegularExpressions.Regex.Match(screens[1], "fieldCashThisRun: ([0-9 ]+)\n");
+        Assert.True(cash.Success, screens[1]);
+        string amount = cash.Groups[1].Value;
+        Assert.NotEqual("0", amount);
+        Assert.Contains("[sc_shop]", screens[2]);
+        Assert.Contains("money: " + amount + "\n", screens[2]);
+
+        string again = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "screen");
+        Assert.Contains("money: " + amount + "\n", HostRun.Screens(again)[0]);
+    }
 }
