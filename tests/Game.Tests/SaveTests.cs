@@ -64,4 +64,19 @@ public class SaveTests
         SaveObject.Load("");
         Assert.Equal(10L, (long)SaveObject.Get<Progress>().golds);
     }
+
+    [Fact]
+    public void ALoadInTheBootedGameRaisesSaveUpdatedThroughFPI()
+    {
+        Engine.Reset();
+        Program.Boot(Folder());
+        Program.Frames(30);
+        int heard = 0;
+        System.Action onSaveUpdated = () => heard++;
+        Master.caller.Listen("SaveUpdated", onSaveUpdated);
+        SaveObject.Load("");
+        Master.caller.CancelListen("SaveUpdated", onSaveUpdated);
+        Assert.Equal(1, heard);
+        Engine.Reset();
+    }
 }
