@@ -38,11 +38,22 @@ public static class BootScene
         TitleScreen();
         Comics();
         HubAndShop();
+        ShopUpgrades();
         Settings();
         Hud();
         DebriefPages();
+        MoneyShop();
 
+        Chest();
         ui.SetActive(true);
+        ApplicationFocus();
+    }
+
+    // The player tells the scripts that the app has the focus once it is up (OnApplicationFocus); the ads' rewards
+    // wait for it (FPI.afterAdCallback, KongregateGameObject.focused).
+    static void ApplicationFocus()
+    {
+        GameObject.Find("KongregateGameObject").SendMessage("OnApplicationFocus", true, SendMessageOptions.DontRequireReceiver);
     }
 
     // ---- title and comics ----
@@ -111,6 +122,43 @@ public static class BootScene
         Hook(Page("opponentShop", "shopSections", p => Build.Obj("inside", Build.Obj("Slot2", p))), "OnShowShopSection", "");
         // Holds the recipe count the hub and shop refresh (FPI.UpdateRecipeNumber).
         Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh))), "OnRecipesOpen", "");
+    }
+
+    // ---- the shop's upgrades ----
+
+    // One upgrade of the main section (mainShop): the ShopItem reads its level from the Progress field named by
+    // stat and its prices from the ShopStats table named by costLookup (the table is chosen here: the inspector
+    // held it). Its card button (a part of it) shows it in the shop's detail card (FPI.shopItemExtension, in
+    // sc_shop), whose buy button buys it.
+    static void ShopUpgrades()
+    {
+        GameObject section = ui.transform.FindChild("mainShop").gameObject;
+        GameObject go = Build.Obj("bounciness", section);
+        Build.Obj("graph", go, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("ui_card_bounciness");
+        Build.Obj("buyable", go);
+        ShopButton<ShopItemPartButton, ShopItemPartButtonScript>("bt_cardBounciness", go, 4, 6);
+        ShopItem item = go.AddComponent<ShopItem>();
+        item.stat = "bounciness";
+        item.costLookup = "pricesMCTier1";
+
+        GameObject extension = Build.Obj("itemExtension", ui.transform.FindChild("sc_shop").gameObject);
+        GameObject buy = ShopButton<ShopItemBuyButton, ShopItemBuyButtonScript>("buyButton", extension, 5, 6);
+        Build.Obj("shader", buy, typeof(MeshRenderer));
+        buy.GetComponent<ShopItemBuyButtonScript>().shader = buy.transform.FindChild("shader").GetComponent<Renderer>();
+        extension.AddComponent<ShopItemExtension>();
+    }
+
+    // A shop button (a UIButton subclass with its part script), in the grid cell col,row as Btn places them.
+    static GameObject ShopButton<TButton, TScript>(string name, GameObject parent, int col, int row)
+        where TButton : UIButton where TScript : ShopItemPart
+    {
+        GameObject go = Build.Obj(name, parent);
+        go.layer = LayerMask.NameToLayer("UI");
+        go.transform.localPosition = new Vector3(-880f + 160f * col, 480f - 80f * row, 0f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
+        go.AddComponent<TButton>().function = "";
+        go.AddComponent<TScript>();
+        return go;
     }
 
     // ---- settings (FPI.Start reads its buttons) ----
@@ -317,6 +365,101 @@ public static class BootScene
         glow.gameObject.AddComponent<UIReactionGlowMeOnShow>().trigger = ReactionTrigger.Show;
         Page("pop_rateMe", "debrief", p =>
             Btn("bt_rateLater", p, "DecideNextDebriefScreen", 9, 9));
+    }
+
+    // ---- the money shop (real-money offers, Unity IAP) ----
+
+    // The shop opens the money shop (FPI.ShowBuyWithMoney); its offer buys the no-ads product through the store
+    // (BuyWithMoneyButton -> KongregateGameObject.BuySomething).
+    static void MoneyShop()
+    {
+        Btn("bt_moneyShop", ui.transform.FindChild("sc_shop").gameObject, "ShowBuyWithMoney", 4, 12);
+        Page("sc_BuyWithMoney", null, p =>
+        {
+            GameObject go = Build.Obj("bt_buyNoAd", p);
+            go.layer = LayerMask.NameToLayer("UI");
+            go.transform.localPosition = new Vector3(-880f + 160f * 5, 480f - 80f * 12, 0f);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
+            BuyWithMoneyButton b = go.AddComponent<BuyWithMoneyButton>();
+            b.myBuy = "t08_noad";
+            b.myBuyFlash = "t06_noad_flash";
+        });
+    }
+
+    // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
+
+    static void Chest()
+    {
+        Btn("bt_hubToChest", ui.transform.FindChild("sc_hub").gameObject, "ShowChest", 9, 12);
+        Hook(Page("sc_chest", "main", p =>
+        {
+            Item("NumToUpgrade", p, typeof(tk2dTextMesh));
+            Item("fullClip", p);
+            Item("chestMoney", p, typeof(tk2dTextMesh), typeof(ShowMoneyInChest)).GetComponent<ShowMoneyInChest>().mult = 1f;
+            UIButton collect = Btn("bt_getChestMoney", p, "GetChestMoneyPop", 5, 10);
+            Build.Obj("shader", collect.gameObject, typeof(MeshRenderer));
+            Btn("bt_chestToHub", p, "GotoMainScreen", 0, 12);
+            GameObject chests = Build.Obj("chests", p);
+            Build.Obj("center", chests);
+            ChestMaster master = chests.AddComponent<ChestMaster>();
+            master.center = chests.transform.FindChild("center");
+            // One chest clip per level from 2 up (ChestMaster.ShowCurrentChest: level - 2).
+            master.allChests = new GameObject[8];
+            for (int i = 0; i < master.allChests.Length; i++) master.allChests[i] = ChestClip("chests/chest" + (i + 2));
+        }), "OnShowChest", "OnHideChest");
+        // With a video to offer, the collect asks first: double it with an ad, or take the gold as it is.
+        Page("pop_getChest", null, p =>
+        {
+            Btn("bt_chestTwiceAd", p, "ChestTwiceAd", 4, 9);
+            Btn("bt_collectChest", p, "GetChestMoney", 6, 9);
+        });
+        foreach (string name in new[] { "pop_secondChance", "ShaderForChest" })
+            Page(name, null);
+        // What a chest level up announces (FPI.UpgradeChest2).
+        Page("pop_pinataTimeUnlocked", null, p => Btn("bt_closePinataTimeUnlocked", p, "HideMe", 6, 11));
+        Page("pop_pinataUpgraded", null, p => Btn("bt_closePinataUpgraded", p, "HideMe", 7, 11));
+        Page("pop_chestUnlockFirst", null, p => Btn("bt_unlockChest", p, "UnlockFirstChest", 4, 11));
+        Page("pop_chestNeedMoreKeys", null, p => Btn("bt_closeNeedKeys", p, "HideMe", 3, 11));
+        // The coins the chest throws (ChestMaster.spawnCurrency) and the amount it pops (GiveMoneyPhase2).
+        Build.Prefab("MainCharEffects/currencyInterface", null, typeof(Puppet), typeof(MeshRenderer), typeof(tk2dSprite), typeof(CurrencyForChest));
+        Build.Prefab("ui/pop_chest", p => Build.Text("amount", p), typeof(Puppet), typeof(PopChest));
+    }
+
+    // A chest: its clip raises "open" in openNormal/openX2 (ChestMaster throws the coins then) and stops at their
+    // ends, and stops at the end of closeNormal/closeX2; "upgrade" ends fadeToWhite. Children: where the coins
+    // spring from and gather, and the shadow.
+    static GameObject ChestClip(string path)
+    {
+        return Build.Prefab(path, go =>
+        {
+            GAF.Assets.GAFAnimationAsset asset = ScriptableObject.CreateInstance<GAF.Assets.GAFAnimationAsset>();
+            uint start = 1;
+            foreach (string seq in new[] { "idle", "openNormal", "openX2", "closeNormal", "closeX2", "fadeToWhite", "fadeFromWhite" })
+            {
+                asset.sequences.Add(new GAFInternal.Data.GAFSequenceData { name = seq, startFrame = start, endFrame = start + 9 });
+                if (seq.StartsWith("open")) ChestEvent(asset, start + 4, "open");
+                if (seq.StartsWith("fadeTo")) ChestEvent(asset, start + 9, "upgrade");
+                if (seq != "idle") ChestEvent(asset, start + 9, "stop");
+                start += 10;
+            }
+            go.GetComponent<GAFMovieClip>().asset = asset;
+            go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
+            foreach (string child in new[] { "leftSpawn", "rightSpawn", "popPoint", "2_13" })
+                Build.Obj(child, go);
+        }, typeof(GAFMovieClip), typeof(MovieClip));
+    }
+
+    static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
+    {
+        GAFInternal.Data.GAFFrameData data = asset.frames.Find(f => f.frameNumber == frame);
+        if (data == null)
+        {
+            data = new GAFInternal.Data.GAFFrameData { frameNumber = frame };
+            asset.frames.Add(data);
+        }
+        GAFInternal.Core.GAFBaseEvent ev = new GAFInternal.Core.GAFBaseEvent();
+        ev.parameters.Add(name);
+        data.events.Add(ev);
     }
 
     // ---- helpers ----
