@@ -69,6 +69,7 @@ public class SaveTests
     public void ALoadInTheBootedGameRaisesSaveUpdatedThroughFPI()
     {
         Engine.Reset();
+        LoadAudioController.loaded = false;     // a new start of the program: the flag is the game's static
         Program.Boot(Folder());
         Program.Frames(30);
         int heard = 0;
