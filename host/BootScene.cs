@@ -45,6 +45,7 @@ public static class BootScene
         MoneyShop();
 
         Chest();
+        Consumables();
         ui.SetActive(true);
         ApplicationFocus();
     }
@@ -460,6 +461,29 @@ public static class BootScene
         GAFInternal.Core.GAFBaseEvent ev = new GAFInternal.Core.GAFBaseEvent();
         ev.parameters.Add(name);
         data.events.Add(ev);
+    }
+
+    // ---- the consumables (job 16): a button per consumable in the consumables' section (ConsumableButton) ----
+
+    static void Consumables()
+    {
+        GameObject section = ui.transform.FindChild("consumableShop").gameObject;
+        ConsumableBtn("bt_buyPepper", section, "paparazziPepper", "paparazzi", 3, 3);
+        ConsumableBtn("bt_buyFajita", section, "fuelFajita", "fuel", 4, 3);
+        ConsumableBtn("bt_buyChili", section, "chiliBomb", "chili", 5, 3);
+    }
+
+    // A shop item that buys one more of the Progress field stat at the price ShopStats.<costLookup>[0].
+    static void ConsumableBtn(string name, GameObject section, string stat, string costLookup, int col, int row)
+    {
+        UIButton b = Btn(name, section, "", col, row);
+        b.gameObject.AddComponent<tk2dSprite>();
+        Build.Obj("buyable", b.gameObject);
+        Build.Obj("graph", b.gameObject, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite(stat);
+        ConsumableButton c = b.gameObject.AddComponent<ConsumableButton>();
+        c.stat = stat;
+        c.costLookup = costLookup;
+        c.consumable = true;
     }
 
     // ---- helpers ----

@@ -129,24 +129,33 @@ namespace UnityEngine
             return found;
         }
 
+        // The class nearest the script's own type that declares the name wins, as in Unity: its method taking the
+        // value, else its parameterless one (which ignores the value).
         private static MethodInfo Choose(MethodInfo[] methods, object value)
         {
-            MethodInfo none = null;
-            foreach (MethodInfo m in methods)
+            int i = 0;
+            while (i < methods.Length)
             {
-                ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 0)
+                Type declaring = methods[i].DeclaringType;
+                MethodInfo none = null, taking = null;
+                for (; i < methods.Length && methods[i].DeclaringType == declaring; i++)
                 {
-                    if (none == null) none = m;
-                    continue;
+                    MethodInfo m = methods[i];
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (ps.Length == 0)
+                    {
+                        if (none == null) none = m;
+                        continue;
+                    }
+                    Type pt = ps[0].ParameterType;
+                    if (taking == null && (value == null ? !pt.IsValueType || Nullable.GetUnderlyingType(pt) != null : pt.IsInstanceOfType(value))) taking = m;
                 }
-                Type pt = ps[0].ParameterType;
-                if (value == null ? !pt.IsValueType || Nullable.GetUnderlyingType(pt) != null : pt.IsInstanceOfType(value)) return m;
+                if (taking != null) return taking;
+                if (none != null) return none;
             }
-            if (none != null) return none;
             foreach (MethodInfo m in methods)
             {
-                if (m.GetParameters().Length == 1 && value == null) return m;
+                if (value == null) return m;
             }
             return null;
         }

@@ -52,4 +52,18 @@ public class ChestAndConsumablesTests
         Assert.Contains("[pop_chestNeedMoreKeys]", screen);
         Assert.DoesNotContain("[sc_chest]", screen);
     }
+
+    [Fact]
+    public void BuyingATacoPepperInTheConsumablesShopTakesItsPriceAndKeepsThePepper()
+    {
+        string save = HostRun.NewSaveFolder();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(save, "_save_.json"), "{\"Progress\":{\"golds\":300000000,\"firstLaunch\":false}}");
+        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button tabConsumables", "frames 40",
+            "button bt_buyPepper", "frames 40", "screen", "button launch", "frames 30");
+        string shop = HostRun.Screens(output)[0];
+        Assert.Contains("money: 50 000 000\n", shop);
+        Assert.Contains("tacoText: 1\n", shop);
+        string file = System.IO.File.ReadAllText(System.IO.Path.Combine(save, "_save_.json"));
+        Assert.Contains("\"paparazziPepper\": 1,", file);
+    }
 }
