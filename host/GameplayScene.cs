@@ -45,7 +45,7 @@ public static class GameplayScene
         placeholder.SetActive(false);
         placeholder.transform.position = RopeAnchor;
         placeholder.AddComponent<Puppet>();
-        Play(placeholder);
+        Build.Play(placeholder);
         placeholder.AddComponent<Timeline>();
         placeholder.AddComponent<FakeCollider>();
         placeholder.AddComponent<MainChar>();
@@ -53,7 +53,7 @@ public static class GameplayScene
 
         // The cameras. CamContainer is shaken (Shaker) and holds the game camera, which Cameraman moves in it.
         GameObject camContainer = Build.Obj("CamContainer", (Transform)null, typeof(Puppet), typeof(Shaker));
-        Play(camContainer);
+        Build.Play(camContainer);
         // BGPaneAdjust pins panes to the screen edges through this camera.
         Build.Obj("gameplayCam", camContainer, typeof(Camera)).transform.position = CameraStart;
         // The underground view of the drill, switched off by NewSession until a worm dives.
@@ -66,7 +66,7 @@ public static class GameplayScene
         Build.Obj("blobCam", both, typeof(Camera));
 
         // Speed lines at high speed (spawned under it).
-        Play(Build.Obj("SpeedLinesGen", (Transform)null, typeof(Puppet), typeof(SpeedLinesGen)));
+        Build.Play(Build.Obj("SpeedLinesGen", (Transform)null, typeof(Puppet), typeof(SpeedLinesGen)));
 
         // The KO overlay: it moves under the camera (koScreen.Start); skew1 is the wipe, the clipped sprite the KO
         // letters in their own holder (hidden with it at the end).
@@ -83,7 +83,7 @@ public static class GameplayScene
         gameCamera.SetActive(false);
         gameCamera.transform.position = CameraStart;
         gameCamera.AddComponent<Puppet>();
-        Play(gameCamera);
+        Build.Play(gameCamera);
         gameCamera.AddComponent<Timeline>();
         gameCamera.AddComponent<Camera>();
         gameCamera.AddComponent<tk2dCamera>();
@@ -91,9 +91,4 @@ public static class GameplayScene
         gameCamera.SetActive(true);
     }
 
-    // A gameplay puppet: it runs while the game is being played, not while it is paused.
-    static void Play(GameObject go)
-    {
-        go.GetComponent<Puppet>().activeState = GameState.PLAY;
-    }
 }

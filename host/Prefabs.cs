@@ -40,7 +40,7 @@ public static class Prefabs
     {
         Build.Prefab(path, go =>
         {
-            Play(go);
+            Build.Play(go);
             // The body's collider: the floor is at -635 + radius (MainChar.floorY).
             go.GetComponent<FakeCollider>().radius = 50f;
             kind(go.GetComponent<MainChar>());
@@ -101,7 +101,7 @@ public static class Prefabs
     {
         Build.Prefab("enemies/00_opponents/" + name, go =>
         {
-            Play(go);
+            Build.Play(go);
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
             // The body, standing on the ring floor: its middle is some 130 above the opponent's feet.
             GameObject coll = Build.Obj("coll", go, typeof(FakeCollider));
@@ -144,7 +144,7 @@ public static class Prefabs
     // A reward the character passes: it records the event when it reaches the character (LevelEventItem).
     static void Reward<T>(string type) where T : LevelEventItem
     {
-        Build.Prefab("DistanceRewards/" + type, Play, typeof(Puppet), typeof(T));
+        Build.Prefab("DistanceRewards/" + type, Build.Play, typeof(Puppet), typeof(T));
     }
 
     // ---- the doors along the track (LevelEventMonitor.spawnDoor: Doors/Door + step; preloaded by NewSession) ----
@@ -154,11 +154,11 @@ public static class Prefabs
         for (int i = 1; i <= 6; i++) Door("Doors/Door" + i);
         // What a door's cake holds (CakePartManager.assetLookup): a bomb, cash, a chest piece; the character carving
         // near one sets it off.
-        Build.Prefab("Doors/DoorBomb", Play, typeof(Puppet), typeof(BombInDoor));
-        Build.Prefab("Doors/DoorCash", Play, typeof(Puppet), typeof(CashInDoor));
-        Build.Prefab("Doors/DoorChestPiece", Play, typeof(Puppet), typeof(ChestInDoor));
+        Build.Prefab("Doors/DoorBomb", Build.Play, typeof(Puppet), typeof(BombInDoor));
+        Build.Prefab("Doors/DoorCash", Build.Play, typeof(Puppet), typeof(CashInDoor));
+        Build.Prefab("Doors/DoorChestPiece", Build.Play, typeof(Puppet), typeof(ChestInDoor));
         // The pieces the character breaks off on the way out.
-        Build.Prefab("Doors/doorBreak", Play, typeof(Puppet), typeof(NormalParticleExplosion));
+        Build.Prefab("Doors/doorBreak", Build.Play, typeof(Puppet), typeof(NormalParticleExplosion));
     }
 
     // A door: a wall of cake (CakePartManager carves it, DoorGraphics draws what is left) some 900 deep, whose
@@ -167,7 +167,7 @@ public static class Prefabs
     {
         Build.Prefab(path, go =>
         {
-            Play(go);
+            Build.Play(go);
             go.GetComponent<FakeCollider>().radius = 100f;
             Build.Obj("back", go).transform.localPosition = new Vector3(900f, 0f, 0f);
             Build.Obj("particleCollider", go, typeof(RegisterMeToParticleColliders));
@@ -201,7 +201,7 @@ public static class Prefabs
     {
         return Build.Prefab(path, go =>
         {
-            Play(go);
+            Build.Play(go);
             go.layer = Hittable;
             go.GetComponent<FakeCollider>().radius = ground ? 45f : 40f;
             Sprite("body", go, true);
@@ -223,7 +223,7 @@ public static class Prefabs
     {
         foreach (string part in new[] { "cashWalkerPart", "cashFlyingPart", "explosiveWalkerPart", "explosiveFlyingPart", "PolicePartDead",
             "BombParticle", "CottonCandyPart", "CottonCandyImpactPart", "CottonCandyImpactOozePart" })
-            Build.Prefab("enemies/02_particles/" + part, Play, typeof(Puppet), typeof(NormalParticleExplosion));
+            Build.Prefab("enemies/02_particles/" + part, Build.Play, typeof(Puppet), typeof(NormalParticleExplosion));
     }
 
     // ---- the buddies the consumables bring along (MainChar.SpawnFairies); they follow the character ----
@@ -245,7 +245,7 @@ public static class Prefabs
 
     static GameObject Fairy<T>(string path) where T : Fairy
     {
-        return Build.Prefab(path, Play, typeof(Puppet), typeof(tk2dSprite), typeof(T));
+        return Build.Prefab(path, Build.Play, typeof(Puppet), typeof(tk2dSprite), typeof(T));
     }
 
     // ---- the character's effects (MainCharEffects/...) ----
@@ -253,7 +253,7 @@ public static class Prefabs
     static void Effects()
     {
         // Coins fly out of a kill and back to the character, who banks them (Currency).
-        Build.Prefab("MainCharEffects/currency", Play, typeof(Puppet), typeof(Timeline), typeof(tk2dSprite), typeof(Currency));
+        Build.Prefab("MainCharEffects/currency", Build.Play, typeof(Puppet), typeof(Timeline), typeof(tk2dSprite), typeof(Currency));
         // Explosions kill the gummies in their radius and pay for them (Explosion); they end with their animation.
         Explosion("MainCharEffects/stompExplosion", 150f, true);
         Explosion("MainCharEffects/burritoStompExplosion", 180f, true);
@@ -265,7 +265,7 @@ public static class Prefabs
         Explosion("MainCharEffects/cottonExplosion", 250f, false).GetComponent<Explosion>().isCottonExplosion = true;
         Build.Prefab("MainCharEffects/CottonBoulder", go =>
         {
-            Play(go);
+            Build.Play(go);
             go.GetComponent<FakeCollider>().radius = 60f;
         }, typeof(Puppet), typeof(Timeline), typeof(FakeCollider), typeof(tk2dSprite), typeof(CottonExplosionBoulders));
         // Splatters slide along with the kill and pool when their particles are done.
@@ -273,54 +273,54 @@ public static class Prefabs
             "EnemyExplosionByCottonSplurt", "SplurtWizard" })
             Build.Prefab("MainCharEffects/" + splurt, go =>
             {
-                Play(go);
+                Build.Play(go);
                 go.GetComponent<EnemySplurt>().isDoor = splurt == "EnemySplurtDoor";
             }, typeof(Puppet), typeof(Timeline), typeof(ParticleSystem), typeof(UnityParticleExplosion), typeof(EnemySplurt));
         // Smoke of the stomp rockets, the slide and the landing: particles the character pools, or that pool
         // themselves when done.
         foreach (string smoke in new[] { "boucaneBurst", "boucaneAfterBurn", "boucaneFinishSlide", "SplurtBoucaneHitGround",
             "BoucaneDieOnPolice" })
-            Build.Prefab("MainCharEffects/" + smoke, Play, typeof(Puppet), typeof(ParticleSystem), typeof(ParticlePuppet),
+            Build.Prefab("MainCharEffects/" + smoke, Build.Play, typeof(Puppet), typeof(ParticleSystem), typeof(ParticlePuppet),
                 typeof(UnityParticleExplosion));
         // A cash gummy's bag: it flies under the camera, pops and pays in bursts; the run waits for it to finish.
         Build.Prefab("MainCharEffects/CashBag", go =>
         {
-            Play(go);
+            Build.Play(go);
             Sprite("bag", go);
             go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
         }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
         // The cash a door holds comes in the same kind of bag.
         Build.Prefab("MainCharEffects/CashBagDoor", go =>
         {
-            Play(go);
+            Build.Play(go);
             Sprite("bag", go);
             go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
         }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
         // The amount a bag pops, flying off the screen.
         Build.Prefab("MainCharEffects/popup", go =>
         {
-            Play(go);
+            Build.Play(go);
             Build.Text("amount", go);
         }, typeof(Puppet), typeof(Popup));
         // A stomp puck won back: it pops up and flies into the character (StompPuckShow).
-        Build.Prefab("MainCharEffects/stompPuckShow", Play, typeof(Puppet), typeof(StompPuckShow));
+        Build.Prefab("MainCharEffects/stompPuckShow", Build.Play, typeof(Puppet), typeof(StompPuckShow));
         // The star an unlock earns: it pops on the screen and goes to the tray of stars (a kind of cash bag).
         Build.Prefab("ui/notificationStar", go =>
         {
-            Play(go);
+            Build.Play(go);
             go.GetComponent<NotificationStar>().posToGo = new Vector2(0f, 200f);
         }, typeof(Puppet), typeof(Timeline), typeof(tk2dSprite), typeof(NotificationStar));
         // The glow a star leaves when it is cashed in (a big one for a new character).
         Build.Prefab("ui/card_glow", null, typeof(Puppet), typeof(UIReactionExpandMeBrief));
         // Speed lines stream past at high speed and fade (SpeedLine).
-        Build.Prefab("MainCharEffects/SpeedLineFX", Play, typeof(Puppet), typeof(tk2dSprite), typeof(SpeedLine));
+        Build.Prefab("MainCharEffects/SpeedLineFX", Build.Play, typeof(Puppet), typeof(tk2dSprite), typeof(SpeedLine));
     }
 
     static GameObject Explosion(string path, float radius, bool stomp)
     {
         return Build.Prefab(path, go =>
         {
-            Play(go);
+            Build.Play(go);
             go.GetComponent<FakeCollider>().radius = radius;
             go.GetComponent<Explosion>().isStompExplosion = stomp;
             Sprite("blast", go, true);
@@ -329,11 +329,6 @@ public static class Prefabs
 
     // ---- helpers ----
 
-    // A gameplay puppet: it runs while the game is being played, not while it is paused.
-    static void Play(GameObject go)
-    {
-        go.GetComponent<Puppet>().activeState = GameState.PLAY;
-    }
 
     static GameObject Sprite(string name, GameObject parent, bool animated = false)
     {

@@ -23,7 +23,7 @@ public static class Screens
     public static string Describe()
     {
         StringBuilder s = new StringBuilder();
-        foreach (UIPage page in UnityEngine.Object.FindObjectsOfType<UIPage>().Where(p => p.isShown).OrderBy(p => p.name, StringComparer.Ordinal))
+        foreach (UIPage page in Shown())
         {
             s.AppendLine("[" + page.name + "]");
             foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
@@ -34,6 +34,11 @@ public static class Screens
 
     public static List<string> ShownPages()
     {
-        return UnityEngine.Object.FindObjectsOfType<UIPage>().Where(p => p.isShown).Select(p => p.name).ToList();
+        return Shown().Select(p => p.name).ToList();
+    }
+
+    static IEnumerable<UIPage> Shown()
+    {
+        return UnityEngine.Object.FindObjectsOfType<UIPage>().Where(p => p.isShown).OrderBy(p => p.name, StringComparer.Ordinal);
     }
 }

@@ -150,7 +150,7 @@ namespace UnityEngine
             return typeof(Component);
         }
 
-        private static FieldInfo[] Fields(Type type, Type stop)
+        internal static FieldInfo[] Fields(Type type, Type stop)
         {
             FieldInfo[] fields;
             if (fieldCache.TryGetValue(type, out fields)) return fields;

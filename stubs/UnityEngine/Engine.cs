@@ -243,23 +243,20 @@ namespace UnityEngine
         private static void FillSerializedNulls(object o, int depth)
         {
             if (depth > 7) return;
-            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (System.Reflection.FieldInfo f in Cloner.Fields(o.GetType(), typeof(MonoBehaviour)))
             {
-                foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                if ((!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) || f.GetValue(o) != null) continue;
+                Type ft = f.FieldType;
+                object v = null;
+                if (ft == typeof(string)) v = "";
+                else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                else if (ft.IsClass && !ft.IsAbstract && Attribute.IsDefined(ft, typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) || f.GetValue(o) != null) continue;
-                    Type ft = f.FieldType;
-                    object v = null;
-                    if (ft == typeof(string)) v = "";
-                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-                    else if (ft.IsClass && !ft.IsAbstract && Attribute.IsDefined(ft, typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
-                    {
-                        v = Activator.CreateInstance(ft);
-                        FillSerializedNulls(v, depth + 1);
-                    }
-                    if (v != null) f.SetValue(o, v);
+                    v = Activator.CreateInstance(ft);
+                    FillSerializedNulls(v, depth + 1);
                 }
+                if (v != null) f.SetValue(o, v);
             }
         }
 
