@@ -12,6 +12,19 @@ public static class HostRun
         return dir;
     }
 
+    // A new save folder holding a returning player's save with these Progress fields (JSON members).
+    public static string ReturningPlayer(string progress)
+    {
+        string save = NewSaveFolder();
+        File.WriteAllText(Path.Combine(save, "_save_.json"), "{\"Progress\":{" + progress + ",\"firstLaunch\":false}}");
+        return save;
+    }
+
+    public static string SaveFile(string save)
+    {
+        return File.ReadAllText(Path.Combine(save, "_save_.json"));
+    }
+
     public static string Play(string saveDir, params string[] commands)
     {
         string script = Path.Combine(saveDir, "commands.txt");

@@ -18,18 +18,10 @@ public class JobTests
         Assert.DoesNotContain("ERROR", output);
     }
 
-    static string SavedPlayer(long golds)
-    {
-        string save = HostRun.NewSaveFolder();
-        System.IO.File.WriteAllText(System.IO.Path.Combine(save, "_save_.json"),
-            "{\"Progress\":{\"golds\":" + golds + ",\"firstLaunch\":false}}");
-        return save;
-    }
-
     [Fact]
     public void AReturningPlayerGoesFromTheTitleToTheHubAndShopWithTheSavedCash()
     {
-        string output = HostRun.Play(SavedPlayer(500), "frames 60", "button bt_titleStart", "frames 60", "screen");
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":500"), "frames 60", "button bt_titleStart", "frames 60", "screen");
         string shop = HostRun.Screens(output)[0];
         Assert.Contains("[sc_mainBG]\n  money: 500", shop);
         Assert.Contains("[sc_shop]", shop);
@@ -39,11 +31,11 @@ public class JobTests
     [Fact]
     public void ResettingFromTheSettingsStartsANewGame()
     {
-        string save = SavedPlayer(500);
+        string save = HostRun.ReturningPlayer("\"golds\":500");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button bt_settings", "frames 40",
             "button bt_Restart", "frames 40", "button bt_yesReset", "frames 120", "screen");
         Assert.Contains("[sc_titleScreen]", HostRun.Screens(output)[0]);
-        string file = System.IO.File.ReadAllText(System.IO.Path.Combine(save, "_save_.json"));
+        string file = HostRun.SaveFile(save);
         Assert.Contains("\"golds\": 0,", file);
         Assert.Contains("\"firstLaunch\": true,", file);
     }

@@ -5,26 +5,19 @@ using Xunit;
 // The shop's upgrades and the pause of a run, played through the host from the program's start.
 public class ShopAndPauseTests
 {
-    static string SavedPlayer(long golds)
-    {
-        string save = HostRun.NewSaveFolder();
-        File.WriteAllText(Path.Combine(save, "_save_.json"), "{\"Progress\":{\"golds\":" + golds + ",\"firstLaunch\":false}}");
-        return save;
-    }
-
     static string[] BuyBounciness = { "frames 60", "button bt_titleStart", "frames 60", "button tabMainchar", "frames 40",
         "button bt_cardBounciness", "frames 20", "button buyButton", "frames 20", "screen", "button launch", "frames 60" };
 
     static string Saved(string save, string field)
     {
-        string file = File.ReadAllText(Path.Combine(save, "_save_.json"));
+        string file = HostRun.SaveFile(save);
         return Regex.Match(file, "\"" + field + "\": ?([0-9]+)").Groups[1].Value;
     }
 
     [Fact]
     public void AReturningPlayerBuysAnUpgradeWithSavedCoinsAndThePurchaseIsSaved()
     {
-        string save = SavedPlayer(5000);
+        string save = HostRun.ReturningPlayer("\"golds\":5000");
         string output = HostRun.Play(save, BuyBounciness);
         Assert.Contains("tapped buyButton", output);
         Assert.Contains("money: 3 500\n", HostRun.Screens(output)[0]);
@@ -36,7 +29,7 @@ public class ShopAndPauseTests
     [Fact]
     public void WithNotEnoughCoinsNothingIsBought()
     {
-        string save = SavedPlayer(1000);
+        string save = HostRun.ReturningPlayer("\"golds\":1000");
         string output = HostRun.Play(save, BuyBounciness);
         Assert.Contains("tapped buyButton", output);
         Assert.Contains("money: 1 000\n", HostRun.Screens(output)[0]);

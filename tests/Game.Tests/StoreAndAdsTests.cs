@@ -11,8 +11,8 @@ public class StoreAndAdsTests
 
     static string SavedPlayer()
     {
-        string save = HostRun.NewSaveFolder();
-        File.WriteAllText(Path.Combine(save, "_save_.json"), Seed);
+        string save = HostRun.ReturningPlayer("\"golds\":500");
+        Assert.Equal(Seed, HostRun.SaveFile(save));
         return save;
     }
 
@@ -26,7 +26,7 @@ public class StoreAndAdsTests
         string after = HostRun.Screens(output)[0];
         Assert.Contains("[sc_BuyWithMoney]", after);
         Assert.Contains("money: 500\n", after);
-        Assert.Equal(Seed, File.ReadAllText(Path.Combine(save, "_save_.json")));
+        Assert.Equal(Seed, HostRun.SaveFile(save));
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -71,7 +71,7 @@ public class StoreAndAdsTests
         Assert.DoesNotContain("FinishPurchase SUCCESS", purchases);
         Assert.False((bool)SaveObject.Get<KongStats>().na);
         Assert.Equal(500L, (long)SaveObject.Get<Progress>().golds);
-        Assert.Equal(Seed, File.ReadAllText(Path.Combine(save, "_save_.json")));
+        Assert.Equal(Seed, HostRun.SaveFile(save));
         Engine.Reset();
     }
 
@@ -79,9 +79,7 @@ public class StoreAndAdsTests
     [Fact]
     public void WatchingTheRewardedVideoAtTheChestDoublesItsGold()
     {
-        string save = HostRun.NewSaveFolder();
-        File.WriteAllText(Path.Combine(save, "_save_.json"),
-            "{\"Progress\":{\"golds\":500,\"firstLaunch\":false,\"chestLevel\":2,\"goldsInChest\":100}}");
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2,\"goldsInChest\":100");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button bt_shopToHub", "frames 60",
             "button bt_hubToChest", "frames 60", "screen", "button bt_getChestMoney", "frames 30", "screen",
             "button bt_chestTwiceAd", "frames 400", "screen");
@@ -90,7 +88,7 @@ public class StoreAndAdsTests
         Assert.Contains("[pop_getChest]", screens[1]);
         Assert.DoesNotContain("[pop_getChest]", screens[2]);
         Assert.Contains("money: 10 500\n", screens[2]);
-        string file = File.ReadAllText(Path.Combine(save, "_save_.json"));
+        string file = HostRun.SaveFile(save);
         Assert.Contains("\"golds\": 10500,", file);
         Assert.Contains("\"adsWatchedChest\": 1,", file);
     }
