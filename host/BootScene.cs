@@ -5,7 +5,7 @@ using GAF.Core;
 using I2.Loc;
 using UnityEngine;
 
-public static class BootScene
+public static partial class BootScene
 {
     static GameObject ui;
 

@@ -4,7 +4,7 @@
 using Chronos;
 using UnityEngine;
 
-public static class GameplayScene
+public static partial class GameplayScene
 {
     // Where the ropes meet: the character rests here (MainChar.Start puts the bison at 25.9,-479.2) and flies from
     // the hook towards it on release (MainChar.OnMouseReleaseFling).

@@ -6,7 +6,7 @@ using Chronos;
 using GAF.Core;
 using UnityEngine;
 
-public static class Prefabs
+public static partial class Prefabs
 {
     // The layer of what the character hits (BasicSimpleEntity.Touch attacks only on it).
     const int Hittable = 10;

@@ -13,7 +13,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-public static class Program
+public static partial class Program
 {
     public static int Main(string[] args)
     {
