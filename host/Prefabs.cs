@@ -15,6 +15,7 @@ public static partial class Prefabs
     {
         // (The sound system "AudioController" and the distance meter's pegs "Peg*" are registered with the first
         // scene, BootScene.)
+        Save();
         Characters();
         Opponents();
         BestDistanceMarker();
@@ -24,6 +25,23 @@ public static partial class Prefabs
         Fairies();
         EnemyDebris();
         Effects();
+    }
+
+    // ---- a new save's values: the components of the `_save_` object (SaveObject.Initialize("_save_")) ----
+
+    // The values its inspector held, chosen here: the sound and the music at full volume, the missions unlocked,
+    // and the last boss at full health (LastBoss.bossHealth).
+    static void Save()
+    {
+        Build.Prefab("_save_", go =>
+        {
+            Settings settings = go.GetComponent<Settings>();
+            settings.SFXVol = 1f;
+            settings.BGMVol = 1f;
+            Progress progress = go.GetComponent<Progress>();
+            progress.missionsUnlocked = true;
+            progress.lastBossHealth = LastBoss.bossHealth;
+        }, typeof(Progress), typeof(Settings));
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----

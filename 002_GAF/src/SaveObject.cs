@@ -18,12 +18,14 @@ public static class SaveObject
     static string key;
     static Action refreshCallback;
     static readonly JsonSerializer serializer = new JsonSerializer();
+    static readonly Type[] types = { typeof(Progress), typeof(KongStats), typeof(Times), typeof(Settings), typeof(ConfigureStats), typeof(MissionSave) };
 
     /// <summary>
     /// Sets up the save object and its file under the given key. The code calls this twice
     /// (KongregateGameObject.Awake and Master.MandatoryInitialize), so only the first call sets
     /// up and returns true; it sets up again once the object has been destroyed.
-    /// The code passes no defaults: the defaults are the values the components' fields declare.
+    /// The code passes no defaults: a new save takes the values that the components of the `key`
+    /// object in Resources carry (its inspector values), or, without one, the fields' own defaults.
     /// </summary>
     public static bool Initialize(string key, object defaults = null)
     {
@@ -80,13 +82,7 @@ public static class SaveObject
         JObject save = new JObject();
         foreach (Component component in Components())
         {
-            JObject values = new JObject();
-            foreach (FieldInfo field in SerialisedFields(component.GetType()))
-            {
-                object value = field.GetValue(component);
-                values[field.Name] = value == null ? JValue.CreateNull() : JToken.FromObject(value, serializer);
-            }
-            save[component.GetType().Name] = values;
+            save[component.GetType().Name] = Values(component);
         }
         File.WriteAllText(FilePath(), save.ToString(Formatting.Indented));
     }
@@ -121,14 +117,22 @@ public static class SaveObject
         return Path.Combine(Application.persistentDataPath, key + ".json");
     }
 
+    /// <summary>
+    /// Fresh components, each holding a copy of the values its twin on the `key` object in
+    /// Resources carries (where there is one).
+    /// </summary>
     static void AddComponents()
     {
-        holder.AddComponent<Progress>();
-        holder.AddComponent<KongStats>();
-        holder.AddComponent<Times>();
-        holder.AddComponent<Settings>();
-        holder.AddComponent<ConfigureStats>();
-        holder.AddComponent<MissionSave>();
+        GameObject inspector = Resources.Load<GameObject>(key);
+        foreach (Type type in types)
+        {
+            Component component = holder.AddComponent(type);
+            Component values = inspector == null ? null : inspector.GetComponent(type);
+            if (values != null)
+            {
+                Populate(component, Values(values));
+            }
+        }
     }
 
     static void RemoveComponents()
@@ -141,14 +145,18 @@ public static class SaveObject
 
     static Component[] Components()
     {
-        return new Component[] {
-            holder.GetComponent<Progress>(),
-            holder.GetComponent<KongStats>(),
-            holder.GetComponent<Times>(),
-            holder.GetComponent<Settings>(),
-            holder.GetComponent<ConfigureStats>(),
-            holder.GetComponent<MissionSave>()
-        };
+        return Array.ConvertAll(types, type => holder.GetComponent(type));
+    }
+
+    static JObject Values(Component component)
+    {
+        JObject values = new JObject();
+        foreach (FieldInfo field in SerialisedFields(component.GetType()))
+        {
+            object value = field.GetValue(component);
+            values[field.Name] = value == null ? JValue.CreateNull() : JToken.FromObject(value, serializer);
+        }
+        return values;
     }
 
     /// <summary>

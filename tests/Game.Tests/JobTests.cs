@@ -29,25 +29,35 @@ public class JobTests
     }
 
     [Fact]
-    public void ResettingFromTheSettingsStartsANewGame()
+    public void ResettingFromTheSettingsStartsANewGameWithTheSavesStartingValues()
     {
-        string save = HostRun.ReturningPlayer("\"golds\":500");
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"missionsUnlocked\":false,\"lastBossHealth\":0");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button bt_settings", "frames 40",
             "button bt_Restart", "frames 40", "button bt_yesReset", "frames 120", "screen");
         Assert.Contains("[sc_titleScreen]", HostRun.Screens(output)[0]);
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"golds\": 0,", file);
         Assert.Contains("\"firstLaunch\": true,", file);
+        AssertStartingValues(file);
+    }
+
+    // The values a new save takes from the `_save_` object.
+    static void AssertStartingValues(string file)
+    {
+        Assert.Contains("\"lastBossHealth\": 1500.0,", file);
+        Assert.Contains("\"missionsUnlocked\": true,", file);
+        Assert.Contains("\"BGMVol\": 1.0,", file);
+        Assert.Contains("\"SFXVol\": 1.0", file);
     }
 
     [Fact]
-    public void ARunFromTheRingEndsInTheDebriefAndItsCashIsKeptInTheShopAndTheNextStart()
+    public void AFirstRunFromTheRingEndsInTheDebriefAndItsCashIsKeptInTheShopAndTheNextStart()
     {
         string save = HostRun.NewSaveFolder();
         string output = HostRun.Play(save, "frames 120", "button bt_titleStart", "frames 120", "button bt_comicNext1", "frames 60",
             "button bt_comicNext2", "frames 60", "button bt_comicPlay", "frames 60",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "screen",
-            "tap 640 360", "frames 1460", "screen", "button bt_GoToShopInDebrief", "frames 120", "screen");
+            "tap 640 360", "frames 1460", "button missionContinue", "frames 240", "screen", "button bt_GoToShopInDebrief", "frames 120", "screen");
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[hud_currentSpeed]", screens[0]);
         var cash = System.Text.RegularExpressions.Regex.Match(screens[1], "fieldCashThisRun: ([0-9 ]+)\n");
@@ -56,6 +66,7 @@ public class JobTests
         Assert.NotEqual("0", amount);
         Assert.Contains("[sc_shop]", screens[2]);
         Assert.Contains("money: " + amount + "\n", screens[2]);
+        AssertStartingValues(HostRun.SaveFile(save));
 
         string again = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "screen");
         Assert.Contains("money: " + amount + "\n", HostRun.Screens(again)[0]);
