@@ -45,6 +45,7 @@ public static partial class BootScene
         MoneyShop();
 
         Chest();
+        SecondChest();
         Consumables();
         ui.SetActive(true);
         ApplicationFocus();
@@ -368,25 +369,6 @@ public static partial class BootScene
             Btn("bt_rateLater", p, "DecideNextDebriefScreen", 9, 9));
     }
 
-    // ---- the money shop (real-money offers, Unity IAP) ----
-
-    // The shop opens the money shop (FPI.ShowBuyWithMoney); its offer buys the no-ads product through the store
-    // (BuyWithMoneyButton -> KongregateGameObject.BuySomething).
-    static void MoneyShop()
-    {
-        Btn("bt_moneyShop", ui.transform.FindChild("sc_shop").gameObject, "ShowBuyWithMoney", 4, 12);
-        Page("sc_BuyWithMoney", null, p =>
-        {
-            GameObject go = Build.Obj("bt_buyNoAd", p);
-            go.layer = LayerMask.NameToLayer("UI");
-            go.transform.localPosition = new Vector3(-880f + 160f * 5, 480f - 80f * 12, 0f);
-            go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
-            BuyWithMoneyButton b = go.AddComponent<BuyWithMoneyButton>();
-            b.myBuy = "t08_noad";
-            b.myBuyFlash = "t06_noad_flash";
-        });
-    }
-
     // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
 
     static void Chest()
@@ -492,7 +474,12 @@ public static partial class BootScene
     // one never reaches another on a page behind it: column 0..11 from the left, row 0..12 from the top.
     static UIButton Btn(string name, GameObject parent, string function, int col, int row)
     {
-        return Build.Button(name, parent, function, new Vector2(-880f + 160f * col, 480f - 80f * row), new Vector2(150f, 70f));
+        return Btn<UIButton>(name, parent, function, col, row);
+    }
+
+    static T Btn<T>(string name, GameObject parent, string function, int col, int row) where T : UIButton
+    {
+        return Build.Button<T>(name, parent, function, new Vector2(-880f + 160f * col, 480f - 80f * row), new Vector2(150f, 70f));
     }
 
     // A page under the UI root: its children (fill) and first components are made before the page itself, so they

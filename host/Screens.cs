@@ -19,7 +19,7 @@ public static class Screens
         return "tapped " + name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
     }
 
-    // The shown pages, and the text of each active text mesh under them.
+    // The shown pages, and the text of each active text mesh under them (tk2d's, then the dynamic font's).
     public static string Describe()
     {
         StringBuilder s = new StringBuilder();
@@ -27,6 +27,8 @@ public static class Screens
         {
             s.AppendLine("[" + page.name + "]");
             foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
+                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
+            foreach (TextMesh t in page.GetComponentsInChildren<TextMesh>())
                 if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
         }
         return s.ToString();

@@ -906,9 +906,7 @@ public class FPI : MonoBehaviour {
 	}
 	
 	public void ChestTwiceAd(UIItem itm){
-		afterAdCallback0=()=>{
-			GetChestMoneyDoubleOnAd();
-		};
+		afterAdCallback0=GetChestMoneyDoubleOnAd;
 		afterAdCallbackFailed0=() => {
 			AdFailed();
 		};

@@ -67,7 +67,9 @@ public class KongregateGameObject : MonoBehaviour, IStoreListener
 		"t06_superpinatas",
 		"t02_superpinatas_flash",	
 		"t12_superpinatas",
-		"t08_superpinatas_flash"
+		"t08_superpinatas_flash",
+		"t05_doublechest",
+		"t02_doublechest_flash"
                                            };
 
 	private bool requesting=false;

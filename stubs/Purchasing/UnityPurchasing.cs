@@ -1,5 +1,6 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the store initialises with the products the game configured and
-// answers unpaid: a purchase fails unless a test sets StandInStore.PurchasesSucceed.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store initialises with the products the game configured, priced
+// from the catalogue the host gives it (StandInStore.Prices), and answers unpaid: a purchase fails unless a test sets
+// StandInStore.PurchasesSucceed.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -91,7 +92,7 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        /// <summary>The store gives no prices offline.</summary>
+        /// <summary>The catalogue's price, or "" for a product it does not price.</summary>
         public string localizedPriceString { get; private set; }
 
         internal ProductMetadata(string localizedPriceString)
@@ -112,7 +113,8 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata("");
+            string price;
+            metadata = new ProductMetadata(StandInStore.Prices.TryGetValue(definition.id, out price) ? price : "");
             availableToPurchase = true;
         }
     }
@@ -158,7 +160,8 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>
-    /// The store behind UnityPurchasing.Initialize. It answers unpaid: InitiatePurchase ends in OnPurchaseFailed.
+    /// The store behind UnityPurchasing.Initialize. It answers unpaid: InitiatePurchase logs the decline and ends in
+    /// OnPurchaseFailed.
     /// Only a test's own call may set PurchasesSucceed; then the purchase is handed to ProcessPurchase with a
     /// Google-Play-shaped receipt, and a Pending result stays in PendingPurchases until it is confirmed.
     /// </summary>
@@ -166,6 +169,9 @@ namespace UnityEngine.Purchasing
     {
         /// <summary>Test-only switch; false (unpaid) unless a test sets it.</summary>
         public static bool PurchasesSucceed { get; set; }
+
+        /// <summary>The store's catalogue: the localized price of each product id.</summary>
+        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
         /// <summary>Purchases handed to the game that it has not confirmed yet.</summary>
         public static readonly List<Product> PendingPurchases = new List<Product>();
@@ -184,6 +190,7 @@ namespace UnityEngine.Purchasing
         {
             if (!PurchasesSucceed)
             {
+                Debug.Log("store: " + product.definition.id + " declined (unpaid)");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                 return;
             }
