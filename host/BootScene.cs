@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        SettingsBackAndTexts();
         ui.SetActive(true);
         ApplicationFocus();
     }

@@ -6,7 +6,8 @@
 //   press X Y       a touch held down at X,Y (moves it if already down)
 //   release         lifts the touch
 //   key NAME        taps a key (a KeyCode name)
-//   button NAME     taps the UI button of that name at its place on the screen
+//   button NAME     taps the UI button of that name at its place on the screen (the name may hold spaces)
+//   focus false|true  the app loses or regains the focus (OnApplicationFocus, OnApplicationPause)
 //   screen          prints the shown pages and the text of the active text meshes under them
 // Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath.
 using System;
@@ -57,7 +58,8 @@ public static partial class Program
                 KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), p[1], true);
                 Input.PressKey(k); Frames(1); Input.ReleaseKey(k); Frames(1);
                 break;
-            case "button": output.WriteLine(Screens.TapButton(p[1])); break;
+            case "button": output.WriteLine(Screens.TapButton(line.Substring(p[0].Length).Trim())); break;
+            case "focus": Focus(bool.Parse(p[1])); break;
             case "screen": output.Write(Screens.Describe()); break;
             default: output.WriteLine("unknown command: " + p[0]); break;
         }

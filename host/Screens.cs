@@ -27,7 +27,11 @@ public static class Screens
         {
             s.AppendLine("[" + page.name + "]");
             foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
+            {
+                // A text that fell back to the dynamic font (LocalizedTextMesh) is drawn by its TextMesh.
+                TextMesh dynamic = t.GetComponent<TextMesh>();
+                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text + (dynamic != null ? " (font " + dynamic.font.name + ")" : ""));
+            }
         }
         return s.ToString();
     }

@@ -160,12 +160,13 @@ public class Puppet : MonoBehaviour
         }
     }
 
-    public void CancelEverything()
+    //controls too, unless told to keep them
+    public void CancelEverything(bool controlsToo = true)
     {
         CancelWaitToDo();
         CancelUpdate();
         foreach (string tag in new List<string>(tweens.Keys)) CancelTween(tag);
-        foreach (string tag in new List<string>(controls.Keys)) UnRegisterControl(tag);
+        if (controlsToo) foreach (string tag in new List<string>(controls.Keys)) UnRegisterControl(tag);
     }
 
     //pauses every action and tween of this puppet until Resume

@@ -386,7 +386,8 @@ public class PuppetMaster : MonoBehaviour
     public static void Clear(GameState state)
     {
         Puppet pup = GetStaticPuppet(state);
-        pup.CancelEverything();
+        // A static puppet keeps its controls across cycles: FPI registers the back key on it once, at Awake.
+        pup.CancelEverything(false);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class JobTests
         string[] screens = HostRun.Screens(output);
         string title = screens[0];
         Assert.Contains("[sc_titleScreen]", title);
-        Assert.Contains("text_to_play: button start touch", title);
+        Assert.Contains("text_to_play: Tap to start", title);
         string after = screens[1];
         Assert.Contains("[comicStrip_begin1]", after);
         Assert.DoesNotContain("[sc_titleScreen]", after);

@@ -54,7 +54,7 @@ public class ShopAndPauseTests
     }
 
     // The run's speed and cash as the HUD shows them.
-    static string Hud(string screen)
+    internal static string Hud(string screen)
     {
         return Regex.Match(screen, "hud_currentSpeed: [0-9]+").Value + " " + Regex.Match(screen, "hud_cashThisRun: [0-9 ]+").Value;
     }
