@@ -47,6 +47,7 @@ public static partial class BootScene
         Chest();
         SecondChest();
         Consumables();
+        SettingsBackAndTexts();
         ui.SetActive(true);
         ApplicationFocus();
     }

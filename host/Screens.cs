@@ -27,9 +27,14 @@ public static class Screens
         {
             s.AppendLine("[" + page.name + "]");
             foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
+            {
+                // A text that fell back to the dynamic font (LocalizedTextMesh) is drawn by its TextMesh.
+                TextMesh dynamic = t.GetComponent<TextMesh>();
+                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text + (dynamic != null ? " (font " + dynamic.font.name + ")" : ""));
+            }
+            // The texts drawn in the dynamic font alone.
             foreach (TextMesh t in page.GetComponentsInChildren<TextMesh>())
-                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
+                if (!string.IsNullOrEmpty(t.text) && t.GetComponent<tk2dTextMesh>() == null) s.AppendLine("  " + t.name + ": " + t.text);
         }
         return s.ToString();
     }
