@@ -28,7 +28,8 @@ public class SettingsBackAndFocusTests
         // The third opponent nearly beaten: the run knocks it out and the debrief announces the next one.
         string save = HostRun.ReturningPlayer("\"golds\":500,\"curOpponent\":2,\"curOpponentHealth\":1,\"opponentsAvailable\":true");
         string output = HostRun.Play(save, Cmds("frames 60", "screen", ToShop, Language("French"), "button launch", "frames 120", "screen",
-            Launch, "frames 240", "tap 640 360", "frames 1460", "screen", "button bt_closeUnlock", "frames 200"));
+            Launch, "frames 240", "tap 640 360", "frames 1460", "screen", "button bt_closeUnlock", "frames 200",
+            "button missionContinue", "frames 240"));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("text_to_play: Tap to start\n", screens[0]);
         Assert.Contains("opponentName: Lapin Choco\n", screens[1]);
@@ -93,10 +94,10 @@ public class SettingsBackAndFocusTests
     [Fact]
     public void AHitsRedFlashIsGoneAMomentLater()
     {
-        // The character is hurt about 230 frames after the launch.
+        // The character is first hurt about 355 frames after the launch.
         string[] watch = Enumerable.Repeat(new[] { "frames 5", "screen" }, 12).SelectMany(c => c).ToArray();
         string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":0"), Cmds(ToShop, "button launch", "frames 120", Launch,
-            "frames 195", watch));
+            "frames 320", watch));
         string[] screens = HostRun.Screens(output);
         Assert.Contains(screens, s => s.Contains("[RedFlash]"));
         Assert.DoesNotContain("[RedFlash]", screens.Last());
