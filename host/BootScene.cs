@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        ServicesAndDevTools();
         ui.SetActive(true);
         ApplicationFocus();
     }

@@ -5,10 +5,11 @@
 //   tap X Y         a touch at screen point X,Y: down for one frame, then up
 //   press X Y       a touch held down at X,Y (moves it if already down)
 //   release         lifts the touch
-//   key NAME        taps a key (a KeyCode name)
+//   key NAME...     taps keys (KeyCode names), held down together for a frame
 //   button NAME     taps the UI button of that name at its place on the screen
 //   screen          prints the shown pages and the text of the active text meshes under them
-// Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath.
+// Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath; GAME_SCENE starts another
+// registered scene instead of the first (UploadToPlayFabContentService: the content upload tool).
 using System;
 using System.IO;
 using UnityEngine;
@@ -18,7 +19,7 @@ public static partial class Program
     public static int Main(string[] args)
     {
         string saveDir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
-        Boot(string.IsNullOrEmpty(saveDir) ? null : saveDir);
+        Boot(string.IsNullOrEmpty(saveDir) ? null : saveDir, Environment.GetEnvironmentVariable("GAME_SCENE") ?? Scenes.First);
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         string line;
         while ((line = input.ReadLine()) != null)
@@ -32,11 +33,11 @@ public static partial class Program
     }
 
     // Registers the scenes and prefabs and loads the first scene, as the player does at launch.
-    public static void Boot(string saveDir = null)
+    public static void Boot(string saveDir = null, string scene = Scenes.First)
     {
         if (saveDir != null) Application.persistentDataPath = saveDir;
         Scenes.Register();
-        Scenes.LoadFirst();
+        Scenes.LoadFirst(scene);
     }
 
     public static void Frames(int n)
@@ -54,8 +55,11 @@ public static partial class Program
             case "press": Input.SetTouch(0, new Vector2(float.Parse(p[1]), float.Parse(p[2])), pressed ? TouchPhase.Moved : TouchPhase.Began); pressed = true; Frames(1); break;
             case "release": Release(); break;
             case "key":
-                KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), p[1], true);
-                Input.PressKey(k); Frames(1); Input.ReleaseKey(k); Frames(1);
+                KeyCode[] keys = Array.ConvertAll(p[1..], n => (KeyCode)Enum.Parse(typeof(KeyCode), n, true));
+                foreach (KeyCode k in keys) Input.PressKey(k);
+                Frames(1);
+                foreach (KeyCode k in keys) Input.ReleaseKey(k);
+                Frames(1);
                 break;
             case "button": output.WriteLine(Screens.TapButton(p[1])); break;
             case "screen": output.Write(Screens.Describe()); break;

@@ -13,10 +13,11 @@ public static class Scenes
         SceneManager.Register(First, BootScene.Make);
         SceneManager.Register("Gameplay", GameplayScene.Make);
         SceneManager.Register("Dummy", () => { });
+        SceneManager.Register(UploadScene.Name, UploadScene.Make);
     }
 
-    public static void LoadFirst()
+    public static void LoadFirst(string scene = First)
     {
-        SceneManager.LoadScene(First);
+        SceneManager.LoadScene(scene);
     }
 }

@@ -19,7 +19,7 @@ public static class Screens
         return "tapped " + name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
     }
 
-    // The shown pages, and the text of each active text mesh under them.
+    // The shown pages, and the text of each active text mesh under them; then the buttons OnGUI shows.
     public static string Describe()
     {
         StringBuilder s = new StringBuilder();
@@ -29,6 +29,7 @@ public static class Screens
             foreach (tk2dTextMesh t in page.GetComponentsInChildren<tk2dTextMesh>())
                 if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text);
         }
+        foreach (string text in GUI.shown) s.AppendLine("[GUI] " + text);
         return s.ToString();
     }
 

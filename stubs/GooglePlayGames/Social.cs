@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms (ILocalUser, IAchievement,
-// IAchievementDescription): answered offline by the Play Games stand-in, which keeps what is reported.
+// IAchievementDescription): answered offline by the Play Games stand-in, which keeps what is reported. With the
+// plug-in's debug log on, the sign-in and the achievements' screen (there is no UI here) are logged.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames;
@@ -79,9 +80,11 @@ namespace UnityEngine
             callback(new IAchievementDescription[0]);
         }
 
-        /// <summary>No UI is drawn here.</summary>
+        /// <summary>No UI is drawn here; only a signed-in user has the achievements to show.</summary>
         public static void ShowAchievementsUI()
         {
+            if (PlayGamesPlatform.DebugLogEnabled)
+                Debug.Log(user.authenticated ? "Play Games: showing the achievements" : "Play Games: ShowAchievementsUI needs a signed-in user");
         }
 
         /// <summary>The device's player: signs in offline once Play Games is activated.</summary>
@@ -107,6 +110,7 @@ namespace UnityEngine
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = PlayGamesPlatform.activated;
+                if (PlayGamesPlatform.DebugLogEnabled) Debug.Log(authenticated ? "Play Games: signed in as " + userName : "Play Games: sign-in failed");
                 if (callback != null) callback(authenticated);
             }
         }

@@ -37,10 +37,13 @@ namespace Kongregate
             return "Guest";
         }
 
-        /// <summary>Notifications come from the server; offline there are none.</summary>
+        /// <summary>The player's unread notifications: they come from the server, so offline there are none unless a
+        /// test's own call sets them.</summary>
+        public static int notificationCount;
+
         public int GetNotificationCount()
         {
-            return 0;
+            return notificationCount;
         }
     }
 

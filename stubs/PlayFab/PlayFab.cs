@@ -1,9 +1,14 @@
 // Stand-in for the PlayFab SDK (PlayFab, PlayFab.ClientModels, PlayFab.AdminModels): no server here; a custom-id
-// login is answered locally, and the content service is a local folder,
-// <Application.persistentDataPath>/playfab-content/<key>, handed out as file: URLs. Errors go to the error callback.
+// login is answered locally (in the next frame, as after a web request), and the content service is a local folder,
+// <Application.persistentDataPath>/playfab-content/<key>, handed out as file: URLs for downloads; uploads are PUT to
+// an HTTP listener on this machine's loopback that stores them there. Errors go to the error callback.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using PlayFab.AdminModels;
 using PlayFab.ClientModels;
 
@@ -45,12 +50,75 @@ namespace PlayFab
     /// <summary>The local content folder that stands in for the content service.</summary>
     static class LocalContent
     {
-        internal static string UrlFor(string key)
+        internal static string PathFor(string key)
         {
             string folder = Path.GetFullPath(Path.Combine(UnityEngine.Application.persistentDataPath, "playfab-content"));
             string path = Path.Combine(folder, key);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            return new Uri(path).AbsoluteUri;
+            return path;
+        }
+
+        internal static string UrlFor(string key)
+        {
+            return new Uri(PathFor(key)).AbsoluteUri;
+        }
+
+        static HttpListener uploads;
+        static string uploadRoot;
+
+        /// <summary>Where to PUT the key's content: a listener on a free loopback port, started on first use.</summary>
+        internal static string UploadUrlFor(string key)
+        {
+            if (uploads == null)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                uploadRoot = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                uploads = new HttpListener();
+                uploads.Prefixes.Add(uploadRoot);
+                uploads.Start();
+                new Thread(TakeUploads) { IsBackground = true }.Start();
+            }
+            return uploadRoot + Uri.EscapeDataString(key);
+        }
+
+        static void TakeUploads()
+        {
+            while (true)
+            {
+                HttpListenerContext c = uploads.GetContext();
+                if (c.Request.HttpMethod == "PUT")
+                {
+                    using (FileStream f = File.Create(PathFor(Uri.UnescapeDataString(c.Request.Url.AbsolutePath.Substring(1)))))
+                        c.Request.InputStream.CopyTo(f);
+                }
+                else c.Response.StatusCode = 405;
+                c.Response.Close();
+            }
+        }
+    }
+
+    /// <summary>The SDK answers after its web request: here, in the next frame.</summary>
+    static class Replies
+    {
+        static UnityEngine.MonoBehaviour runner;
+
+        internal static void Later(Action reply)
+        {
+            if (runner == null)
+            {
+                UnityEngine.GameObject go = new UnityEngine.GameObject("PlayFabHttp");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                runner = go.AddComponent<UnityEngine.MonoBehaviour>();
+            }
+            runner.StartCoroutine(NextFrame(reply));
+        }
+
+        static IEnumerator NextFrame(Action reply)
+        {
+            yield return null;
+            reply();
         }
     }
 
@@ -61,6 +129,11 @@ namespace PlayFab
         static string loggedInCustomId;
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            Replies.Later(() => Login(request, resultCallback, errorCallback));
+        }
+
+        static void Login(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             string titleId = string.IsNullOrEmpty(request.TitleId) ? PlayFabSettings.TitleId : request.TitleId;
             PlayFabError error = null;
@@ -88,6 +161,11 @@ namespace PlayFab
 
         public static void GetContentDownloadUrl(GetContentDownloadUrlRequest request, Action<GetContentDownloadUrlResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
+            Replies.Later(() => DownloadUrl(request, resultCallback, errorCallback));
+        }
+
+        static void DownloadUrl(GetContentDownloadUrlRequest request, Action<GetContentDownloadUrlResult> resultCallback, Action<PlayFabError> errorCallback)
+        {
             PlayFabError error = null;
             if (loggedInCustomId == null)
             {
@@ -111,6 +189,11 @@ namespace PlayFab
         /// <summary>Admin calls need the developer secret key.</summary>
         public static void GetContentUploadUrl(GetContentUploadUrlRequest request, Action<GetContentUploadUrlResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
+            Replies.Later(() => UploadUrl(request, resultCallback, errorCallback));
+        }
+
+        static void UploadUrl(GetContentUploadUrlRequest request, Action<GetContentUploadUrlResult> resultCallback, Action<PlayFabError> errorCallback)
+        {
             PlayFabError error = null;
             if (string.IsNullOrEmpty(PlayFabSettings.DeveloperSecretKey))
             {
@@ -125,7 +208,7 @@ namespace PlayFab
                 if (errorCallback != null) errorCallback(error);
                 return;
             }
-            if (resultCallback != null) resultCallback(new GetContentUploadUrlResult { URL = LocalContent.UrlFor(request.Key) });
+            if (resultCallback != null) resultCallback(new GetContentUploadUrlResult { URL = LocalContent.UploadUrlFor(request.Key) });
         }
     }
 }

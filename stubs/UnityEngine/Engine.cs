@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (host-facing): Engine.RunFrame() runs one frame, Engine.Reset() clears all.
 // A frame: pending Start calls, FixedUpdate (as scaled time allows: once at timeScale 1), Update, coroutines,
-// LateUpdate, WaitForEndOfFrame coroutines, queued destroys, a pending scene load; then Time advances 1/60 s.
+// LateUpdate, OnGUI, WaitForEndOfFrame coroutines, queued destroys, a pending scene load; then Time advances 1/60 s.
 // Also holds the scene's objects and the life-cycle rules: Awake/OnEnable when a script is added to or activated
 // in an active object, Start before its first Update, OnDisable on deactivation, OnDestroy on destruction.
 using System;
@@ -48,6 +48,8 @@ namespace UnityEngine
                 Dispatch(m => m.m_Update);
                 Coroutine.RunPass(false);
                 Dispatch(m => m.m_LateUpdate);
+                GUI.shown.Clear();
+                Dispatch(m => m.m_OnGUI);
                 Coroutine.RunPass(true);
                 ProcessDestroyQueue();
                 SceneManager.ProcessPending();

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal sealed class Info
         {
-            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+            public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
         }
 
         private static readonly Dictionary<Type, Info> infos = new Dictionary<Type, Info>();
@@ -31,6 +31,7 @@ namespace UnityEngine
                 Update = Find(type, "Update"),
                 FixedUpdate = Find(type, "FixedUpdate"),
                 LateUpdate = Find(type, "LateUpdate"),
+                OnGUI = Find(type, "OnGUI"),
                 OnDisable = Find(type, "OnDisable"),
                 OnDestroy = Find(type, "OnDestroy")
             };
@@ -57,6 +58,7 @@ namespace UnityEngine
             mb.m_Update = MakeAction(mb, info.Update);
             mb.m_FixedUpdate = MakeAction(mb, info.FixedUpdate);
             mb.m_LateUpdate = MakeAction(mb, info.LateUpdate);
+            mb.m_OnGUI = MakeAction(mb, info.OnGUI);
         }
 
         private static Action MakeAction(MonoBehaviour mb, MethodInfo m)

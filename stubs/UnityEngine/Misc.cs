@@ -1,5 +1,6 @@
-// Stand-in for small UnityEngine pieces: Animator (records what it is told), Gizmos (no-op), GUI (buttons are
-// never pressed headless) and the Android bridge (no Java here: calls do nothing and answer defaults).
+// Stand-in for small UnityEngine pieces: Animator (records what it is told), Gizmos (no-op), GUI (keeps what OnGUI
+// shows this frame; a button is clicked by a press inside it) and the Android bridge (no Java here: calls do
+// nothing and answer defaults).
 using System;
 using System.Collections.Generic;
 
@@ -54,7 +55,16 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
 
-        public static bool Button(Rect position, string text) { return false; }
+        // Host-facing: the buttons' texts that OnGUI showed this frame (the engine clears it before calling OnGUI).
+        public static readonly List<string> shown = new List<string>();
+
+        // GUI rects run down from the top of the screen; a press (mouse or touch) this frame inside it clicks it.
+        public static bool Button(Rect position, string text)
+        {
+            shown.Add(text);
+            Vector3 m = Input.mousePosition;
+            return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(m.x, Screen.height - m.y));
+        }
         public static void Label(Rect position, string text) { }
         public static void Box(Rect position, string text) { }
     }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.MonoBehaviour: the base of scripts. The engine finds Awake/OnEnable/Start/FixedUpdate/
-// Update/LateUpdate/OnDisable/OnDestroy by reflection (private ones too) and calls them; coroutines run per frame.
+// Update/LateUpdate/OnGUI/OnDisable/OnDestroy by reflection (private ones too) and calls them; coroutines run per frame.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool m_Running;       // OnEnable has run and OnDisable has not
         internal bool m_Registered;
         internal LifeCycle.Info m_Info;
-        internal System.Action m_Update, m_FixedUpdate, m_LateUpdate;
+        internal System.Action m_Update, m_FixedUpdate, m_LateUpdate, m_OnGUI;
 
         public bool useGUILayout { get; set; }
 

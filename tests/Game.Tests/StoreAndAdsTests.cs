@@ -30,7 +30,7 @@ public class StoreAndAdsTests
         Assert.DoesNotContain("ERROR", output);
     }
 
-    static void FramesUntilShown(string page)
+    internal static void FramesUntilShown(string page)
     {
         for (int i = 0; i < 600 && !Screens.ShownPages().Contains(page); i++)
             Program.Frames(1);
