@@ -83,8 +83,7 @@ namespace UnityEngine
         /// <summary>No UI is drawn here; only a signed-in user has the achievements to show.</summary>
         public static void ShowAchievementsUI()
         {
-            if (PlayGamesPlatform.DebugLogEnabled)
-                Debug.Log(user.authenticated ? "Play Games: showing the achievements" : "Play Games: ShowAchievementsUI needs a signed-in user");
+            if (PlayGamesPlatform.DebugLogEnabled && user.authenticated) Debug.Log("Play Games: showing the achievements");
         }
 
         /// <summary>The device's player: signs in offline once Play Games is activated.</summary>
