@@ -47,6 +47,8 @@ public static partial class BootScene
         Chest();
         SecondChest();
         Consumables();
+        ServicesAndDevTools();
+        // Last: it gives each text carrying a term built before it its dynamic-font fallback.
         SettingsBackAndTexts();
         ui.SetActive(true);
         ApplicationFocus();

@@ -19,7 +19,8 @@ public static class Screens
         return "tapped " + name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
     }
 
-    // The shown pages, and the text of each active text mesh under them (tk2d's, then the dynamic font's).
+    // The shown pages, and the text of each active text mesh under them (tk2d's, then the dynamic font's); then the
+    // buttons OnGUI shows.
     public static string Describe()
     {
         StringBuilder s = new StringBuilder();
@@ -36,6 +37,7 @@ public static class Screens
             foreach (TextMesh t in page.GetComponentsInChildren<TextMesh>())
                 if (!string.IsNullOrEmpty(t.text) && t.GetComponent<tk2dTextMesh>() == null) s.AppendLine("  " + t.name + ": " + t.text);
         }
+        foreach (string text in GUI.shown) s.AppendLine("[GUI] " + text);
         return s.ToString();
     }
 

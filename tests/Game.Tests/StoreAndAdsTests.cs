@@ -38,7 +38,7 @@ public class StoreAndAdsTests
         Program.Frames(30);
     }
 
-    static void FramesUntilShown(string page)
+    internal static void FramesUntilShown(string page)
     {
         for (int i = 0; i < 600 && !Screens.ShownPages().Contains(page); i++)
             Program.Frames(1);
