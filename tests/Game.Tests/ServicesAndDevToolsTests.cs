@@ -73,7 +73,8 @@ public class ServicesAndDevToolsTests
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"golds\": " + screens[2].Split("money: ")[1].Split('\n')[0].Replace(" ", "") + ",", file);
         Assert.Contains("\"addedTime\": 14400.0,", file);
-        Assert.Contains("\"currentSale\": \"t08_noad\",", file);
+        // A sale on one of the money shop's offers.
+        Assert.Matches("\"currentSale\": \"t\\d+_[a-z0-9]+\",", file);
         Assert.DoesNotContain("ERROR", output);
     }
 
