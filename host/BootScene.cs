@@ -18,9 +18,9 @@ public static partial class BootScene
         Build.Obj("LoadAudioController", (Transform)null, typeof(LoadAudioController));
 
         // The UI root: nothing in the code keeps it across scene loads, so it sits under the scheduler's object,
-        // which is kept. It wakes after everything under it is built.
+        // which is kept. Its scripts wake once the scene is built, in the order they were made (so a page's fill
+        // wakes before the page hides itself).
         ui = Build.Obj("UI", master);
-        ui.SetActive(false);
         UI root = ui.AddComponent<UI>();
         root.functions = ui.AddComponent<FPI>();
         GameObject cam = Build.Obj("UICamera", ui, typeof(Camera), typeof(tk2dCamera));
@@ -33,20 +33,17 @@ public static partial class BootScene
         {
             Btn("bt_yesQuit", p, "Minimize", 4, 10);
             Btn("bt_noQuit", p, "HideMe", 5, 10);
-        });
+        }, typeof(UIControl));
 
         TitleScreen();
         Comics();
         HubAndShop();
-        ShopUpgrades();
         Settings();
         Hud();
         DebriefPages();
         MoneyShop();
 
         Chest();
-        Consumables();
-        ui.SetActive(true);
         ApplicationFocus();
     }
 
@@ -68,7 +65,7 @@ public static partial class BootScene
             Item("text_to_play", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Button("bt_titleStart", p, "TitleScreenStart", Vector2.zero, new Vector2(1920f, 1080f));
             Hook(Page(p, "main"), "OnShowTitleScreen", "OnHideTitleScreen");
-        }, typeof(UIPack));
+        }, typeof(UIPack), typeof(UIControl));
     }
 
     static void Comics()
@@ -97,7 +94,7 @@ public static partial class BootScene
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
             Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12);
-        }), "OnShowHub", "");
+        }, typeof(UIReactionSlideHome)), "OnShowHub", "");
         // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
         // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
         // "launch" while the debrief shows the shop for an instant, and that must not start a run.
@@ -116,37 +113,10 @@ public static partial class BootScene
             Item("numRecipesInMain1", p, typeof(tk2dTextMesh));
             Item("recipeSection", p);
             Item("recipeSectionLocked", p);
+            ShopSections(p);
         }, typeof(UIControl)), "OnShowShop", "OnHideShop");
-        foreach (string section in new[] { "mainShop", "consumableShop", "enemyShop" })
-            Hook(Page(section, "shopSections"), "OnShowShopSection", "");
-        // The first-opponent tutorial points at the second slot of the opponents' section (FPI.ShowTabOpponents).
-        Hook(Page("opponentShop", "shopSections", p => Build.Obj("inside", Build.Obj("Slot2", p))), "OnShowShopSection", "");
         // Holds the recipe count the hub and shop refresh (FPI.UpdateRecipeNumber).
         Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh))), "OnRecipesOpen", "");
-    }
-
-    // ---- the shop's upgrades ----
-
-    // One upgrade of the main section (mainShop): the ShopItem reads its level from the Progress field named by
-    // stat and its prices from the ShopStats table named by costLookup (the table is chosen here: the inspector
-    // held it). Its card button (a part of it) shows it in the shop's detail card (FPI.shopItemExtension, in
-    // sc_shop), whose buy button buys it.
-    static void ShopUpgrades()
-    {
-        GameObject section = ui.transform.FindChild("mainShop").gameObject;
-        GameObject go = Build.Obj("bounciness", section);
-        Build.Obj("graph", go, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("ui_card_bounciness");
-        Build.Obj("buyable", go);
-        ShopButton<ShopItemPartButton, ShopItemPartButtonScript>("bt_cardBounciness", go, 4, 6);
-        ShopItem item = go.AddComponent<ShopItem>();
-        item.stat = "bounciness";
-        item.costLookup = "pricesMCTier1";
-
-        GameObject extension = Build.Obj("itemExtension", ui.transform.FindChild("sc_shop").gameObject);
-        GameObject buy = ShopButton<ShopItemBuyButton, ShopItemBuyButtonScript>("buyButton", extension, 5, 6);
-        Build.Obj("shader", buy, typeof(MeshRenderer));
-        buy.GetComponent<ShopItemBuyButtonScript>().shader = buy.transform.FindChild("shader").GetComponent<Renderer>();
-        extension.AddComponent<ShopItemExtension>();
     }
 
     // A shop button (a UIButton subclass with its part script), in the grid cell col,row as Btn places them.
@@ -335,7 +305,7 @@ public static partial class BootScene
                 Btn("bt_restartInDebrief", b, "RestartGameInDebrief", 8, 12);
                 Btn("bt_hiScoresInDebrief", b, "ShowHiScoresInDebrief", 7, 12);
             });
-        }), "OnShowDebrief", "");
+        }, typeof(UIControl)), "OnShowDebrief", "");
 
         // The screens of the debrief (Debrief.DecideNextDebriefScreen shows one at a time) are one group, so each
         // one shown closes the one before.
@@ -407,7 +377,7 @@ public static partial class BootScene
             // One chest clip per level from 2 up (ChestMaster.ShowCurrentChest: level - 2).
             master.allChests = new GameObject[8];
             for (int i = 0; i < master.allChests.Length; i++) master.allChests[i] = ChestClip("chests/chest" + (i + 2));
-        }), "OnShowChest", "OnHideChest");
+        }, typeof(UIControl)), "OnShowChest", "OnHideChest");
         // With a video to offer, the collect asks first: double it with an ad, or take the gold as it is.
         Page("pop_getChest", null, p =>
         {
@@ -465,9 +435,8 @@ public static partial class BootScene
 
     // ---- the consumables (job 16): a button per consumable in the consumables' section (ConsumableButton) ----
 
-    static void Consumables()
+    static void Consumables(GameObject section)
     {
-        GameObject section = ui.transform.FindChild("consumableShop").gameObject;
         ConsumableBtn("bt_buyPepper", section, "paparazziPepper", "paparazzi", 3, 3);
         ConsumableBtn("bt_buyFajita", section, "fuelFajita", "fuel", 4, 3);
         ConsumableBtn("bt_buyChili", section, "chiliBomb", "chili", 5, 3);

@@ -35,6 +35,10 @@ public static partial class Program
     public static void Boot(string saveDir = null)
     {
         if (saveDir != null) Application.persistentDataPath = saveDir;
+        // The game's event buses are statics: a boot after Engine.Reset in the same process (the in-process tests)
+        // starts them empty, as a new start of the program does.
+        PuppetMaster.caller.Destroy();
+        UI.caller.Destroy();
         Scenes.Register();
         Scenes.LoadFirst();
     }
