@@ -61,7 +61,7 @@ public class ShopTests
         string save = HostRun.ReturningPlayer("\"golds\":5000,\"curOpponentHealth\":1");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 1460",
-            "button bt_closeUnlock", "frames 200",
+            "button bt_closeUnlock", "frames 200", "button missionContinue", "frames 240",
             // Only the way to the shop answers in the debrief, then only the opponents' tab, then only opponent2's card.
             "button bt_restartInDebrief", "frames 30", "screen", "button bt_GoToShopInDebrief", "frames 120",
             "button launch", "frames 30", "button tabOpponent", "frames 60", "screen",
@@ -69,8 +69,10 @@ public class ShopTests
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_debrief]", screens[0]);
         Assert.Contains("[opponentShop]", screens[1]);
-        Assert.Contains("money: 5 195\n", screens[2]);
-        Assert.Contains("opponentName: op bernerd title\n", screens[3]);
+        // Opponent2 costs 100 of the cash the debrief left.
+        long cash = long.Parse(screens[0].Split("fieldTotalCash: ")[1].Split('\n')[0].Replace(" ", ""));
+        Assert.Contains("money: " + UI.spacify(cash - 100) + "\n", screens[2]);
+        Assert.Contains("opponentName: Bernerd\n", screens[3]);
         string file = HostRun.SaveFile(save);
         Assert.Equal("1", Saved(file, "opponent2"));
         Assert.Equal("1", Saved(file, "newOpponent"));

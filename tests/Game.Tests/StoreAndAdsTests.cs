@@ -23,13 +23,11 @@ public class StoreAndAdsTests
     {
         Engine.Reset();
         Kongregate.KongregateAnalytics.records.Clear();
-        // As in a new process: an earlier boot in this one left the audio controller marked as loaded, the store
-        // initialised, and its objects' listeners on the event buses.
+        // As in a new process: an earlier boot in this one left the audio controller marked as loaded and the store
+        // initialised.
         LoadAudioController.loaded = false;
         KongregateGameObject.IAPInitialized = false;
         typeof(KongregateGameObject).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(PuppetMaster).GetField("_caller", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Caller());
-        typeof(UI).GetField("_caller", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Caller());
         Program.Boot(save);
         FramesUntilShown("sc_titleScreen");
         Program.Frames(30);
