@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        Missions();
         ui.SetActive(true);
         ApplicationFocus();
     }

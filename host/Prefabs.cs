@@ -25,6 +25,7 @@ public static partial class Prefabs
         Fairies();
         EnemyDebris();
         Effects();
+        BonusTicket();
     }
 
     // ---- a new save's values: the components of the `_save_` object (SaveObject.Initialize("_save_")) ----

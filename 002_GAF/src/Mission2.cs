@@ -652,12 +652,13 @@ public class Mission2 {
 	/// <summary>
 	/// The old state is written back into the swapped-in data before the state setter runs, so the
 	/// setter sees the real transition and activates or deactivates correctly. After this, _data
-	/// and originalData are the same object.
+	/// is a fresh copy of originalData.
 	/// </summary>
 	public void CompleteReset () {
 		Mission2State tempSTate = _data.state;
 		Mission2State tempState2 = originalData.state;
-		_data = originalData;
+		_data = new Mission2Data ();
+		_data.CopyFrom (originalData);
 		data.state = tempSTate;
 		state = tempState2;
 	}

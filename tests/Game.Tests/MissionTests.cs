@@ -1,0 +1,65 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The missions (job 20): one mission per slot, their strips on the pause page and on the debrief's missions screen,
+// a completed mission's reward cards, and the achievements page; played through the host from the program's start.
+public class MissionTests
+{
+    // The missions the save holds in slots (an achievement's slot is -10): their ids and slots.
+    static Match[] Slotted(string file)
+    {
+        return Regex.Matches(file, "\"id\": \"(\\w+)\",[^}]*\"slotIndex\": ([0-9]+)").ToArray();
+    }
+
+    [Fact]
+    public void ANewSavePicksOneMissionPerSlotAndThePausePageShowsTheirStrips()
+    {
+        string save = HostRun.NewSaveFolder();
+        string output = HostRun.Play(save, "frames 120", "button bt_titleStart", "frames 120", "button bt_comicNext1", "frames 60",
+            "button bt_comicNext2", "frames 60", "button bt_comicPlay", "frames 60",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240",
+            "tap 640 360", "frames 60", "button bt_pause", "frames 30", "screen", "button bt_resume", "frames 1460",
+            "button missionContinue", "frames 240");
+        string pause = HostRun.Screens(output)[0];
+        Match[] slotted = Slotted(HostRun.SaveFile(save));
+        Assert.Equal(new[] { "0", "1", "2" }, slotted.Select(m => m.Groups[2].Value).OrderBy(s => s));
+        foreach (Match m in slotted)
+            Assert.Matches("description: " + m.Groups[1].Value + "\n  progress: [0-9.]+ / [0-9]+\n", pause);
+    }
+
+    [Fact]
+    public void ACompletedMissionIsCollectedInTheDebriefItsCardsPayAndANewMissionTakesItsSlot()
+    {
+        // One ground gummy short of basicGummies3 (tier 2: two cards); the saved draw weights leave only the
+        // smallest cash prize, 125 at chest level 0.
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"bonusPercentAppear1\":[0.1],\"bonusPercentAppear2\":[31]",
+            ",\"KongStats\":{\"version\":4},\"MissionSave\":{\"activeMissions\":[{\"id\":\"basicGummies3\",\"state\":2,\"progress\":2015,\"slotIndex\":0}]}");
+        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240",
+            "tap 640 360", "frames 1460", "screen", "frames 60", "tap 490 360", "frames 10", "tap 790 360", "frames 60",
+            "button missionContinue", "frames 60", "button missionContinue", "frames 240", "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[sc_missionsInDebrief]\n  description: basicGummies3\n  progress: 2016 / 2016\n", screens[0]);
+        Assert.Contains("[sc_debrief]", screens[1]);
+        int cash = int.Parse(Regex.Match(screens[1], "fieldCashThisRun: ([0-9]+)").Groups[1].Value);
+        Assert.Contains("fieldTotalCash: " + (100 + cash + 2 * 125) + "\n", screens[1]);
+        string file = HostRun.SaveFile(save);
+        Assert.Matches("\"finishedIds\": \\[\\s*\"basicGummies3\"\\s*\\]", file);
+        Match[] slotted = Slotted(file);
+        Assert.Equal(3, slotted.Length);
+        Assert.DoesNotContain(slotted, m => m.Groups[1].Value == "basicGummies3");
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void TheHubOpensTheAchievementsPageAndItsButtonClosesIt()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100"), "frames 60", "button bt_titleStart", "frames 60",
+            "button bt_shopToHub", "frames 60", "button bt_achievements", "frames 30", "screen", "button bt_closeAchievements",
+            "frames 30", "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[sc_achievements]", screens[0]);
+        Assert.DoesNotContain("[sc_achievements]", screens[1]);
+    }
+}
