@@ -52,6 +52,30 @@ public class MissionTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    static readonly string[] PauseARun = { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+        "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 60",
+        "button bt_pause", "frames 30", "screen" };
+
+    [Fact]
+    public void ASavedLineupKeepsEachMissionInItsSlotWithItsProgress()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100", ",\"MissionSave\":{\"activeMissions\":[" +
+            "{\"id\":\"wannabear1\",\"state\":2,\"progress\":3,\"slotIndex\":2}," +
+            "{\"id\":\"cop3\",\"state\":2,\"progress\":12,\"slotIndex\":0}," +
+            "{\"id\":\"robber3\",\"state\":2,\"progress\":4,\"slotIndex\":1}]}");
+        string pause = HostRun.Screens(HostRun.Play(save, PauseARun))[0];
+        Assert.Contains("[sc_pause]\n  description: cop3\n  progress: 12 / 35\n  description: robber3\n  progress: 4 / 10\n" +
+            "  description: wannabear1\n  progress: 3 / 10\n", pause);
+    }
+
+    [Fact]
+    public void WhileMissionsAreLockedThePausePageShowsNoStrip()
+    {
+        string pause = HostRun.Screens(HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"missionsUnlocked\":false"), PauseARun))[0];
+        Assert.Contains("[sc_pause]", pause);
+        Assert.DoesNotContain("description:", pause);
+    }
+
     [Fact]
     public void TheHubOpensTheAchievementsPageAndItsButtonClosesIt()
     {
