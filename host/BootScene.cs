@@ -46,6 +46,7 @@ public static partial class BootScene
         Chest();
         SecondChest();
         ServicesAndDevTools();
+        Missions();
         // Last: it gives each text carrying a term built before it its dynamic-font fallback.
         SettingsBackAndTexts();
         ApplicationFocus();

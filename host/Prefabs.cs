@@ -26,6 +26,7 @@ public static partial class Prefabs
         EnemyDebris();
         Effects();
         AssetBundleDatabase();
+        BonusTicket();
     }
 
     // ---- a new save's values: the components of the `_save_` object (SaveObject.Initialize("_save_")) ----
