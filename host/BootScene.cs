@@ -232,6 +232,7 @@ public static partial class BootScene
             Btn("bt_resume", p, "ResumeGame", 5, 4);
             Btn("bt_restartFromPause", p, "RestartGameFromPause", 5, 5);
             Btn("bt_shopFromPause", p, "GotoShopFromPause", 5, 6);
+            MissionStrips(p);
         });
 
         // The ring's life bars: GameHelper.LoadOpponent fills them as the session starts, while the battle group
@@ -316,7 +317,10 @@ public static partial class BootScene
         // one shown closes the one before.
         // The missions screen: its Continue hides it, and hiding it goes on to the next debrief screen.
         UIPage missions = Page("sc_missionsInDebrief", "debrief", p =>
-            Btn("missionContinue", p, "ClickContinueMissionDebrief", 9, 11));
+        {
+            Btn("missionContinue", p, "ClickContinueMissionDebrief", 9, 11);
+            MissionStrips(p);
+        });
         missions.gameObject.AddComponent<MissionPageForDebrief>();
         Hook(missions, "VerifyIfMissionsCompleted", "DecideNextDebriefScreen");
 

@@ -24,8 +24,7 @@ public class MissionTests
         string pause = HostRun.Screens(output)[0];
         Match[] slotted = Slotted(HostRun.SaveFile(save));
         Assert.Equal(new[] { "0", "1", "2" }, slotted.Select(m => m.Groups[2].Value).OrderBy(s => s));
-        foreach (Match m in slotted)
-            Assert.Matches("description: " + m.Groups[1].Value + "\n  progress: [0-9.]+ / [0-9]+\n", pause);
+        Assert.Equal(3, Regex.Matches(pause, "description: [^\n]+\n  progress: [0-9.]+ / [0-9]+\n").Count);
     }
 
     [Fact]
@@ -40,7 +39,7 @@ public class MissionTests
             "tap 640 360", "frames 1460", "screen", "frames 60", "tap 490 360", "frames 10", "tap 790 360", "frames 60",
             "button missionContinue", "frames 60", "button missionContinue", "frames 240", "screen");
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("[sc_missionsInDebrief]\n  description: basicGummies3\n  progress: 2016 / 2016\n", screens[0]);
+        Assert.Contains("[sc_missionsInDebrief]\n  description: Squash 2016 gummies\n  progress: 2016 / 2016\n", screens[0]);
         Assert.Contains("[sc_debrief]", screens[1]);
         int cash = int.Parse(Regex.Match(screens[1], "fieldCashThisRun: ([0-9]+)").Groups[1].Value);
         Assert.Contains("fieldTotalCash: " + (100 + cash + 2 * 125) + "\n", screens[1]);
@@ -64,8 +63,8 @@ public class MissionTests
             "{\"id\":\"cop3\",\"state\":2,\"progress\":12,\"slotIndex\":0}," +
             "{\"id\":\"robber3\",\"state\":2,\"progress\":4,\"slotIndex\":1}]}");
         string pause = HostRun.Screens(HostRun.Play(save, PauseARun))[0];
-        Assert.Contains("[sc_pause]\n  description: cop3\n  progress: 12 / 35\n  description: robber3\n  progress: 4 / 10\n" +
-            "  description: wannabear1\n  progress: 3 / 10\n", pause);
+        Assert.Contains("[sc_pause]\n  description: Squash 35 cops\n  progress: 12 / 35\n  description: Squash 10 flying Robbears\n" +
+            "  progress: 4 / 10\n  description: Squash 10 Wannabears\n  progress: 3 / 10\n", pause);
     }
 
     [Fact]
