@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        PortalAndRecipes();
         ui.SetActive(true);
         ApplicationFocus();
     }

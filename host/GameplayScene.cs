@@ -76,6 +76,7 @@ public static partial class GameplayScene
         Build.Obj("koWhite", koArt, typeof(tk2dClippedSprite));
         ko.AddComponent<koScreen>();
 
+        PortalAndRift();
         // Last, the camera man: his Awake starts the session (GameMaster.SessionInitialize). He is "gameCamera",
         // whose Camera the panes, displays and world buttons use; his Camera is the one the launch reads the pointer
         // through.

@@ -329,6 +329,7 @@ public class CakePartManager : MonoBehaviour {
 			// Touched handlers can call back into this method and shrink the list, so the index is
 			// clamped again.
 			i = Mathf.Min(allDoorAssets.Count - 1 ,i);
+			if (i < 0) break;
 			Vector2 difVect = (Vector2)allDoorAssets[i].localPosition - from;
 			
 			if (difVect.sqrMagnitude < radiusSQRT){

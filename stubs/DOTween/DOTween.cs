@@ -195,7 +195,9 @@ namespace DG.Tweening
             }
             if (t.onKill != null)
             {
-                t.onKill();
+                // DOTween's safe mode: an error inside the kill callback is a warning, and the tweens go on.
+                try { t.onKill(); }
+                catch (System.Exception e) { Debug.LogWarning("DOTween: an error inside a tween's OnKill was taken care of: " + e.Message); }
             }
         }
 

@@ -35,7 +35,9 @@ namespace DG.Tweening.Core
         {
             if (!isFrom)
             {
-                startValue = plugin.ToStartValue(this, getter());
+                // DOTween's safe mode: a getter that fails at startup (what it reads is gone) kills the tween.
+                try { startValue = plugin.ToStartValue(this, getter()); }
+                catch (System.Exception) { return false; }
                 if (isRelative)
                 {
                     endValue = plugin.Add(this, startValue, endValue);
