@@ -71,7 +71,7 @@ public class PortalAndRecipesTests
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"rift\": 2,", file);
         Assert.Contains("\"recipePieces\": 4,", file);
-        Assert.DoesNotContain("ERROR IN DEBRIEF", output);
+        Assert.DoesNotContain("ERROR", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
     }
 
     [Fact]
