@@ -47,6 +47,7 @@ public static partial class BootScene
         SecondChest();
         ServicesAndDevTools();
         Missions();
+        PortalAndRecipes();
         // Last: it gives each text carrying a term built before it its dynamic-font fallback.
         SettingsBackAndTexts();
         ApplicationFocus();
