@@ -26,7 +26,7 @@ public class PortalAndRecipesTests
     {
         string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true");
         string output = HostRun.Play(save, Commands(toRing, new[] { "button bt_portal", "frames 30" }, launch,
-            new[] { "frames 240", "screen", "frames 1500", "screen" }));
+            new[] { "frames 60", "screen", "frames 1500", "button missionContinue", "frames 240", "screen" }));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("fieldRiftLevelHud: 1\n", screens[0]);
         Assert.Contains("[sc_debrief]", screens[1]);
@@ -42,7 +42,7 @@ public class PortalAndRecipesTests
     {
         string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true,\"rift\":1");
         string output = HostRun.Play(save, Commands(toRing, new[] { "button bt_portal", "frames 30" }, launch,
-            new[] { "frames 240", "screen", "frames 1500" }));
+            new[] { "frames 60", "screen", "frames 1500", "button missionContinue", "frames 240" }));
         string run = HostRun.Screens(output)[0];
         Assert.Contains("[hud_currentSpeed]", run);
         Assert.DoesNotContain("fieldRiftLevelHud", run);
