@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        RingHud();
         ui.SetActive(true);
         ApplicationFocus();
     }
@@ -450,7 +451,7 @@ public static partial class BootScene
         }, typeof(GAFMovieClip), typeof(MovieClip));
     }
 
-    static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
+    internal static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
     {
         GAFInternal.Data.GAFFrameData data = asset.frames.Find(f => f.frameNumber == frame);
         if (data == null)

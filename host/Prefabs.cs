@@ -24,6 +24,7 @@ public static partial class Prefabs
         Fairies();
         EnemyDebris();
         Effects();
+        Ending();
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----
@@ -103,6 +104,7 @@ public static partial class Prefabs
         {
             Build.Play(go);
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
+            StanceClip(go);
             // The body, standing on the ring floor: its middle is some 130 above the opponent's feet.
             GameObject coll = Build.Obj("coll", go, typeof(FakeCollider));
             coll.layer = Hittable;

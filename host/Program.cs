@@ -8,6 +8,7 @@
 //   key NAME        taps a key (a KeyCode name)
 //   button NAME     taps the UI button of that name at its place on the screen
 //   screen          prints the shown pages and the text of the active text meshes under them
+//   sounds          prints the sounds playing now
 // Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath.
 using System;
 using System.IO;
@@ -59,6 +60,7 @@ public static partial class Program
                 break;
             case "button": output.WriteLine(Screens.TapButton(p[1])); break;
             case "screen": output.Write(Screens.Describe()); break;
+            case "sounds": output.WriteLine(Sounds()); break;
             default: output.WriteLine("unknown command: " + p[0]); break;
         }
     }

@@ -327,8 +327,9 @@ public class CakePartManager : MonoBehaviour {
 		
 		while(i-- > 0){
 			// Touched handlers can call back into this method and shrink the list, so the index is
-			// clamped again.
+			// clamped again, and the loop ends if they emptied it.
 			i = Mathf.Min(allDoorAssets.Count - 1 ,i);
+			if (i < 0) break;
 			Vector2 difVect = (Vector2)allDoorAssets[i].localPosition - from;
 			
 			if (difVect.sqrMagnitude < radiusSQRT){
@@ -365,7 +366,6 @@ public class CakePartManager : MonoBehaviour {
 		this.speedNeededPerBlock = speedNeededPerBlock;
 		this.speedRemovedPerBlock = speedRemovedPerBlock;
 		this.speedNeededPerBlockWeaken = 10;
-		currentManager = this;
 		allParts = new PartSection[(int)numSteps.x, (int)numSteps.y];
 		int i = allParts.GetLength(0);
 		while (i-- > 0){
@@ -376,8 +376,10 @@ public class CakePartManager : MonoBehaviour {
 		}
 	}
 	
+	// The door has come near: its sections are made, and only then does the character's carving reach it.
 	public void beginInstantiate2(){
 		graphics.StartDoor(transform, allParts);
+		currentManager = this;
 	}
 	
 	

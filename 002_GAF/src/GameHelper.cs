@@ -885,9 +885,9 @@ public class GameHelper {
         Vector3 pos = MainChar.instance.transform.position;
         bool doorMode = MainChar.instance.inDoorMode;
         GameObject.Destroy(MainChar.instance.gameObject);
+        GameMaster.sessionStats.currentChar = prog.characters[SaveObject.Get<ConfigureStats>().currentChar];
         CycleChar();
 
-        GameMaster.sessionStats.currentChar = prog.characters[SaveObject.Get<ConfigureStats>().currentChar];
         bool oldDoor = MainChar.instance.inDoorMode;
         GameObject go = (GameObject)GameObject.Instantiate(Resources.Load(GameMaster.sessionStats.currentChar));
         go.transform.position = pos;

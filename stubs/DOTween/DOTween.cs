@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the DOTween entry point (To, Shake, Sequence, Kill, timeScale) and the
-// hidden ticker object that advances every playing tween once a frame.
+// hidden ticker object that advances every playing tween once a frame, in safe mode as DOTween is by default.
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
@@ -220,7 +220,22 @@ namespace DG.Tweening
                         continue;
                     }
                     float dt = t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
-                    t.Advance(dt * timeScale * t.timeScale);
+                    try
+                    {
+                        t.Advance(dt * timeScale * t.timeScale);
+                    }
+                    catch (System.Exception)
+                    {
+                        // Safe mode, DOTween's default: a tween whose getter, setter or callback fails is killed, and
+                        // the error is taken care of without a word.
+                        try
+                        {
+                            KillTween(t, false);
+                        }
+                        catch (System.Exception)
+                        {
+                        }
+                    }
                 }
             }
             finally

@@ -33,7 +33,8 @@ namespace GAFInternal.Core
     }
 
     /// <summary>
-    /// Settings of a clip. targetFPS is the playback speed in frames per second.
+    /// Settings of a clip. targetFPS is the playback speed in frames per second; a clip set to playAutomatically
+    /// starts playing its default sequence by itself once placed in the scene.
     /// </summary>
     [Serializable]
     public class GAFMovieClipSettings
@@ -43,6 +44,7 @@ namespace GAFInternal.Core
         public float scale = 1f;
         public Vector2 pivotOffset = Vector2.zero;
         public uint targetFPS = 30;
+        public bool playAutomatically;
     }
 
     /// <summary>
@@ -200,6 +202,14 @@ namespace GAFInternal.Core
             {
                 // Time left over when the clip stopped is not played on resume.
                 elapsed = 0f;
+            }
+        }
+
+        void Start()
+        {
+            if (settings.playAutomatically)
+            {
+                play();
             }
         }
 
