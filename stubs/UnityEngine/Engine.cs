@@ -1,6 +1,6 @@
 // Stand-in for the Unity player loop (host-facing): Engine.RunFrame() runs one frame, Engine.Reset() clears all.
 // A frame: pending Start calls, FixedUpdate (as scaled time allows: once at timeScale 1), Update, coroutines,
-// LateUpdate, WaitForEndOfFrame coroutines, queued destroys, a pending scene load; then Time advances 1/60 s.
+// pending Start calls again, LateUpdate, WaitForEndOfFrame coroutines, queued destroys, a pending scene load; then Time advances 1/60 s.
 // Also holds the scene's objects and the life-cycle rules: Awake/OnEnable when a script is added to or activated
 // in an active object, Start before its first Update, OnDisable on deactivation, OnDestroy on destruction.
 using System;
@@ -47,6 +47,9 @@ namespace UnityEngine
                 if (Time.fixedAccumulator < 0f || Time.fixedAccumulator > Time.fixedDeltaTime * 8f) Time.fixedAccumulator = 0f;
                 Dispatch(m => m.m_Update);
                 Coroutine.RunPass(false);
+                // Scripts enabled during Update start before the LateUpdate pass, as Unity starts a script before
+                // the first of its update methods.
+                RunStarts();
                 Dispatch(m => m.m_LateUpdate);
                 Coroutine.RunPass(true);
                 ProcessDestroyQueue();
