@@ -48,6 +48,7 @@ public static partial class BootScene
         ServicesAndDevTools();
         Missions();
         PortalAndRecipes();
+        RingHud();
         // Last: it gives each text carrying a term built before it its dynamic-font fallback.
         SettingsBackAndTexts();
         ApplicationFocus();
@@ -411,7 +412,7 @@ public static partial class BootScene
         }, typeof(GAFMovieClip), typeof(MovieClip));
     }
 
-    static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
+    internal static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
     {
         GAFInternal.Data.GAFFrameData data = asset.frames.Find(f => f.frameNumber == frame);
         if (data == null)

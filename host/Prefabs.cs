@@ -27,6 +27,7 @@ public static partial class Prefabs
         Effects();
         AssetBundleDatabase();
         BonusTicket();
+        Ending();
     }
 
     // ---- a new save's values: the components of the `_save_` object (SaveObject.Initialize("_save_")) ----
@@ -123,6 +124,7 @@ public static partial class Prefabs
         {
             Build.Play(go);
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
+            StanceClip(go);
             // The body, standing on the ring floor: its middle is some 130 above the opponent's feet.
             GameObject coll = Build.Obj("coll", go, typeof(FakeCollider));
             coll.layer = Hittable;

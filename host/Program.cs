@@ -9,6 +9,7 @@
 //   button NAME     taps the UI button of that name at its place on the screen (the name may hold spaces)
 //   focus false|true  the app loses or regains the focus (OnApplicationFocus, OnApplicationPause)
 //   screen          prints the shown pages and the text of the active text meshes under them
+//   sounds          prints the sounds playing now
 // Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath; GAME_SCENE starts another
 // registered scene instead of the first (UploadToPlayFabContentService: the content upload tool).
 using System;
@@ -69,6 +70,7 @@ public static partial class Program
             case "button": output.WriteLine(Screens.TapButton(line.Substring(p[0].Length).Trim())); break;
             case "focus": Focus(bool.Parse(p[1])); break;
             case "screen": output.Write(Screens.Describe()); break;
+            case "sounds": output.WriteLine(Sounds()); break;
             default: output.WriteLine("unknown command: " + p[0]); break;
         }
     }
