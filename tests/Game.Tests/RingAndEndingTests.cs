@@ -23,7 +23,7 @@ public class RingAndEndingTests
     {
         string save = HostRun.ReturningPlayer("\"golds\":500,\"curOpponent\":1,\"curOpponentHealth\":50,\"paparazziPepper\":" + peppers);
         List<string> commands = LaunchAfter(wait);
-        commands.Add("frames 1800");
+        commands.AddRange(new[] { "frames 1800", "button missionContinue", "frames 240" });
         string output = HostRun.Play(save, commands.ToArray());
         Assert.DoesNotContain("ERROR", output);
         string file = HostRun.SaveFile(save);
@@ -95,7 +95,7 @@ public class RingAndEndingTests
     {
         string output = HostRun.Play(Champion(1500), ToTheLastDoor("screen"));
         string end = HostRun.Screens(output)[0];
-        Assert.Contains("[bossHealth]\n  bossName: op last boss title\n", end);
+        Assert.Contains("[bossHealth]\n  bossName: The Final Boss\n", end);
         Assert.DoesNotContain("ERROR", output);
     }
 

@@ -59,7 +59,8 @@ public class ShopTests
     {
         // The announcer has one point of health left: the first launch knocks him out.
         string save = HostRun.ReturningPlayer("\"golds\":5000,\"curOpponentHealth\":1");
-        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+        // (A launch 90 frames into the ring meets the opponent's "normal" stance.)
+        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 90",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 1460",
             "button bt_closeUnlock", "frames 200", "button missionContinue", "frames 240",
             // Only the way to the shop answers in the debrief, then only the opponents' tab, then only opponent2's card.
