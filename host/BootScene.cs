@@ -46,6 +46,7 @@ public static partial class BootScene
 
         Chest();
         Consumables();
+        Pinatas();
         ui.SetActive(true);
         ApplicationFocus();
     }
@@ -141,6 +142,9 @@ public static partial class BootScene
         ShopItem item = go.AddComponent<ShopItem>();
         item.stat = "bounciness";
         item.costLookup = "pricesMCTier1";
+        // Its title and description terms (a pinata's discount card shows them), chosen here.
+        Build.Field(item, "title", new[] { "bounciness title" });
+        Build.Field(item, "description", new[] { "bounciness desc" });
 
         GameObject extension = Build.Obj("itemExtension", ui.transform.FindChild("sc_shop").gameObject);
         GameObject buy = ShopButton<ShopItemBuyButton, ShopItemBuyButtonScript>("buyButton", extension, 5, 6);
@@ -433,24 +437,35 @@ public static partial class BootScene
     {
         return Build.Prefab(path, go =>
         {
-            GAF.Assets.GAFAnimationAsset asset = ScriptableObject.CreateInstance<GAF.Assets.GAFAnimationAsset>();
-            uint start = 1;
-            foreach (string seq in new[] { "idle", "openNormal", "openX2", "closeNormal", "closeX2", "fadeToWhite", "fadeFromWhite" })
-            {
-                asset.sequences.Add(new GAFInternal.Data.GAFSequenceData { name = seq, startFrame = start, endFrame = start + 9 });
-                if (seq.StartsWith("open")) ChestEvent(asset, start + 4, "open");
-                if (seq.StartsWith("fadeTo")) ChestEvent(asset, start + 9, "upgrade");
-                if (seq != "idle") ChestEvent(asset, start + 9, "stop");
-                start += 10;
-            }
-            go.GetComponent<GAFMovieClip>().asset = asset;
+            go.GetComponent<GAFMovieClip>().asset = GafAsset(new[] { "idle", "openNormal", "openX2", "closeNormal", "closeX2", "fadeToWhite", "fadeFromWhite" },
+                (asset, seq, start) =>
+                {
+                    if (seq.StartsWith("open")) ClipEvent(asset, start + 4, "open");
+                    if (seq.StartsWith("fadeTo")) ClipEvent(asset, start + 9, "upgrade");
+                    if (seq != "idle") ClipEvent(asset, start + 9, "stop");
+                });
             go.GetComponent<MovieClip>().clip = go.GetComponent<GAFMovieClip>();
             foreach (string child in new[] { "leftSpawn", "rightSpawn", "popPoint", "2_13" })
                 Build.Obj(child, go);
         }, typeof(GAFMovieClip), typeof(MovieClip));
     }
 
-    static void ChestEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
+    // A clip's animation: the sequences of 10 frames each, one after the other; events(asset, sequence, its first
+    // frame) puts the frame events of each.
+    static GAF.Assets.GAFAnimationAsset GafAsset(string[] sequences, Action<GAF.Assets.GAFAnimationAsset, string, uint> events)
+    {
+        GAF.Assets.GAFAnimationAsset asset = ScriptableObject.CreateInstance<GAF.Assets.GAFAnimationAsset>();
+        uint start = 1;
+        foreach (string seq in sequences)
+        {
+            asset.sequences.Add(new GAFInternal.Data.GAFSequenceData { name = seq, startFrame = start, endFrame = start + 9 });
+            events(asset, seq, start);
+            start += 10;
+        }
+        return asset;
+    }
+
+    static void ClipEvent(GAF.Assets.GAFAnimationAsset asset, uint frame, string name)
     {
         GAFInternal.Data.GAFFrameData data = asset.frames.Find(f => f.frameNumber == frame);
         if (data == null)
@@ -478,12 +493,22 @@ public static partial class BootScene
     {
         UIButton b = Btn(name, section, "", col, row);
         b.gameObject.AddComponent<tk2dSprite>();
-        Build.Obj("buyable", b.gameObject);
-        Build.Obj("graph", b.gameObject, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite(stat);
-        ConsumableButton c = b.gameObject.AddComponent<ConsumableButton>();
+        Consumable(b.gameObject, stat, costLookup);
+    }
+
+    // The consumable's shop item; it answers the echo of its stat's name (a pinata's prize card asks it).
+    static void Consumable(GameObject go, string stat, string costLookup)
+    {
+        Build.Obj("buyable", go);
+        // The sprite's name ends in two parts, which a pinata's prize card takes for its large icon (PinataCard.UpdateGraphic).
+        Build.Obj("graph", go, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("ui_consumable_" + stat);
+        ConsumableButton c = go.AddComponent<ConsumableButton>();
         c.stat = stat;
         c.costLookup = costLookup;
         c.consumable = true;
+        // Its title and description terms (a pinata's prize card shows them), chosen here.
+        Build.Field(c, "title", new[] { stat + " title" });
+        Build.Field(c, "description", new[] { stat + " desc" });
     }
 
     // ---- helpers ----
@@ -492,7 +517,12 @@ public static partial class BootScene
     // one never reaches another on a page behind it: column 0..11 from the left, row 0..12 from the top.
     static UIButton Btn(string name, GameObject parent, string function, int col, int row)
     {
-        return Build.Button(name, parent, function, new Vector2(-880f + 160f * col, 480f - 80f * row), new Vector2(150f, 70f));
+        return Btn<UIButton>(name, parent, function, col, row);
+    }
+
+    static T Btn<T>(string name, GameObject parent, string function, int col, int row) where T : UIButton
+    {
+        return Build.Button<T>(name, parent, function, new Vector2(-880f + 160f * col, 480f - 80f * row), new Vector2(150f, 70f));
     }
 
     // A page under the UI root: its children (fill) and first components are made before the page itself, so they

@@ -24,6 +24,7 @@ public static partial class Prefabs
         Fairies();
         EnemyDebris();
         Effects();
+        PinataPrefabs();
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----
@@ -222,7 +223,7 @@ public static partial class Prefabs
     static void EnemyDebris()
     {
         foreach (string part in new[] { "cashWalkerPart", "cashFlyingPart", "explosiveWalkerPart", "explosiveFlyingPart", "PolicePartDead",
-            "BombParticle", "CottonCandyPart", "CottonCandyImpactPart", "CottonCandyImpactOozePart" })
+            "BombParticle", "CottonCandyPart", "CottonCandyImpactPart", "CottonCandyImpactOozePart", "PinataParticleGrab", "PinataParticle" })
             Build.Prefab("enemies/02_particles/" + part, Build.Play, typeof(Puppet), typeof(NormalParticleExplosion));
     }
 
@@ -283,19 +284,9 @@ public static partial class Prefabs
             Build.Prefab("MainCharEffects/" + smoke, Build.Play, typeof(Puppet), typeof(ParticleSystem), typeof(ParticlePuppet),
                 typeof(UnityParticleExplosion));
         // A cash gummy's bag: it flies under the camera, pops and pays in bursts; the run waits for it to finish.
-        Build.Prefab("MainCharEffects/CashBag", go =>
-        {
-            Build.Play(go);
-            Sprite("bag", go);
-            go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
-        }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
+        Bag<CashBag>("MainCharEffects/CashBag");
         // The cash a door holds comes in the same kind of bag.
-        Build.Prefab("MainCharEffects/CashBagDoor", go =>
-        {
-            Build.Play(go);
-            Sprite("bag", go);
-            go.GetComponent<CashBag>().posToGo = new Vector2(0f, 150f);
-        }, typeof(Puppet), typeof(Timeline), typeof(CashBag));
+        Bag<CashBag>("MainCharEffects/CashBagDoor");
         // The amount a bag pops, flying off the screen.
         Build.Prefab("MainCharEffects/popup", go =>
         {
@@ -314,6 +305,17 @@ public static partial class Prefabs
         Build.Prefab("ui/card_glow", null, typeof(Puppet), typeof(UIReactionExpandMeBrief));
         // Speed lines stream past at high speed and fade (SpeedLine).
         Build.Prefab("MainCharEffects/SpeedLineFX", Build.Play, typeof(Puppet), typeof(tk2dSprite), typeof(SpeedLine));
+    }
+
+    // A bag (CashBag or a kind of it) that flies to a point under the camera and pops.
+    static GameObject Bag<T>(string path) where T : CashBag
+    {
+        return Build.Prefab(path, go =>
+        {
+            Build.Play(go);
+            Sprite("bag", go);
+            go.GetComponent<T>().posToGo = new Vector2(0f, 150f);
+        }, typeof(Puppet), typeof(Timeline), typeof(T));
     }
 
     static GameObject Explosion(string path, float radius, bool stomp)

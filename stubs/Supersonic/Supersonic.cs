@@ -1,5 +1,6 @@
 // Stand-in for the Supersonic (IronSource) rewarded-video SDK (global Supersonic* types): no ad network here; after
-// initRewardedVideo a video is available, and showing it runs the open/start/end/rewarded/closed events at once.
+// initRewardedVideo a video is available (unless a test's own call sets StandInAds.NoFill), and showing it runs the
+// open/start/end/rewarded/closed events at once.
 using System;
 
 public class SupersonicError
@@ -30,6 +31,14 @@ public static class SupersonicEvents
         if (onRewardedVideoAdRewardedEvent != null) onRewardedVideoAdRewardedEvent(new SupersonicPlacement());
         if (onRewardedVideoAdClosedEvent != null) onRewardedVideoAdClosedEvent();
     }
+}
+
+/// <summary>
+/// Only a test's own call sets NoFill: the network then has no video to show.
+/// </summary>
+public static class StandInAds
+{
+    public static bool NoFill { get; set; }
 }
 
 public interface SupersonicIAgent
@@ -84,7 +93,7 @@ public class Supersonic
 
         public bool isRewardedVideoAvailable()
         {
-            return rewardedVideoReady;
+            return rewardedVideoReady && !StandInAds.NoFill;
         }
 
         public void showRewardedVideo()

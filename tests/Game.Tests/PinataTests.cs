@@ -1,0 +1,170 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The pinatas (job 19), played through the host from the program's start.
+public class PinataTests
+{
+    // Eight hits bust the pinata; its four cards are turned one by one (screen), then Continue (screen).
+    static readonly string[] BustAndOpen = Enumerable.Range(0, 8).SelectMany(i => new[] { "button pinataButton", "frames 10" })
+        .Concat(new[] { "frames 60", "button bonusTicket1", "frames 10", "button bonusTicket2", "frames 10", "button bonusTicket3",
+            "frames 10", "button bonusTicket4", "frames 60", "screen", "button pinataContinue", "frames 100", "screen" }).ToArray();
+
+    static readonly string[] ToTheHub = { "frames 60", "button bt_titleStart", "frames 60", "button bt_shopToHub", "frames 60" };
+
+    // A run launched from the shop, to its debrief.
+    static readonly string[] Run = { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+        "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 6000", "screen" };
+
+    const string TimedPinataReady = ",\"Times\":{\"pinataReady\":true}";
+
+    // The cards' prizes, as saved on top of the gold there was: each card's gold (its amount on the card), or one more
+    // consumable, cash doubler or discount. Returns how many prizes the save holds.
+    static int PrizesSaved(string cards, string file, long goldsBefore)
+    {
+        MatchCollection cash = Regex.Matches(cards, "discountText: ([0-9 ]+)\n");
+        Assert.Contains("\"golds\": " + (goldsBefore + cash.Sum(m => long.Parse(m.Groups[1].Value.Replace(" ", "")))) + ",", file);
+        int n = cash.Count + Regex.Matches(Regex.Match(file, "\"discounts\": \\{[^}]*\\}").Value, "0\\.75").Count;
+        foreach (string stat in new[] { "paparazziPepper", "fuelFajita", "chiliBomb", "willDoubleMoney" })
+            n += int.Parse(Regex.Match(file, "\"" + stat + "\": (\\d+)").Groups[1].Value);
+        return n;
+    }
+
+    [Fact]
+    public void TheDebriefsUnlockCardOpensThePinataWhoseFourCardsPrizesAreSaved()
+    {
+        // Upgraded enough for a run past the pinatas' unlock (Level1: 49 500).
+        string save = HostRun.ReturningPlayer("\"launchPower\":9,\"bounciness\":9,\"maxStomp\":9,\"oil\":9");
+        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_closeUnlock", "frames 150", "screen" }).Concat(BustAndOpen).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("unlock pinatas title", screens[0]);
+        Assert.Contains("[pop_getPinata]", screens[1]);
+        Assert.Contains("[sc_pinata]", screens[1]);
+        Assert.Contains("pinataContinue: click to continue mobile", screens[2]);
+        Assert.DoesNotContain("[sc_pinata]", screens[3]);
+        long runCash = long.Parse(Regex.Match(screens[3], "fieldCashThisRun: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", ""));
+        string file = HostRun.SaveFile(save);
+        Assert.Equal(4, PrizesSaved(screens[2], file, runCash));
+        // The pinata was given, not bought: the count spent goes below zero.
+        Assert.Contains("\"nP\": -1,", file);
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void ASaveOwedAPinataGetsItOnTheTitleScreen()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100", ",\"KongStats\":{\"nP\":1}");
+        string output = HostRun.Play(save, new[] { "frames 150", "screen" }.Concat(BustAndOpen).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[sc_titleScreen]", screens[0]);
+        Assert.Contains("[sc_pinata]", screens[0]);
+        string file = HostRun.SaveFile(save);
+        Assert.Equal(4, PrizesSaved(screens[1], file, 100));
+        Assert.Contains("\"nP\": 0,", file);
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void TheHubsTimedPinataCountsDownAndTheFirstTakenAsksForNotificationsWhichYesTurnsOn()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2",
+            TimedPinataReady + ",\"Settings\":{\"pushNotifications\":false}");
+        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "screen", "button bt_timedPinata", "frames 40", "screen",
+                "button bt_onePinata", "frames 150" }).Concat(BustAndOpen)
+            .Concat(new[] { "button bt_yesPushNotif", "frames 30", "screen",
+                // Collecting the chest saves the settings.
+                "button bt_hubToChest", "frames 40", "button bt_getChestMoney", "frames 20", "button bt_collectChest", "frames 400" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Matches("timeText: \\d+:\\d\\d:\\d\\d\n", screens[0]);
+        Assert.Contains("[sc_timedPinatas]", screens[1]);
+        Assert.Contains("pinataContinue: click to continue mobile", screens[2]);
+        Assert.Contains("[pop_pushNotif]", screens[3]);
+        Assert.DoesNotContain("[pop_pushNotif]", screens[4]);
+        string file = HostRun.SaveFile(save);
+        Assert.Contains("\"pushNotifications\": true,", file);
+        Assert.Contains("\"pinataReady\": false", file);
+        Assert.Contains("\"firstTimedPinata\": true", file);
+        Assert.Contains("\"nP\": 0,", file);
+    }
+
+    [Fact]
+    public void TheTimedPinatasVideoGivesThreePinatasAndNoTurnsNotificationsOff()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2", TimedPinataReady);
+        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "button bt_timedPinata", "frames 40", "button bt_threePinatasAd", "frames 150" })
+            .Concat(BustAndOpen).Concat(new[] { "frames 150" }).Concat(BustAndOpen).Concat(new[] { "frames 150" }).Concat(BustAndOpen)
+            .Concat(new[] { "button bt_noPushNotif", "frames 30", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Equal(3, screens.Count(s => s.Contains("pinataContinue: click to continue mobile")));
+        Assert.Contains("[pop_pushNotif]", screens[5]);
+        Assert.DoesNotContain("[pop_pushNotif]", screens[6]);
+        Assert.Contains("Disabling Push Notifications...", output);
+        Assert.Contains("\"nP\": 0,", HostRun.SaveFile(save));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    [Fact]
+    public void BuyingSuperPinatasFromTheTimedPinataIsUnpaidSoNothingIsGranted()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2", TimedPinataReady);
+        string seed = HostRun.SaveFile(save);
+        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "button bt_timedPinata", "frames 40", "button buySuperPinata", "frames 30",
+            "screen", "button bt_buySuperPinata", "frames 60", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[pop_buySuper]", screens[0]);
+        Assert.DoesNotContain("[pop_buySuper]", screens[1]);
+        Assert.DoesNotContain("[sc_pinata]", screens[1]);
+        Assert.Equal(seed, HostRun.SaveFile(save));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    // A player who has the ad gummy (its pinatas unlocked, id 1 caught) and whose gummy is due.
+    const string AdGummyDue = "\"launchPower\":3,\"bounciness\":3,\"maxStomp\":3,\"oil\":3,\"adGummy\":true,\"listOfCaughtSpecials\":[1]";
+
+    [Fact]
+    public void HittingTheAdGummyEndsInTheDebriefsPinataOfferWhoseVideoGivesThePinata()
+    {
+        string save = HostRun.ReturningPlayer(AdGummyDue, ",\"Times\":{\"adTime\":0}");
+        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_watchPinataAd", "frames 150", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[pop_getPinata]", screens[0]);
+        Assert.DoesNotContain("[sc_pinata]", screens[0]);
+        Assert.Contains("[sc_pinata]", screens[1]);
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    // With no video to show, the offer says so instead of giving the pinata.
+    [Fact]
+    public void WithNoVideoThePinataOfferSaysNoneIsAvailable()
+    {
+        string save = HostRun.ReturningPlayer(AdGummyDue, ",\"Times\":{\"adTime\":0}");
+        Engine.Reset();
+        // As in a new process: an earlier boot in this one left the audio controller marked as loaded.
+        LoadAudioController.loaded = false;
+        TextWriter stdout = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            Program.Boot(save);
+            foreach (string line in Run)
+                Program.Run(line, log);
+            Assert.Contains("pop_getPinata", Screens.ShownPages());
+            // The video is gone by the offer (a run checks for one as it starts: the gummy comes only then).
+            StandInAds.NoFill = true;
+            Program.Run("button bt_watchPinataAd", log);
+            Program.Frames(60);
+            Assert.Contains("pop_noAdavailable", Screens.ShownPages());
+            Assert.DoesNotContain("sc_pinata", Screens.ShownPages());
+            Assert.DoesNotContain("ERROR", log.ToString());
+        }
+        finally
+        {
+            System.Console.SetOut(stdout);
+            StandInAds.NoFill = false;
+            Engine.Reset();
+        }
+    }
+}
