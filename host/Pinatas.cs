@@ -12,18 +12,19 @@ public static partial class BootScene
         PinataPages();
         TimedPinata();
         // The shop items that the prize cards ask for by name (PinataCard.ShowConsumable: a ConsumableButton answers
-        // its stat). The shop's own wake only once its consumables' section is shown, so these, outside any page,
-        // answer from the start; the cash doubler (LotoRewards.twiceMoney, priced by ShopStats.doubleMoney) is sold
-        // nowhere here.
-        GameObject prizes = Build.Obj("pinataPrizes", ui);
+        // its stat). The shop's own wake only once its consumables' section is shown, so these wake with the cards'
+        // page; the cash doubler (LotoRewards.twiceMoney, priced by ShopStats.doubleMoney) is sold nowhere here.
+        GameObject prizes = Build.Obj("pinataPrizes", ui.transform.FindChild("sc_pinata").gameObject);
         foreach (string[] c in new[] { new[] { "paparazziPepper", "paparazzi" }, new[] { "fuelFajita", "fuel" },
             new[] { "chiliBomb", "chili" }, new[] { "twiceMoney", "doubleMoney" } })
             Consumable(Build.Obj(c[0], prizes), c[0], c[1]);
+        // A prize card by itself: only a mission's reward opens one (MissionStrip2 -> FPI.OpenCard), so it is one.
         Build.Prefab("ui/bonusTicket", go =>
         {
             go.layer = LayerMask.NameToLayer("UI");
             go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
             Card(go.GetComponent<PinataCard>());
+            go.GetComponent<PinataCard>().isMissionReward = true;
         }, typeof(PinataCard));
     }
 
@@ -35,7 +36,8 @@ public static partial class BootScene
         {
             GameObject clip = Build.Obj("pinataClip", p, typeof(GAFMovieClip), typeof(MovieClip));
             // The offer waits on its show ("eastereggTimer"); the burst reaches "pinataExplosion" (the cards come);
-            // darkHide, which the pinata's end plays, hides the page.
+            // darkHide, which the pinata's end plays, hides the page. Its other sequences (showPinataDirect,
+            // askForHits, hit01..) have no events: the player's placeholders of missing art do.
             clip.GetComponent<GAFMovieClip>().asset = GafAsset(new[] { "show", "hide", "explode", "darkHide" }, (asset, seq, start) =>
             {
                 if (seq == "show") ClipEvent(asset, start + 2, "eastereggTimer");

@@ -87,6 +87,23 @@ public class PinataTests
         Assert.Contains("\"pinataReady\": false", file);
         Assert.Contains("\"firstTimedPinata\": true", file);
         Assert.Contains("\"nP\": 0,", file);
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    // With three pinatas or more to open, turning one card turns them all; the next pinata follows.
+    [Fact]
+    public void WithPinatasStillOwedOneCardTurnsAllAndTheNextPinataFollows()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100", ",\"KongStats\":{\"nP\":4}");
+        string[] hits = BustAndOpen.Take(16).ToArray();
+        string output = HostRun.Play(save, new[] { "frames 150" }.Concat(hits).Concat(new[] { "frames 60", "button bonusTicket1", "frames 90",
+            "screen", "button pinataContinue", "frames 150", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("pinataContinue: click to continue mobile", screens[0]);
+        Assert.Contains("[sc_pinata]", screens[1]);
+        Assert.DoesNotContain("pinataContinue", screens[1]);
+        Assert.Contains("\"nP\": 3,", HostRun.SaveFile(save));
+        Assert.DoesNotContain("ERROR", output);
     }
 
     [Fact]
@@ -165,6 +182,8 @@ public class PinataTests
             System.Console.SetOut(stdout);
             StandInAds.NoFill = false;
             Engine.Reset();
+            // As a new process would have it: the run left the game's static flag set.
+            GameMaster.ingame = false;
         }
     }
 }
