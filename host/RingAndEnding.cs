@@ -69,7 +69,7 @@ public static partial class Prefabs
     // An event raised on a frame of a sequence (counted from its first frame).
     static void Event(GAFAnimationAsset asset, string sequence, uint frame, string name)
     {
-        BootScene.ChestEvent(asset, asset.sequences.Find(s => s.name == sequence).startFrame + frame, name);
+        BootScene.ClipEvent(asset, asset.sequences.Find(s => s.name == sequence).startFrame + frame, name);
     }
 }
 
