@@ -122,9 +122,10 @@ public static partial class BootScene
             Btn("bt_closeTimedPinatas", p, "NoPinata", 0, 10);
             // The super pinatas' card mirrors their money-shop offer (updateFlash) and opens its price popup. A flash
             // card (chosen here) shows the offer's art and texts only; the price is in the popup.
-            ProxyForMoneyShop super = Btn<ProxyForMoneyShop>("buySuperPinata", p, "PopupBuySuperPinata", 2, 9);
+            ProxyForMoneyShop super = MoneyCard("buySuperPinata", Build.Obj("superHolder", p), "PopupBuySuperPinata", 2, 9)
+                .GetComponent<ProxyForMoneyShop>();
             super.isFlash = true;
-            OfferParts(super.gameObject);
+            super.shopSlot = -1;
         });
         Page("pop_buySuper", null, p =>
         {
@@ -133,18 +134,6 @@ public static partial class BootScene
             Btn("bt_buySuperPinata", p, "BuySuperPinata", 1, 10);
             Btn("bt_closeBuySuper", p, "HideMe", 2, 10);
         });
-        // The offer the card mirrors, among the money shop's (BuyWithMoneyButton.buyWithMoneyItems); no button of
-        // its own here.
-        GameObject offer = Build.Obj("superPinatasOffer", ui.transform.FindChild("sc_BuyWithMoney").gameObject);
-        offer.layer = LayerMask.NameToLayer("UI");
-        OfferParts(offer);
-        BuyWithMoneyButton b = offer.AddComponent<BuyWithMoneyButton>();
-        b.myBuy = "t12_superpinatas";
-        b.myBuyFlash = "t08_superpinatas_flash";
-
-        // Hidden after each purchase (FPI.OnPurchase, as pinatas are granted): the flash sale's page, whose contents
-        // are the money shop's.
-        Page("sc_newSale", null);
         Page("pop_pinataUnavailable", null, p => Btn("bt_closePinataUnavailable", p, "HideMe", 0, 11));
         Page("pop_pinataUnavailableTime", null, p => Btn("bt_closePinataUnavailableTime", p, "HideMe", 1, 11));
         Page("pop_pushNotif", null, p =>
@@ -152,15 +141,6 @@ public static partial class BootScene
             Btn("bt_yesPushNotif", p, "YesPushNotif0", 0, 9);
             Btn("bt_noPushNotif", p, "NoPushNotif0", 1, 9);
         });
-    }
-
-    // What a money-shop card shows of an offer: its sprite, art, title and description.
-    static void OfferParts(GameObject go)
-    {
-        go.AddComponent<tk2dSprite>().SetSprite("ui_shop_offer");
-        Build.Obj("graph", go, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("ui_shop_superpinatas");
-        Build.Text("title", go);
-        Build.Text("description", go);
     }
 }
 

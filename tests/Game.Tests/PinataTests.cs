@@ -37,14 +37,15 @@ public class PinataTests
     {
         // Upgraded enough for a run past the pinatas' unlock (Level1: 49 500).
         string save = HostRun.ReturningPlayer("\"launchPower\":9,\"bounciness\":9,\"maxStomp\":9,\"oil\":9");
-        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_closeUnlock", "frames 150", "screen" }).Concat(BustAndOpen).ToArray());
+        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_closeUnlock", "frames 150", "screen" }).Concat(BustAndOpen)
+            .Concat(new[] { "button missionContinue", "frames 240", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("unlock pinatas title", screens[0]);
+        Assert.Contains("Piñatas unlocked!", screens[0]);
         Assert.Contains("[pop_getPinata]", screens[1]);
         Assert.Contains("[sc_pinata]", screens[1]);
-        Assert.Contains("pinataContinue: click to continue mobile", screens[2]);
+        Assert.Contains("pinataContinue: Tap to continue", screens[2]);
         Assert.DoesNotContain("[sc_pinata]", screens[3]);
-        long runCash = long.Parse(Regex.Match(screens[3], "fieldCashThisRun: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", ""));
+        long runCash = long.Parse(Regex.Match(screens[4], "fieldCashThisRun: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", ""));
         string file = HostRun.SaveFile(save);
         Assert.Equal(4, PrizesSaved(screens[2], file, runCash));
         // The pinata was given, not bought: the count spent goes below zero.
@@ -79,7 +80,7 @@ public class PinataTests
         string[] screens = HostRun.Screens(output);
         Assert.Matches("timeText: \\d+:\\d\\d:\\d\\d\n", screens[0]);
         Assert.Contains("[sc_timedPinatas]", screens[1]);
-        Assert.Contains("pinataContinue: click to continue mobile", screens[2]);
+        Assert.Contains("pinataContinue: Tap to continue", screens[2]);
         Assert.Contains("[pop_pushNotif]", screens[3]);
         Assert.DoesNotContain("[pop_pushNotif]", screens[4]);
         string file = HostRun.SaveFile(save);
@@ -99,7 +100,7 @@ public class PinataTests
         string output = HostRun.Play(save, new[] { "frames 150" }.Concat(hits).Concat(new[] { "frames 60", "button bonusTicket1", "frames 90",
             "screen", "button pinataContinue", "frames 150", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("pinataContinue: click to continue mobile", screens[0]);
+        Assert.Contains("pinataContinue: Tap to continue", screens[0]);
         Assert.Contains("[sc_pinata]", screens[1]);
         Assert.DoesNotContain("pinataContinue", screens[1]);
         Assert.Contains("\"nP\": 3,", HostRun.SaveFile(save));
@@ -114,7 +115,7 @@ public class PinataTests
             .Concat(BustAndOpen).Concat(new[] { "frames 150" }).Concat(BustAndOpen).Concat(new[] { "frames 150" }).Concat(BustAndOpen)
             .Concat(new[] { "button bt_noPushNotif", "frames 30", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
-        Assert.Equal(3, screens.Count(s => s.Contains("pinataContinue: click to continue mobile")));
+        Assert.Equal(3, screens.Count(s => s.Contains("pinataContinue: Tap to continue")));
         Assert.Contains("[pop_pushNotif]", screens[5]);
         Assert.DoesNotContain("[pop_pushNotif]", screens[6]);
         Assert.Contains("Disabling Push Notifications...", output);
