@@ -52,17 +52,19 @@ public class PortalAndRecipesTests
     [Fact]
     public void TheRiftsDoorEndsTheRunWithARecipePieceAndTheNextRunGoesIntoTheNextRift()
     {
-        // A player with every upgrade, just after opening the portal (rift 1, a new rift), who stomps through the
-        // run with a tap every 18 frames. The rift's door is 1 000 000 in: whether a run gets there rests on the
-        // run's draws (the gummies met), so a change to what a run draws may call for another rhythm of taps.
-        string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true," +
+        // A player with every upgrade, a taco pepper for a perfect launch, fajitas and chili bombs, just after opening
+        // the portal (rift 1, a new rift), who stomps once a second, goes through the run to the rift's door
+        // (1 000 000 in).
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true," +
             "\"rift\":1,\"newRift\":true,\"recipePieces\":3,\"reachedBag\":true,\"bounciness\":9,\"launchPower\":9,\"maxStomp\":9," +
-            "\"oil\":9,\"pickpocket\":9,\"strength\":8,\"speedometer\":9,\"bodybuilding\":9,\"cakecarver\":9,\"extractor\":9," +
-            "\"copControl\":8,\"luck\":8,\"explosives\":7,\"balloon\":7,\"cashFilled\":7");
-        string[] stomps = Enumerable.Range(0, 300).SelectMany(i => new[] { "tap 640 360", "frames 18" }).ToArray();
-        string output = HostRun.Play(save, Commands(toRing, launch, new[] { "frames 240" }, stomps,
-            new[] { "frames 600", "screen", "button bt_closeRecipePiece", "frames 600", "screen", "button bt_GoToShopInDebrief",
-                "frames 120", "button launch", "frames 120" }, launch, new[] { "frames 240", "screen", "frames 4500" }));
+            "\"oil\":9,\"strength\":8,\"speedometer\":9,\"cakecarver\":9,\"bodybuilding\":9,\"luck\":8,\"extractor\":8,\"copControl\":8," +
+            "\"opponent1\":8,\"fuelFajita\":3,\"chiliBomb\":2,\"paparazziPepper\":1,\"characters\":[\"burritoBison\",\"pineapple\",\"pollo\"]");
+        string[] stomps = Enumerable.Range(0, 270).SelectMany(i => new[] { "tap 640 360", "frames 60" }).ToArray();
+        string[] perfectLaunch = { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 30" };
+        string output = HostRun.Play(save, Commands(perfectLaunch, launch, new[] { "frames 240" }, stomps,
+            new[] { "frames 600", "screen", "button bt_closeRecipePiece", "frames 600", "button missionContinue", "frames 240", "screen",
+                "button bt_GoToShopInDebrief",
+                "frames 120", "button launch", "frames 120" }, launch, new[] { "frames 60", "screen", "frames 9000", "button missionContinue", "frames 240" }));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_recipesPiecePopUp]", screens[0]);
         Assert.Contains("[sc_debrief]", screens[1]);
