@@ -24,6 +24,7 @@ public static partial class Prefabs
         Fairies();
         EnemyDebris();
         Effects();
+        SpecialGummies();
     }
 
     // ---- the characters (GameHelper.NewSession instantiates the current one; the scene holds a placeholder) ----

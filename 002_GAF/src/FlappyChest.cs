@@ -304,6 +304,8 @@ public class FlappyChest : BasicEnemy
 
         transform.rotation = new Quaternion();
 
+        // The chest leaves its container first: the container cannot go under its own child.
+        myTrans.parent = null;
         contShaker.parent = myTrans;
     }
 }

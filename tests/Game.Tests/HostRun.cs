@@ -12,11 +12,12 @@ public static class HostRun
         return dir;
     }
 
-    // A new save folder holding a returning player's save with these Progress fields (JSON members).
-    public static string ReturningPlayer(string progress)
+    // A new save folder holding a returning player's save with these Progress fields (JSON members), and the other
+    // save objects given (JSON members, e.g. ,"Times":{...}).
+    public static string ReturningPlayer(string progress, string others = "")
     {
         string save = NewSaveFolder();
-        File.WriteAllText(Path.Combine(save, "_save_.json"), "{\"Progress\":{" + progress + ",\"firstLaunch\":false}}");
+        File.WriteAllText(Path.Combine(save, "_save_.json"), "{\"Progress\":{" + progress + ",\"firstLaunch\":false}" + others + "}");
         return save;
     }
 

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// The special gummies and their power-up states (job 9), played through the host from the program's start.
+public class SpecialGummiesTests
+{
+    // The power-ups whose first hit unlocks the next special gummy: the tutorial it shows, the debrief's card and the
+    // flag that card saves (MainCharStatePogo/Barrel/Flappy/InfiniteStomp.OnStart, Debrief.DecideNextDebriefScreen).
+    static readonly string[][] chain =
+    {
+        new[] { "pop_tutoPunchGlove", "unlock barrel title", "isBarrelUnlocked" },
+        new[] { "pop_tutoBarrel", "unlock escalator title", "isCorruptedCopsUnlocked" },
+        new[] { "pop_tutoFlappy", "unlock cactus title", "isCactusUnlocked" },
+        new[] { "pop_tutoCactus", "unlock worm title", "isDrillUnlocked" },
+    };
+
+    [Fact]
+    public void ARunAmongEverySpecialGummyEntersTheirPowerUpsWhoseFirstHitsShowTheirTutorialAndUnlockTheNextGummy()
+    {
+        // Every upgrade and every special gummy; the run's distance rewards are had already and the ad gummy is far
+        // off, so the debrief shows what the power-ups unlock.
+        string save = HostRun.ReturningPlayer("\"pogo\":7,\"barrel\":7,\"flappy\":6,\"drill\":5,\"hotPepper\":6,\"stickyBall\":5," +
+            "\"balloon\":7,\"corruptedCop\":7,\"explosives\":7,\"cashFilled\":7,\"bounciness\":7,\"launchPower\":7,\"maxStomp\":7," +
+            "\"oil\":7,\"speedometer\":7,\"strength\":7,\"luck\":7,\"characters\":[\"burritoBison\",\"pineapple\",\"pollo\"]," +
+            "\"adGummy\":true,\"isLuckUnlocked\":true,\"isCopControlUnlocked\":true,\"isStrengthUnlocked\":true,\"isRatingFlowUnlocked\":true," +
+            "\"consumablesAvailable\":true,\"isLuckyGummyUnlocked\":true,\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]",
+            ",\"Times\":{\"adTime\":400}");
+        // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 1.5 s until the run has ended; then the
+        // debrief's cards one after the other, and the shop.
+        var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
+        for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 90" });
+        for (int i = 0; i < 8; i++) commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 40" });
+        commands.AddRange(new[] { "button bt_GoToShopInDebrief", "frames 120", "screen" });
+        string output = HostRun.Play(save, commands.ToArray());
+
+        string[] screens = HostRun.Screens(output);
+        string cards = string.Join("", screens.Take(8));
+        string[][] hit = chain.Where(c => screens[0].Contains("[" + c[0] + "]")).ToArray();
+        Assert.NotEmpty(hit);
+        string file = HostRun.SaveFile(save);
+        foreach (string[] c in hit)
+        {
+            Assert.Contains("title: " + c[1] + "\n", cards);
+            Assert.Contains("\"" + c[2] + "\": true,", file);
+        }
+        // Each power-up counts for the achievement of trying them all.
+        Assert.Contains("09_MixTheFlavours", output);
+        Assert.Matches("MixTheFlavours .*\\(1 / 6\\)", output);
+        Assert.Contains("[sc_shop]", screens[8]);
+        Assert.DoesNotContain("Exception", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
+    }
+}
