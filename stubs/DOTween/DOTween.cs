@@ -220,12 +220,34 @@ namespace DG.Tweening
                         continue;
                     }
                     float dt = t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
-                    t.Advance(dt * timeScale * t.timeScale);
+                    try
+                    {
+                        t.Advance(dt * timeScale * t.timeScale);
+                    }
+                    catch (System.Exception e)
+                    {
+                        SafeModeKill(t, e);
+                    }
                 }
             }
             finally
             {
                 tweens.RemoveAll(IsGone);
+            }
+        }
+
+        // DOTween's safe mode (on by default): a tween whose getter, setter or callback throws is killed, with a
+        // warning, and the other tweens play on.
+        private static void SafeModeKill(Tween t, System.Exception e)
+        {
+            Debug.LogWarning("DOTween safe mode killed a tween that threw " + e.GetType().Name + ": " + e.Message);
+            try
+            {
+                KillTween(t, false);
+            }
+            catch (System.Exception onKill)
+            {
+                Debug.LogWarning("DOTween safe mode: the killed tween's OnKill threw " + onKill.GetType().Name + ": " + onKill.Message);
             }
         }
 

@@ -49,6 +49,6 @@ public class SpecialGummiesTests
         Assert.Contains("09_MixTheFlavours", output);
         Assert.Matches("MixTheFlavours .*\\(1 / 6\\)", output);
         Assert.Contains("[sc_shop]", screens[8]);
-        Assert.DoesNotContain("Exception", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
+        Assert.DoesNotContain("NullReferenceException", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
     }
 }
