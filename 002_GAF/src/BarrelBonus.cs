@@ -110,7 +110,7 @@ public class BarrelBonus : BasicSimpleEntity
 		base.OnInstantiate();
 		// Replaces the main update with two interval updates.
 		this.pup.SetUpdate(null, "mainUpdate", UpdatePhase.UPDATE_FIRST, 0);
-		this.pup.SetUpdate(new Action(base.update), "mainUpdateBARREL", UpdatePhase.LATE_INTERVAL_AFTER_TIMESCALED, 2);
+		this.pup.SetUpdate(new Action(this.update), "mainUpdateBARREL", UpdatePhase.LATE_INTERVAL_AFTER_TIMESCALED, 2);
 		this.pup.SetUpdate(new Action(this.update2), "mainUpdateBARREL2", UpdatePhase.LATE_INTERVAL_BEFORE_TIMESCALED, 2);
 	}
 

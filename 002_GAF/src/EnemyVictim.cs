@@ -98,7 +98,7 @@ public class EnemyVictim : BasicSimpleEntity
 		}
 		else
 		{
-			this.pup.SetUpdate(new Action(base.update), "mainUpdate", UpdatePhase.UPDATE_FIRST, 0);
+			this.pup.SetUpdate(new Action(this.update), "mainUpdate", UpdatePhase.UPDATE_FIRST, 0);
 		}
 	}
 
@@ -110,7 +110,7 @@ public class EnemyVictim : BasicSimpleEntity
 		this.vY = MainChar.instance.vY + vector.y;
 		this.vR = UnityEngine.Random.Range(-3, 3);
 		this.vX = GameHelper.instance.generalSpeed + vector.x;
-		this.pup.SetUpdate(new Action(base.update), "mainUpdate", UpdatePhase.UPDATE_FIRST, 0);
+		this.pup.SetUpdate(new Action(this.update), "mainUpdate", UpdatePhase.UPDATE_FIRST, 0);
 		this.pup.SetUpdate(new Action(this.updateF), "mainUpdate2", UpdatePhase.LATE_INTERVAL_BEFORE_TIMESCALED, 0);
 		// The collider comes on after 10 intervals and the boost after 12, so a fresh victim
 		// cannot be smashed or boost straight away.

@@ -2288,8 +2288,10 @@ public class MainChar : BasicSimpleEntity
 				if (currentState is MainCharStatePogo) {
 					((MainCharStatePogo)currentState).OnLandOnGummy(null);
 				}
-				((EnemyVictim)colliding).GetSmashed ();
-				colliding = ((EnemyVictim)colliding).RevertToEnemy (false);
+				// The gummy it stands for is made first: smashing pools the victim, and a pooled one has no sprite to read.
+				EnemyVictim victim = (EnemyVictim)colliding;
+				colliding = victim.RevertToEnemy (false);
+				victim.GetSmashed ();
 				noPointPowLost = true;
 				if (stomping) {
 					LandStomp ();
