@@ -2,6 +2,7 @@
 // Barrel, Flappy, Drill, InfiniteStomp, HoneyPot, Firework) spawn and fetch components from. A path whose object no
 // code reaches into stays a blank placeholder (missing art): fireworkAlone, BigSmackExplosion, wizardChestBoucane.
 // FlappyGate/FlappyGateLast are spawned only by FlappySpawner, which nothing instantiates, so they stay blank too.
+// Collider radii, the anchors' offsets and where the chest flies to are chosen here: the inspector held them.
 using Chronos;
 using UnityEngine;
 
@@ -15,12 +16,11 @@ public static partial class Prefabs
     static void SpecialGummies()
     {
         // The gummies. The punch-glove pogo hops on its glove; the cactus (a pogo kind) on its balloon.
-        Special<EnemyPogo>("enemies/Pogo", true, SpecialEnemyType.pogo, "punchGlove");
-        Special<EnemyHotPepper>("enemies/HotPepper", true, SpecialEnemyType.infiniteStomp, "balloon").transform
-            .FindChild("balloon").gameObject.AddComponent<tk2dSprite>();
+        Build.Obj("punchGlove", Special<EnemyPogo>("enemies/Pogo", true, SpecialEnemyType.pogo));
+        Sprite("balloon", Special<EnemyHotPepper>("enemies/HotPepper", true, SpecialEnemyType.infiniteStomp));
         Special<EnemyBarrel>("enemies/Barrel", false, SpecialEnemyType.barrel);
         // The wizard's sparkles, switched on a moment after it spawns.
-        Special<EnemyFlappy>("enemies/Flappy", false, SpecialEnemyType.flappy, "sparkleWizardParticler");
+        Build.Obj("sparkleWizardParticler", Special<EnemyFlappy>("enemies/Flappy", false, SpecialEnemyType.flappy));
         Special<EnemyDrill>("enemies/Drill", false, SpecialEnemyType.drill);
         Special<EnemyHoney>("enemies/HoneyPot", false, SpecialEnemyType.honeyPot);
         // The corrupted cops: the leader brings the others along (GummyStats.corruptedCop in all).
@@ -41,7 +41,7 @@ public static partial class Prefabs
         b.priority = PowerUp;
         b.splurtColor = Color.white;
 
-        // The pogo's glove: the state checks its collider for the character, below the character's anchor.
+        // The pogo's glove, at the character's anchor: the state checks its collider for the character.
         Build.Prefab("enemies/PunchGlove", go => go.GetComponent<FakeCollider>().radius = 45f, typeof(Puppet), typeof(FakeCollider));
 
         // The barrels the character is shot between (MainCharStateBarrel), touched as "barrel" (MainChar.Attack).
@@ -136,12 +136,9 @@ public static partial class Prefabs
             Build.Prefab("enemies/02_particles/" + part, Build.Play, typeof(Puppet), typeof(NormalParticleExplosion));
     }
 
-    // A power-up gummy, with the child its script finds.
-    static GameObject Special<T>(string path, bool ground, SpecialEnemyType effect, string child = null) where T : BasicEnemy
+    static GameObject Special<T>(string path, bool ground, SpecialEnemyType effect) where T : BasicEnemy
     {
-        GameObject go = Enemy<T>(path, ground, effect, e => e.priority = PowerUp);
-        if (child != null) Build.Obj(child, go);
-        return go;
+        return Enemy<T>(path, ground, effect, e => e.priority = PowerUp);
     }
 
     // A mole of the drill, bobbing inside ("inside"); the golden one shows a diamond there.

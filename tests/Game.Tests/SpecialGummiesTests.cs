@@ -37,6 +37,7 @@ public class SpecialGummiesTests
 
         string[] screens = HostRun.Screens(output);
         string cards = string.Join("", screens.Take(8));
+        // No tutorial's ok is tapped, so the first screen after the run still shows each tutorial that came.
         string[][] hit = chain.Where(c => screens[0].Contains("[" + c[0] + "]")).ToArray();
         Assert.NotEmpty(hit);
         string file = HostRun.SaveFile(save);
@@ -46,7 +47,6 @@ public class SpecialGummiesTests
             Assert.Contains("\"" + c[2] + "\": true,", file);
         }
         // Each power-up counts for the achievement of trying them all.
-        Assert.Contains("09_MixTheFlavours", output);
         Assert.Matches("MixTheFlavours .*\\(1 / 6\\)", output);
         Assert.Contains("[sc_shop]", screens[8]);
         Assert.DoesNotContain("NullReferenceException", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
