@@ -29,6 +29,7 @@ public static partial class Prefabs
         BonusTicket();
         Ending();
         PinataPrefabs();
+        SpecialGummies();
     }
 
     // ---- a new save's values: the components of the `_save_` object (SaveObject.Initialize("_save_")) ----

@@ -226,17 +226,12 @@ namespace DG.Tweening
                     {
                         t.Advance(dt * timeScale * t.timeScale);
                     }
-                    catch (System.Exception)
+                    catch (System.Exception e)
                     {
-                        // Safe mode, DOTween's default: a tween whose getter, setter or callback fails is killed, and
-                        // the error is taken care of without a word.
-                        try
-                        {
-                            KillTween(t, false);
-                        }
-                        catch (System.Exception)
-                        {
-                        }
+                        // DOTween's safe mode (its default): a tween whose getter, setter or callback throws is killed,
+                        // with a warning, and the others play on.
+                        Debug.LogWarning("DOTween safe mode killed a tween that threw " + e.GetType().Name + ": " + e.Message);
+                        KillTween(t, false);
                     }
                 }
             }
