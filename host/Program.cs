@@ -10,6 +10,7 @@
 //   focus false|true  the app loses or regains the focus (OnApplicationFocus, OnApplicationPause)
 //   screen          prints the shown pages and the text of the active text meshes under them
 //   sounds          prints the sounds playing now
+//   ads off|on      the ad network has no video to show / has one again (the rewarded video's fill)
 // Debug.Log goes to standard output. GAME_SAVE_DIR sets Application.persistentDataPath; GAME_SCENE starts another
 // registered scene instead of the first (UploadToPlayFabContentService: the content upload tool).
 using System;
@@ -71,6 +72,7 @@ public static partial class Program
             case "focus": Focus(bool.Parse(p[1])); break;
             case "screen": output.Write(Screens.Describe()); break;
             case "sounds": output.WriteLine(Sounds()); break;
+            case "ads": StandInAds.NoFill = p[1] == "off"; break;
             default: output.WriteLine("unknown command: " + p[0]); break;
         }
     }

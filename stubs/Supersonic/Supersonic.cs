@@ -1,5 +1,5 @@
 // Stand-in for the Supersonic (IronSource) rewarded-video SDK (global Supersonic* types): no ad network here; after
-// initRewardedVideo a video is available (unless a test's own call sets StandInAds.NoFill), and showing it runs the
+// initRewardedVideo a video is available (unless the host's `ads off` sets StandInAds.NoFill), and showing it runs the
 // open/start/end/rewarded/closed events at once.
 using System;
 
@@ -34,7 +34,7 @@ public static class SupersonicEvents
 }
 
 /// <summary>
-/// Only a test's own call sets NoFill: the network then has no video to show.
+/// Set by the host's `ads off` (a test's call): the network then has no video to show.
 /// </summary>
 public static class StandInAds
 {

@@ -153,38 +153,17 @@ public class PinataTests
         Assert.DoesNotContain("ERROR", output);
     }
 
-    // With no video to show, the offer says so instead of giving the pinata.
+    // With no video to show, the offer says so instead of giving the pinata. (The video is gone by the offer: a run
+    // checks for one as it starts, and the gummy comes only then.)
     [Fact]
     public void WithNoVideoThePinataOfferSaysNoneIsAvailable()
     {
         string save = HostRun.ReturningPlayer(AdGummyDue, ",\"Times\":{\"adTime\":0}");
-        Engine.Reset();
-        // As in a new process: an earlier boot in this one left the audio controller marked as loaded.
-        LoadAudioController.loaded = false;
-        TextWriter stdout = System.Console.Out;
-        StringWriter log = new StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            Program.Boot(save);
-            foreach (string line in Run)
-                Program.Run(line, log);
-            Assert.Contains("pop_getPinata", Screens.ShownPages());
-            // The video is gone by the offer (a run checks for one as it starts: the gummy comes only then).
-            StandInAds.NoFill = true;
-            Program.Run("button bt_watchPinataAd", log);
-            Program.Frames(60);
-            Assert.Contains("pop_noAdavailable", Screens.ShownPages());
-            Assert.DoesNotContain("sc_pinata", Screens.ShownPages());
-            Assert.DoesNotContain("ERROR", log.ToString());
-        }
-        finally
-        {
-            System.Console.SetOut(stdout);
-            StandInAds.NoFill = false;
-            Engine.Reset();
-            // As a new process would have it: the run left the game's static flag set.
-            GameMaster.ingame = false;
-        }
+        string output = HostRun.Play(save, Run.Concat(new[] { "ads off", "button bt_watchPinataAd", "frames 60", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[pop_getPinata]", screens[0]);
+        Assert.Contains("[pop_noAdavailable]", screens[1]);
+        Assert.DoesNotContain("[sc_pinata]", screens[1]);
+        Assert.DoesNotContain("ERROR", output);
     }
 }

@@ -64,7 +64,7 @@ public class PortalAndRecipesTests
         string output = HostRun.Play(save, Commands(perfectLaunch, launch, new[] { "frames 240" }, stomps,
             new[] { "frames 600", "screen", "button bt_closeRecipePiece", "frames 600", "button missionContinue", "frames 240", "screen",
                 "button bt_GoToShopInDebrief",
-                "frames 120", "button launch", "frames 120" }, launch, new[] { "frames 60", "screen", "frames 9000", "button missionContinue", "frames 240" }));
+                "frames 120", "button launch", "frames 120" }, launch, new[] { "frames 60", "screen", "frames 15000", "button missionContinue", "frames 240" }));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_recipesPiecePopUp]", screens[0]);
         Assert.Contains("[sc_debrief]", screens[1]);

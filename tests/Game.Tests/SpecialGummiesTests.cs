@@ -5,14 +5,14 @@ using Xunit;
 // The special gummies and their power-up states (job 9), played through the host from the program's start.
 public class SpecialGummiesTests
 {
-    // The power-ups whose first hit unlocks the next special gummy: the tutorial it shows, the debrief's card and the
+    // The power-ups whose first hit unlocks the next special gummy: the tutorial it shows, the debrief's card's title and the
     // flag that card saves (MainCharStatePogo/Barrel/Flappy/InfiniteStomp.OnStart, Debrief.DecideNextDebriefScreen).
     static readonly string[][] chain =
     {
-        new[] { "pop_tutoPunchGlove", "unlock barrel title", "isBarrelUnlocked" },
-        new[] { "pop_tutoBarrel", "unlock escalator title", "isCorruptedCopsUnlocked" },
-        new[] { "pop_tutoFlappy", "unlock cactus title", "isCactusUnlocked" },
-        new[] { "pop_tutoCactus", "unlock worm title", "isDrillUnlocked" },
+        new[] { "pop_tutoPunchGlove", "Launching Barrel", "isBarrelUnlocked" },
+        new[] { "pop_tutoBarrel", "Corrupt Cop", "isCorruptedCopsUnlocked" },
+        new[] { "pop_tutoFlappy", "Prickly Pair", "isCactusUnlocked" },
+        new[] { "pop_tutoCactus", "Wormaggedon", "isDrillUnlocked" },
     };
 
     [Fact]
@@ -27,12 +27,12 @@ public class SpecialGummiesTests
             "\"consumablesAvailable\":true,\"isLuckyGummyUnlocked\":true,\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]",
             ",\"Times\":{\"adTime\":400}");
         // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 1.5 s until the run has ended; then the
-        // debrief's cards one after the other, and the shop.
+        // debrief's cards one after the other, its missions screen, and the shop.
         var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
         for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 90" });
         for (int i = 0; i < 8; i++) commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 40" });
-        commands.AddRange(new[] { "button bt_GoToShopInDebrief", "frames 120", "screen" });
+        commands.AddRange(new[] { "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120", "screen" });
         string output = HostRun.Play(save, commands.ToArray());
 
         string[] screens = HostRun.Screens(output);
@@ -43,7 +43,7 @@ public class SpecialGummiesTests
         string file = HostRun.SaveFile(save);
         foreach (string[] c in hit)
         {
-            Assert.Contains("title: " + c[1] + "\n", cards);
+            Assert.Contains("cardTitle: " + c[1] + "\n", cards);
             Assert.Contains("\"" + c[2] + "\": true,", file);
         }
         // Each power-up counts for the achievement of trying them all.

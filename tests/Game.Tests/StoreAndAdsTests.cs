@@ -161,6 +161,8 @@ public class StoreAndAdsTests
         Tap("bt_chestTwiceAd", 0);
         var adStart = Kongregate.KongregateAnalytics.records.Single(r => r.name == "ad_start");
         Assert.Equal("Double chest offer", adStart.fields["context_of_offer"]);
+        // The video plays to its end, as the game's state after it is the process's.
+        Program.Frames(400);
         Engine.Reset();
     }
 }
