@@ -409,17 +409,18 @@ public static partial class BootScene
         }, typeof(GAFMovieClip), typeof(MovieClip));
     }
 
-    // A clip's animation: the sequences of 10 frames each, one after the other; events(asset, sequence, its first
-    // frame) puts the frame events of each.
-    static GAF.Assets.GAFAnimationAsset GafAsset(string[] sequences, Action<GAF.Assets.GAFAnimationAsset, string, uint> events)
+    // A clip's animation: the sequences of length frames each, one after the other; events(asset, sequence, its
+    // first frame), if given, puts the frame events of each.
+    internal static GAF.Assets.GAFAnimationAsset GafAsset(string[] sequences, Action<GAF.Assets.GAFAnimationAsset, string, uint> events,
+        uint length = 10)
     {
         GAF.Assets.GAFAnimationAsset asset = ScriptableObject.CreateInstance<GAF.Assets.GAFAnimationAsset>();
         uint start = 1;
         foreach (string seq in sequences)
         {
-            asset.sequences.Add(new GAFInternal.Data.GAFSequenceData { name = seq, startFrame = start, endFrame = start + 9 });
-            events(asset, seq, start);
-            start += 10;
+            asset.sequences.Add(new GAFInternal.Data.GAFSequenceData { name = seq, startFrame = start, endFrame = start + length - 1 });
+            if (events != null) events(asset, seq, start);
+            start += length;
         }
         return asset;
     }

@@ -2,7 +2,6 @@
 // allies who come for the ending.
 using GAF.Assets;
 using GAF.Core;
-using GAFInternal.Data;
 using System.Linq;
 using UnityEngine;
 
@@ -14,7 +13,7 @@ public static partial class Prefabs
     // The loop's timing is chosen here (the clips held it).
     static void StanceClip(GameObject go)
     {
-        GAFAnimationAsset asset = Asset(90, "Default", "hit", "paparazziLoop");
+        GAFAnimationAsset asset = BootScene.GafAsset(new[] { "Default", "hit", "paparazziLoop" }, null, 90);
         Event(asset, "Default", 0, "normal");
         Event(asset, "Default", 30, "open");
         Event(asset, "Default", 50, "normal");
@@ -34,7 +33,7 @@ public static partial class Prefabs
         {
             Build.Play(go);
             GameObject mc = Build.Obj("clip", go, typeof(GAFMovieClip), typeof(MovieClip));
-            GAFAnimationAsset asset = Asset(60, "Default", "kickback", "explode");
+            GAFAnimationAsset asset = BootScene.GafAsset(new[] { "Default", "kickback", "explode" }, null, 60);
             Event(asset, "kickback", 50, "askForStop");
             Event(asset, "explode", 50, "explodeForReal");
             GAFMovieClip clip = mc.GetComponent<GAFMovieClip>();
@@ -51,19 +50,6 @@ public static partial class Prefabs
         // The two other characters, who slide in beside the one who finished the story (MainChar.SpawnMyAllies).
         foreach (string ally in new[] { "polloForEnding", "burritoBisonForEnding", "pineappleForEnding" })
             Build.Prefab("MainCharEffects/" + ally, null, typeof(Puppet), typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(CharForEnding));
-    }
-
-    // A GAF animation of named sequences of length frames each, one after another.
-    static GAFAnimationAsset Asset(uint length, params string[] sequences)
-    {
-        GAFAnimationAsset asset = ScriptableObject.CreateInstance<GAFAnimationAsset>();
-        uint start = 1;
-        foreach (string seq in sequences)
-        {
-            asset.sequences.Add(new GAFSequenceData { name = seq, startFrame = start, endFrame = start + length - 1 });
-            start += length;
-        }
-        return asset;
     }
 
     // An event raised on a frame of a sequence (counted from its first frame).
