@@ -131,11 +131,7 @@ public static partial class BootScene
     static GameObject ShopButton<TButton, TScript>(string name, GameObject parent, int col, int row)
         where TButton : UIButton where TScript : ShopItemPart
     {
-        GameObject go = Build.Obj(name, parent);
-        go.layer = LayerMask.NameToLayer("UI");
-        go.transform.localPosition = new Vector3(-880f + 160f * col, 480f - 80f * row, 0f);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
-        go.AddComponent<TButton>().function = "";
+        GameObject go = Btn<TButton>(name, parent, "", col, row).gameObject;
         go.AddComponent<TScript>();
         return go;
     }
