@@ -12,20 +12,13 @@ public static partial class BootScene
         PinataPages();
         TimedPinata();
         // The shop items that the prize cards ask for by name (PinataCard.ShowConsumable: a ConsumableButton answers
-        // its stat). The shop's own wake only once its consumables' section is shown, so these wake with the cards'
-        // page; the cash doubler (LotoRewards.twiceMoney, priced by ShopStats.doubleMoney) is sold nowhere here.
-        GameObject prizes = Build.Obj("pinataPrizes", ui.transform.FindChild("sc_pinata").gameObject);
+        // its stat). The shop's own wake only once its consumables' section is shown, so these, outside any page,
+        // answer from the start, as a mission's reward card may ask before any pinata; the cash doubler
+        // (LotoRewards.twiceMoney, priced by ShopStats.doubleMoney) is sold nowhere here.
+        GameObject prizes = Build.Obj("pinataPrizes", ui);
         foreach (string[] c in new[] { new[] { "paparazziPepper", "paparazzi" }, new[] { "fuelFajita", "fuel" },
             new[] { "chiliBomb", "chili" }, new[] { "twiceMoney", "doubleMoney" } })
             Consumable(Build.Obj(c[0], prizes), c[0], c[1]);
-        // A prize card by itself: only a mission's reward opens one (MissionStrip2 -> FPI.OpenCard), so it is one.
-        Build.Prefab("ui/bonusTicket", go =>
-        {
-            go.layer = LayerMask.NameToLayer("UI");
-            go.AddComponent<BoxCollider2D>().size = new Vector2(150f, 70f);
-            Card(go.GetComponent<PinataCard>());
-            go.GetComponent<PinataCard>().isMissionReward = true;
-        }, typeof(PinataCard));
     }
 
     // pop_getPinata is the pinata's clip (PinataPage) and the ad gummy's offer; sc_pinata holds the hits and the

@@ -27,17 +27,23 @@ public class MissionTests
         Assert.Equal(3, Regex.Matches(pause, "description: [^\n]+\n  progress: [0-9.]+ / [0-9]+\n").Count);
     }
 
-    [Fact]
-    public void ACompletedMissionIsCollectedInTheDebriefItsCardsPayAndANewMissionTakesItsSlot()
+    // One ground gummy short of basicGummies3 (tier 2: two cards), with the saved draw weights given; a run, the
+    // missions screen (screen), both cards turned, the debrief (screen).
+    static string CollectTwoCards(string weights, out string save)
     {
-        // One ground gummy short of basicGummies3 (tier 2: two cards); the saved draw weights leave only the
-        // smallest cash prize, 125 at chest level 0.
-        string save = HostRun.ReturningPlayer("\"golds\":100,\"bonusPercentAppear1\":[0.1],\"bonusPercentAppear2\":[31]",
+        save = HostRun.ReturningPlayer("\"golds\":100," + weights,
             ",\"KongStats\":{\"version\":4},\"MissionSave\":{\"activeMissions\":[{\"id\":\"basicGummies3\",\"state\":2,\"progress\":2015,\"slotIndex\":0}]}");
-        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+        return HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240",
             "tap 640 360", "frames 1460", "screen", "frames 60", "tap 490 360", "frames 10", "tap 790 360", "frames 60",
             "button missionContinue", "frames 60", "button missionContinue", "frames 240", "screen");
+    }
+
+    [Fact]
+    public void ACompletedMissionIsCollectedInTheDebriefItsCardsPayAndANewMissionTakesItsSlot()
+    {
+        // The saved draw weights leave only the smallest cash prize, 125 at chest level 0.
+        string output = CollectTwoCards("\"bonusPercentAppear1\":[0.1],\"bonusPercentAppear2\":[31]", out string save);
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_missionsInDebrief]\n  description: Squash 2016 gummies\n  progress: 2016 / 2016\n", screens[0]);
         Assert.Contains("[sc_debrief]", screens[1]);
@@ -48,6 +54,18 @@ public class MissionTests
         Match[] slotted = Slotted(file);
         Assert.Equal(3, slotted.Length);
         Assert.DoesNotContain(slotted, m => m.Groups[1].Value == "basicGummies3");
+        Assert.DoesNotContain("ERROR", output);
+    }
+
+    // The cash doubler's card asks for its shop item, which answers though no pinata was ever opened.
+    [Fact]
+    public void ACashDoublerDrawnBeforeAnyPinataPaysAndTheMissionIsFinished()
+    {
+        string output = CollectTwoCards("\"bonusPercentAppear1\":[2],\"bonusPercentAppear2\":[5]", out string save);
+        Assert.Contains("[sc_debrief]", HostRun.Screens(output)[1]);
+        string file = HostRun.SaveFile(save);
+        Assert.Contains("\"willDoubleMoney\": 2,", file);
+        Assert.Matches("\"finishedIds\": \\[\\s*\"basicGummies3\"\\s*\\]", file);
         Assert.DoesNotContain("ERROR", output);
     }
 
