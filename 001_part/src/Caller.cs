@@ -50,7 +50,7 @@ public class Caller
     }
 
     /// <summary>
-    /// Every listener's answer, in the order they started listening.
+    /// Every listener's answer, in the order they started listening; a null answer is no answer.
     /// </summary>
     public T[] Echo<T>(string ev)
     {
@@ -58,7 +58,9 @@ public class Caller
         foreach (Delegate d in Snapshot(echoes, ev))
         {
             Func<T> f = d as Func<T>;
-            if (f != null && StillThere(echoes, ev, d)) answers.Add(f());
+            if (f == null || !StillThere(echoes, ev, d)) continue;
+            T answer = f();
+            if (answer != null) answers.Add(answer);
         }
         return answers.ToArray();
     }

@@ -67,6 +67,24 @@ public class PinataTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    // A discount drawn lands on a shop item that can take one (bounciness alone here: the others are at their top
+    // level); the next purchase of it costs the saving the last card shows less than its price, 1500.
+    [Fact]
+    public void ADiscountPrizeLandsAndTheNextPurchaseOfItsItemCostsTheSavingLess()
+    {
+        string maxed = string.Concat(new[] { "launchPower", "maxStomp", "oil", "pickpocket", "speedometer", "extractor", "pogo",
+            "explosives", "cashFilled", "balloon" }.Select(stat => ",\"" + stat + "\":99"));
+        // Nearly every draw is a discount; a chili bomb is the prize drawn in place of one that finds no item.
+        string save = HostRun.ReturningPlayer("\"golds\":5000,\"bonusPercentAppear1\":[0.75,3],\"bonusPercentAppear2\":[31,0.01]" + maxed,
+            ",\"KongStats\":{\"nP\":1,\"version\":4}");
+        string output = HostRun.Play(save, new[] { "frames 150" }.Concat(BustAndOpen).Concat(new[] { "button tabMainchar", "frames 40",
+            "button bt_cardBounciness", "frames 30", "button buyButton", "frames 60", "screen" }).ToArray());
+        string[] screens = HostRun.Screens(output);
+        int saving = int.Parse(Regex.Matches(screens[0], "rebatePrice: ([0-9 ]+)\n").Last().Groups[1].Value.Replace(" ", ""));
+        Assert.Equal(5000 - 1500 + saving, int.Parse(Regex.Match(screens[2], "money: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", "")));
+        Assert.DoesNotContain("ERROR", output);
+    }
+
     [Fact]
     public void TheHubsTimedPinataCountsDownAndTheFirstTakenAsksForNotificationsWhichYesTurnsOn()
     {
