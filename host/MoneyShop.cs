@@ -1,4 +1,5 @@
 // The money shop (real-money offers through Unity IAP), the flash sale of the debrief and the second chest's buy.
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -59,8 +60,9 @@ public static partial class BootScene
                         go.layer = LayerMask.NameToLayer("UI");
                         go.GetComponent<tk2dSprite>().SetSprite("ui_card_" + offers[slot][0]);
                         Build.Obj("graph", go, typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("ui_icon_" + offers[slot][0]);
-                        // The offer's texts (the inspector held their terms): its product, for the card to copy.
-                        Build.Text("title", go, offers[slot][0]);
+                        // The offer's texts, for the card to copy: its title's term is its product (the inspector
+                        // held the terms; chosen here).
+                        Build.Text("title", go).gameObject.AddComponent<Localize>().Term = offers[slot][0];
                         Build.Text("description", go);
                         BuyWithMoneyButton b = go.AddComponent<BuyWithMoneyButton>();
                         b.myBuy = offers[slot][0];

@@ -85,6 +85,19 @@ public class PinataTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    // The prize cards of the consumables and the cash doubler show their titles and descriptions.
+    [Fact]
+    public void TheConsumablesAndCashDoublersCardsShowTheirTexts()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"bonusPercentAppear1\":[2,3,4,5],\"bonusPercentAppear2\":[5,11,11,11]",
+            ",\"KongStats\":{\"nP\":1,\"version\":4}");
+        string cards = HostRun.Screens(HostRun.Play(save, new[] { "frames 150" }.Concat(BustAndOpen).ToArray()))[0];
+        MatchCollection texts = Regex.Matches(cards, "title: (.+)\n  description: (.+)\n");
+        Assert.Equal(4, texts.Count);
+        Assert.All(texts, m => Assert.Contains(m.Groups[1].Value, new[] { "Cash Doubler", "Chili Bomb", "Fuel Fajita", "Paparazzi Pepper" }));
+        Assert.DoesNotContain(texts, m => m.Groups[2].Value.EndsWith(" desc"));
+    }
+
     [Fact]
     public void TheHubsTimedPinataCountsDownAndTheFirstTakenAsksForNotificationsWhichYesTurnsOn()
     {
@@ -97,7 +110,7 @@ public class PinataTests
                 "button bt_hubToChest", "frames 40", "button bt_getChestMoney", "frames 20", "button bt_collectChest", "frames 400" }).ToArray());
         string[] screens = HostRun.Screens(output);
         Assert.Matches("timeText: \\d+:\\d\\d:\\d\\d\n", screens[0]);
-        Assert.Contains("[sc_timedPinatas]", screens[1]);
+        Assert.Contains("[sc_timedPinatas]\n  title: Super Piñatas\n", screens[1]);
         Assert.Contains("pinataContinue: Tap to continue", screens[2]);
         Assert.Contains("[pop_pushNotif]", screens[3]);
         Assert.DoesNotContain("[pop_pushNotif]", screens[4]);

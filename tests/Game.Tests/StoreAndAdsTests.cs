@@ -67,9 +67,10 @@ public class StoreAndAdsTests
             "button bt_closeMoneyShop", "frames 30", "screen");
         string[] screens = HostRun.Screens(output);
         string[] offers = { "t03_pinatas2", "t08_noad", "t12_superpinatas" };
+        string[] titles = { "3 Super Piñatas", "No Ads", "Super Piñatas" };
         for (int s = 0; s < offers.Length; s++)
         {
-            Assert.Contains("title: " + offers[s] + "\n", screens[s]);
+            Assert.Contains("title: " + titles[s] + "\n", screens[s]);
             Assert.Contains("priceDynamic: $", screens[s]);
             Assert.Contains("store: " + Application.bundleIdentifier + "." + offers[s] + " declined (unpaid)", output);
         }
@@ -116,7 +117,7 @@ public class StoreAndAdsTests
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 1460",
             "screen", "button saleCard", "frames 30", "button bt_closeSale", "frames 30", "screen");
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("[sc_newSale]\n  title: t08_noad\n  flashSaleOriginalPriceDynamic: $3.99\n  flashSaleRebatePriceDynamic: $1.99\n", screens[0]);
+        Assert.Contains("[sc_newSale]\n  title: No Ads\n  flashSaleOriginalPriceDynamic: $3.99\n  flashSaleRebatePriceDynamic: $1.99\n", screens[0]);
         Assert.Contains("store: " + Application.bundleIdentifier + ".t06_noad_flash declined (unpaid)", output);
         Assert.DoesNotContain("[sc_newSale]", screens[1]);
         string file = HostRun.SaveFile(save);
