@@ -134,14 +134,6 @@ public class AudioController : MonoBehaviour
     }
 
     /// <summary>
-    /// The current music, or null.
-    /// </summary>
-    public static AudioObject GetCurrentMusic()
-    {
-        return Instance.music;
-    }
-
-    /// <summary>
     /// A category the code names for the first time is added at the top level.
     /// </summary>
     public static void SetCategoryVolume(string name, float volume)
@@ -151,12 +143,6 @@ public class AudioController : MonoBehaviour
         if (!controller.categories.TryGetValue(name, out category))
             category = controller.AddCategory(name, null);
         category.Volume = volume;
-    }
-
-    public static float GetCategoryVolume(string name)
-    {
-        AudioCategory category;
-        return Instance.categories.TryGetValue(name, out category) ? category.Volume : 0f;
     }
 
     /// <summary>
