@@ -61,7 +61,7 @@ namespace DG.Tweening
             return Register(new Sequence());
         }
 
-        // Kills the tweens whose target or id is targetOrId; returns how many.
+        // Kills the tweens whose target is targetOrId; returns how many.
         public static int Kill(object targetOrId, bool complete = false)
         {
             if (targetOrId == null)
@@ -73,7 +73,7 @@ namespace DG.Tweening
             for (int i = 0; i < snapshot.Length; i++)
             {
                 Tween t = snapshot[i];
-                if (t.active && t.sequenceParent == null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId)))
+                if (t.active && t.sequenceParent == null && Equals(t.target, targetOrId))
                 {
                     KillTween(t, complete);
                     killed++;

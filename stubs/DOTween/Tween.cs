@@ -37,13 +37,11 @@ namespace DG.Tweening
         // Multiplies this tween's speed (with DOTween.timeScale).
         public float timeScale = 1f;
 
-        internal object id;
         internal object target;
 
         internal TweenCallback onStart;
         internal TweenCallback onPlay;
         internal TweenCallback onUpdate;
-        internal TweenCallback onStepComplete;
         internal TweenCallback onComplete;
         internal TweenCallback onKill;
         internal TweenCallback onRewind;
@@ -173,7 +171,6 @@ namespace DG.Tweening
                 }
             }
 
-            int prevLoops = completedLoops;
             bool wasAtStart = position <= 0f && completedLoops == 0;
             bool wasComplete = isComplete;
 
@@ -250,17 +247,6 @@ namespace DG.Tweening
                 if (!active)
                 {
                     return false;
-                }
-            }
-            if (fromUpdate && !isBackwards && completedLoops > prevLoops && onStepComplete != null)
-            {
-                for (int i = prevLoops; i < completedLoops; i++)
-                {
-                    onStepComplete();
-                    if (!active)
-                    {
-                        return false;
-                    }
                 }
             }
             if (isComplete && !wasComplete)

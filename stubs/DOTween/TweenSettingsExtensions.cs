@@ -13,15 +13,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            if (t != null && t.active)
-            {
-                t.id = id;
-            }
-            return t;
-        }
-
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             if (t != null && t.active)
@@ -144,15 +135,6 @@ namespace DG.Tweening
             if (t != null && t.active)
             {
                 t.onUpdate = action;
-            }
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.active)
-            {
-                t.onStepComplete = action;
             }
             return t;
         }
