@@ -145,14 +145,8 @@ public class tk2dClippedSprite : tk2dBaseSprite
     private Vector2 _clipTopRight = Vector2.one;
 
     /// <summary>
-    /// Corners of the visible part of the sprite, as fractions 0..1 of its width and height.
+    /// The top-right corner of the visible part of the sprite, as fractions 0..1 of its width and height.
     /// </summary>
-    public Vector2 clipBottomLeft
-    {
-        get { return _clipBottomLeft; }
-        set { _clipBottomLeft = value; }
-    }
-
     public Vector2 clipTopRight
     {
         get { return _clipTopRight; }

@@ -48,19 +48,4 @@ public class tk2dSpriteAnimationClip
 public class tk2dSpriteAnimation : ScriptableObject
 {
     public tk2dSpriteAnimationClip[] clips = new tk2dSpriteAnimationClip[0];
-
-    /// <summary>
-    /// The clip of that name, or null when the library has none.
-    /// </summary>
-    internal tk2dSpriteAnimationClip GetClipByName(string clipName)
-    {
-        for (int i = 0; i < clips.Length; i++)
-        {
-            if (clips[i] != null && clips[i].name == clipName)
-            {
-                return clips[i];
-            }
-        }
-        return null;
-    }
 }

@@ -7,11 +7,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    [SerializeField]
-    private tk2dSpriteAnimation library;
-    [SerializeField]
-    private int defaultClipId;
-
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip, int> AnimationEventTriggered;
 
@@ -27,15 +22,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
     private bool playing;
     [NonSerialized]
     private Dictionary<string, tk2dSpriteAnimationClip> placeholders;
-
-    /// <summary>
-    /// The clips this animator can play (set by whoever builds the object; none means no art).
-    /// </summary>
-    public tk2dSpriteAnimation Library
-    {
-        get { return library; }
-        set { library = value; }
-    }
 
     /// <summary>
     /// The sprite the clips are played on: the one on the same object.
@@ -160,21 +146,13 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
     tk2dSpriteAnimationClip DefaultClip()
     {
-        if (library != null && defaultClipId >= 0 && defaultClipId < library.clips.Length && library.clips[defaultClipId] != null)
-        {
-            return library.clips[defaultClipId];
-        }
         return GetClip("default");
     }
 
-    // The library's clip of that name, or a blank placeholder kept per name (missing art).
+    // A blank placeholder kept per name (missing art).
     tk2dSpriteAnimationClip GetClip(string clipName)
     {
-        tk2dSpriteAnimationClip clip = library != null ? library.GetClipByName(clipName) : null;
-        if (clip != null)
-        {
-            return clip;
-        }
+        tk2dSpriteAnimationClip clip;
         if (placeholders == null)
         {
             placeholders = new Dictionary<string, tk2dSpriteAnimationClip>();
