@@ -29,13 +29,6 @@ namespace UnityEngine
         Hungarian = 18
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public static class Application
     {
         private static string dataFolder = "./save";
@@ -57,30 +50,16 @@ namespace UnityEngine
             set { dataFolder = value; }
         }
 
-        public static string dataPath { get { return "."; } }
-        public static string streamingAssetsPath { get { return "./StreamingAssets"; } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-
         // Host-settable (Unity's are read-only).
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static string bundleIdentifier { get; set; } = "com.example.game";
         public static string identifier { get { return bundleIdentifier; } }
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "Company";
-        public static string unityVersion { get { return "5.6.0f3"; } }
 
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-        }
 
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         // True once the game asked to quit (the host may stop then).
         public static bool quitRequested { get; private set; }

@@ -41,14 +41,6 @@ namespace UnityEngine
             Encapsulate(bounds.max);
         }
 
-        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 a0 = min, a1 = max, b0 = bounds.min, b1 = bounds.max;
-            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-        }
-
         public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
         public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
         public override bool Equals(object other) { return other is Bounds && this == (Bounds)other; }

@@ -2,48 +2,20 @@
 // (or fieldOfView when not orthographic), aspect and the Screen size; Camera.main is the active camera tagged
 // "MainCamera". Render() draws nothing.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
-    public enum TransparencySortMode
-    {
-        Default = 0,
-        Perspective = 1,
-        Orthographic = 2
-    }
-
     public sealed class Camera : Behaviour
     {
-        private float m_Aspect = -1f;
-
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public int eventMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public OpaqueSortMode opaqueSortMode { get; set; }
-        public TransparencySortMode transparencySortMode { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
-        public Matrix4x4 projectionMatrix { get; set; } = Matrix4x4.identity;
 
         // Normalised viewport rectangle on the screen.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -72,16 +44,9 @@ namespace UnityEngine
         {
             get
             {
-                if (m_Aspect > 0f) return m_Aspect;
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
-            set { m_Aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
         }
 
         public void Render()
@@ -102,21 +67,6 @@ namespace UnityEngine
         }
 
         public static Camera current { get { return null; } }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Object o in Engine.FindLoaded(typeof(Camera), false))
-                {
-                    if (((Camera)o).enabled) list.Add((Camera)o);
-                }
-                return list.ToArray();
-            }
-        }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // Half extents of the view at the given distance in front of the camera.
         private Vector2 HalfSize(float distance)
@@ -162,29 +112,6 @@ namespace UnityEngine
         {
             return ViewportToScreenPoint(WorldToViewportPoint(position));
         }
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : (origin - transform.position).normalized;
-            return new Ray(origin, dir);
-        }
-    }
-
-    public struct Ray
-    {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
-        }
-
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
     }
 }
 

@@ -91,10 +91,5 @@ namespace UnityEngine
                 if (mb != null) Engine.EnabledChanged(mb);
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; }
-        }
     }
 }

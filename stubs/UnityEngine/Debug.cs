@@ -5,27 +5,15 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        // Number of errors and exceptions logged since the last Engine.Reset (for tests).
-        internal static int errorCount;
-
-        public static bool isDebugBuild { get { return true; } }
-
         public static void Log(object message) { Console.WriteLine(Text(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 
         public static void LogWarning(object message) { Console.WriteLine("WARNING: " + Text(message)); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 
-        public static void LogError(object message)
-        {
-            errorCount++;
-            Console.WriteLine("ERROR: " + Text(message));
-        }
+        public static void LogError(object message) { Console.WriteLine("ERROR: " + Text(message)); }
 
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
@@ -39,7 +27,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void Break() { }
 
         private static string Text(object message)
         {

@@ -23,9 +23,6 @@ namespace UnityEngine
         // Raised at the end of Reset(), after everything is destroyed, so other stand-ins can clear their statics.
         public static event Action OnReset;
 
-        // Errors logged (Debug.LogError, exceptions in scripts) since the last Reset.
-        public static int ErrorCount { get { return Debug.errorCount; } }
-
         internal static bool InFrame { get { return inFrame; } }
 
         // ================= the frame =================
@@ -131,7 +128,6 @@ namespace UnityEngine
             Random.InitState(Random.DefaultSeed);
             Application.Reset();
             if (OnReset != null) OnReset();
-            Debug.errorCount = 0;
         }
 
         // ================= scene membership =================
@@ -141,11 +137,6 @@ namespace UnityEngine
             if (go.m_InScene) return;
             go.m_InScene = true;
             sceneObjects.Add(go);
-        }
-
-        internal static GameObject[] SceneObjectsSnapshot()
-        {
-            return sceneObjects.ToArray();
         }
 
         internal static List<GameObject> RootObjects()

@@ -318,29 +318,5 @@ namespace UnityEngine
         {
             return Engine.FindGameObject(name);
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.SceneObjectsSnapshot())
-            {
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.SceneObjectsSnapshot())
-            {
-                if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-            }
-            return list.ToArray();
-        }
     }
 }

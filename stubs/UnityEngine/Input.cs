@@ -43,16 +43,11 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly List<Touch> touchList = new List<Touch>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static Vector3 mouse;
 
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return true; } }
-        public static bool mousePresent { get { return true; } }
 
         public static Vector3 mousePosition { get { return mouse; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 
         public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
@@ -61,20 +56,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
-
-        public static float GetAxis(string axisName)
-        {
-            float v;
-            return axes.TryGetValue(axisName, out v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
 
         public static int touchCount { get { return touchList.Count; } }
 
@@ -94,15 +75,8 @@ namespace UnityEngine
             SetButton(KeyCode.Mouse0, buttonDown);
         }
 
-        public static void SetMousePosition(Vector3 position)
-        {
-            mouse = position;
-        }
-
         public static void PressKey(KeyCode key) { SetButton(key, true); }
         public static void ReleaseKey(KeyCode key) { SetButton(key, false); }
-
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
         // Puts a touch (by finger id) into this frame with the given phase; Moved computes deltaPosition.
         public static void SetTouch(int fingerId, Vector2 position, TouchPhase phase)
@@ -128,11 +102,6 @@ namespace UnityEngine
                 mouse = position;
                 SetButton(KeyCode.Mouse0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
             }
-        }
-
-        public static void ClearTouches()
-        {
-            touchList.Clear();
         }
 
         private static void SetButton(KeyCode key, bool isDown)
@@ -177,7 +146,6 @@ namespace UnityEngine
             down.Clear();
             up.Clear();
             touchList.Clear();
-            axes.Clear();
             mouse = Vector3.zero;
             simulateMouseWithTouches = true;
         }
