@@ -149,11 +149,6 @@ namespace UnityEngine
             return roots;
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return RootObjects().IndexOf(go);
-        }
-
         // Makes a hierarchy a template (prefab): out of the scene, no life cycle.
         internal static void MarkAsset(GameObject root)
         {

@@ -11,7 +11,6 @@ namespace UnityEngine
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
 
         // The state last asked for with Play (empty when stopped).
         public string currentStateName { get; private set; } = "";
@@ -25,16 +24,8 @@ namespace UnityEngine
         }
 
         public void Stop() { currentStateName = ""; }
-        public void Rebind() { }
-
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
     }
 
     public static class Gizmos
@@ -44,9 +35,6 @@ namespace UnityEngine
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
 
@@ -65,11 +53,9 @@ namespace UnityEngine
             Vector3 m = Input.mousePosition;
             return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(m.x, Screen.height - m.y));
         }
-        public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -90,8 +76,6 @@ namespace UnityEngine
         public T Get<T>(string fieldName) { return Default<T>(); }
         public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) { return Default<T>(); }
-        public void SetStatic<T>(string fieldName, T val) { }
-        public void Dispose() { }
 
         // Java objects asked for come back as inert objects, so chained calls do nothing rather than fail.
         private static T Default<T>()

@@ -14,13 +14,6 @@ namespace UnityEngine
         internal LifeCycle.Info m_Info;
         internal System.Action m_Update, m_FixedUpdate, m_LateUpdate, m_OnGUI;
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -52,11 +45,6 @@ namespace UnityEngine
             Coroutine c = StartCoroutine(routine);
             if (c != null) c.m_MethodName = methodName;
             return c;
-        }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -154,6 +142,5 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

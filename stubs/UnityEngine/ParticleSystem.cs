@@ -6,13 +6,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace
-    {
-        Local = 0,
-        World = 1,
-        Custom = 2
-    }
-
     public enum ParticleSystemCurveMode
     {
         Constant = 0,
@@ -41,18 +34,9 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
         public float startLifetime { get; set; } = 5f;
-        public float startSpeed { get; set; } = 5f;
-        public float startSize { get; set; } = 1f;
         public float startRotation { get; set; }
-        public float startDelay { get; set; }
         public Color startColor { get; set; } = Color.white;
         public float playbackSpeed { get; set; } = 1f;
-        public float gravityModifier { get; set; }
-        public int maxParticles { get; set; } = 1000;
-        public float emissionRate { get; set; } = 10f;
-        public bool enableEmission { get; set; } = true;
-        public ParticleSystemSimulationSpace simulationSpace { get; set; }
-        public uint randomSeed { get; set; }
 
         private float Elapsed
         {
@@ -89,10 +73,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { return m_State == State.Playing && RunAlive; } }
         public bool isPaused { get { return m_State == State.Paused; } }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
-        public bool isEmitting { get { return m_State == State.Playing && (loop || Elapsed < duration); } }
-
-        public int particleCount { get { return IsAlive() ? 1 : 0; } }
 
         public void Play() { Play(true); }
 
@@ -153,23 +133,6 @@ namespace UnityEngine
             ForChildren(withChildren, p => p.Clear(false));
         }
 
-        public void Emit(int count)
-        {
-            if (count > 0) m_ParticlesUntil = Math.Max(m_ParticlesUntil, Time.time + startLifetime);
-        }
-
-        public void Simulate(float t)
-        {
-            Simulate(t, true, true);
-        }
-
-        public void Simulate(float t, bool withChildren, bool restart)
-        {
-            m_State = State.Paused;
-            m_PausedTime = restart ? t : m_PausedTime + t;
-            m_AliveAtPause = loop || m_PausedTime < duration + startLifetime;
-        }
-
         public bool IsAlive() { return IsAlive(true); }
 
         public bool IsAlive(bool withChildren)
@@ -210,12 +173,9 @@ namespace UnityEngine
 
         // ---- modules (views onto this system) ----
 
-        public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
         public CollisionModule collision { get { return new CollisionModule(this); } }
         public ForceOverLifetimeModule forceOverLifetime { get { return new ForceOverLifetimeModule(this); } }
 
-        internal MinMaxCurve m_RateOverTime = new MinMaxCurve(10f);
         internal bool m_CollisionEnabled;
         internal MinMaxCurve m_Bounce = new MinMaxCurve(1f);
         internal MinMaxCurve m_Dampen = new MinMaxCurve(0f);
@@ -252,59 +212,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
-        public struct MinMaxGradient
-        {
-            public Color color { get; set; }
-            public Color colorMin { get; set; }
-            public Color colorMax { get; set; }
-
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-                colorMin = color;
-                colorMax = color;
-            }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
-        public struct MainModule
-        {
-            private readonly ParticleSystem ps;
-
-            internal MainModule(ParticleSystem ps)
-            {
-                this.ps = ps;
-            }
-
-            public float duration { get { return ps.duration; } set { ps.duration = value; } }
-            public bool loop { get { return ps.loop; } set { ps.loop = value; } }
-            public bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
-            public MinMaxCurve startLifetime { get { return ps.startLifetime; } set { ps.startLifetime = value.constant; } }
-            public MinMaxCurve startSpeed { get { return ps.startSpeed; } set { ps.startSpeed = value.constant; } }
-            public MinMaxCurve startSize { get { return ps.startSize; } set { ps.startSize = value.constant; } }
-            public MinMaxCurve startDelay { get { return ps.startDelay; } set { ps.startDelay = value.constant; } }
-            public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value.color; } }
-            public float simulationSpeed { get { return ps.playbackSpeed; } set { ps.playbackSpeed = value; } }
-            public float gravityModifier { get { return ps.gravityModifier; } set { ps.gravityModifier = value; } }
-            public int maxParticles { get { return ps.maxParticles; } set { ps.maxParticles = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return ps.simulationSpace; } set { ps.simulationSpace = value; } }
-        }
-
-        public struct EmissionModule
-        {
-            private readonly ParticleSystem ps;
-
-            internal EmissionModule(ParticleSystem ps)
-            {
-                this.ps = ps;
-            }
-
-            public bool enabled { get { return ps.enableEmission; } set { ps.enableEmission = value; } }
-            public MinMaxCurve rateOverTime { get { return ps.m_RateOverTime; } set { ps.m_RateOverTime = value; } }
-            public MinMaxCurve rate { get { return ps.m_RateOverTime; } set { ps.m_RateOverTime = value; } }
-        }
-
         public struct CollisionModule
         {
             private readonly ParticleSystem ps;
@@ -317,10 +224,8 @@ namespace UnityEngine
             public bool enabled { get { return ps.m_CollisionEnabled; } set { ps.m_CollisionEnabled = value; } }
             public MinMaxCurve bounce { get { return ps.m_Bounce; } set { ps.m_Bounce = value; } }
             public MinMaxCurve dampen { get { return ps.m_Dampen; } set { ps.m_Dampen = value; } }
-            public int maxPlaneCount { get { return ps.m_Planes.Length; } }
 
             public void SetPlane(int index, Transform transform) { ps.m_Planes[index] = transform; }
-            public Transform GetPlane(int index) { return ps.m_Planes[index]; }
         }
 
         public struct ForceOverLifetimeModule

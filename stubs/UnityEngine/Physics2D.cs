@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's 2D physics components: nothing is simulated. Colliders answer OverlapPoint from
-// their shape carried through the transform (offset, size/radius, rotation, scale); bodies only hold values.
+// their shape carried through the transform (offset, size/radius, rotation, scale).
 using System;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
-        public bool usedByEffector { get; set; }
 
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
@@ -38,7 +36,6 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public float edgeRadius { get; set; }
 
         internal override bool Contains(Vector2 point)
         {
@@ -91,44 +88,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D
-    {
-        Dynamic = 0,
-        Kinematic = 1,
-        Static = 2
-    }
-
+    // Only named as a type (Base.rig); no body is simulated.
     public sealed class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool isKinematic { get; set; }
-        public bool simulated { get; set; } = true;
-        public bool freezeRotation { get; set; }
-        public RigidbodyType2D bodyType { get; set; }
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
-        public float rotation
-        {
-            get { return transform.eulerAngles.z; }
-            set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
-        }
-
-        public void MovePosition(Vector2 position) { this.position = position; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void AddForce(Vector2 force) { }
-        public void AddTorque(float torque) { }
-        public void Sleep() { }
-        public void WakeUp() { }
     }
 
     public struct LayerMask
@@ -161,24 +123,6 @@ namespace UnityEngine
                 i = userLayers.Count - 1;
             }
             return 8 + i;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer >= 0 && layer < builtin.Length) return builtin[layer];
-            int i = layer - 8;
-            return i >= 0 && i < userLayers.Count ? userLayers[i] : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
         }
     }
 }

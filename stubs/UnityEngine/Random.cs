@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Random: a seedable xorshift128 generator, so a run can be repeated with InitState.
 // Range(int, int) excludes max; Range(float, float) and value include both ends.
-using System;
 
 namespace UnityEngine
 {
@@ -52,32 +51,6 @@ namespace UnityEngine
             if (min == max) return min;
             if (min < max) return (int)(min + (long)(NextUInt() % (uint)((long)max - min)));
             return (int)(min - (long)(NextUInt() % (uint)((long)min - max)));
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * (float)Math.PI);
-                float r = (float)Math.Sqrt(value);
-                return new Vector2((float)Math.Cos(angle) * r, (float)Math.Sin(angle) * r);
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = Range(0f, 2f * (float)Math.PI);
-                float r = (float)Math.Sqrt(1f - z * z);
-                return new Vector3((float)Math.Cos(angle) * r, (float)Math.Sin(angle) * r, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); }
         }
     }
 }

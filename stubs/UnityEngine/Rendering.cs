@@ -10,16 +10,7 @@ namespace UnityEngine
     {
         public virtual int width { get; set; } = 1;
         public virtual int height { get; set; } = 1;
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
     }
 
     public enum TextureWrapMode
@@ -50,29 +41,6 @@ namespace UnityEngine
 
         public void Apply()
         {
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return Color.clear;
-        }
-
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-        }
-
-        public byte[] EncodeToPNG()
-        {
-            return new byte[0];
-        }
-
-        public bool LoadImage(byte[] data)
-        {
-            return data != null && data.Length > 0;
         }
     }
 
@@ -110,11 +78,6 @@ namespace UnityEngine
         public void Release()
         {
         }
-
-        public bool IsCreated()
-        {
-            return true;
-        }
     }
 
     public sealed class Shader : Object
@@ -131,11 +94,6 @@ namespace UnityEngine
                 shaders[name ?? ""] = s;
             }
             return s;
-        }
-
-        public static int PropertyToID(string name)
-        {
-            return name == null ? 0 : name.GetHashCode();
         }
     }
 
@@ -166,24 +124,11 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public bool HasProperty(string propertyName) { return properties.ContainsKey(propertyName); }
-
         public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-        public void SetInt(string propertyName, int value) { properties[propertyName] = (float)value; }
-        public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
         public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
-        public void SetVector(string propertyName, Vector4 value) { properties[propertyName] = value; }
-        public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
-        public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 
         private T Get<T>(string propertyName, T fallback)
         {
@@ -209,12 +154,9 @@ namespace UnityEngine
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return vertices == null ? 0 : vertices.Length; } }
 
         public void Clear()
         {
@@ -237,15 +179,7 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void RecalculateNormals()
-        {
-        }
-
         public void Optimize()
-        {
-        }
-
-        public void MarkDynamic()
         {
         }
     }
@@ -280,8 +214,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
-        public bool receiveShadows { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         // The box drawn, in the object's local space. Stand-ins that know their size (sprites, text) set it.
         public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
@@ -309,16 +241,6 @@ namespace UnityEngine
             set
             {
                 m_SharedMaterials = new[] { value };
-                m_Instanced = false;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_SharedMaterials.Clone(); }
-            set
-            {
-                m_SharedMaterials = value == null ? new Material[0] : (Material[])value.Clone();
                 m_Instanced = false;
             }
         }
@@ -424,8 +346,6 @@ namespace UnityEngine
         public TextAnchor anchor { get; set; }
         public float characterSize { get; set; } = 1f;
         public float lineSpacing { get; set; } = 1f;
-        public float tabSize { get; set; } = 4f;
-        public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
     }
 
@@ -442,10 +362,5 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public float planeDistance { get; set; } = 100f;
-        public float scaleFactor { get; set; } = 1f;
-        public Camera worldCamera { get; set; }
     }
 }

@@ -150,10 +150,6 @@ namespace UnityEngine
             return op;
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         public static T GetBuiltinResource<T>(string path) where T : Object
         {
             return (T)GetBuiltinResource(typeof(T), path);

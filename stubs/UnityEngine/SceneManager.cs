@@ -16,19 +16,10 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string m_Name;
-        internal int m_Index;
 
         public string name { get { return m_Name; } }
         public string path { get { return m_Name; } }
-        public int buildIndex { get { return m_Index; } }
-        public bool isLoaded { get { return m_Name != null; } }
         public bool IsValid() { return m_Name != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return Engine.RootObjects().ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Name != b.m_Name; }
@@ -55,17 +46,9 @@ namespace UnityEngine.SceneManagement
             else scenes.Add(entry);
         }
 
-        public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
-
         public static Scene GetActiveScene()
         {
             return active;
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return active.m_Name == name ? active : new Scene();
         }
 
         public static void LoadScene(string sceneName)
@@ -98,14 +81,6 @@ namespace UnityEngine.SceneManagement
             LoadScene(scenes[sceneBuildIndex].Key);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            LoadScene(sceneName);
-            AsyncOperation op = new AsyncOperation();
-            op.isDone = true;
-            return op;
-        }
-
         internal static void ProcessPending()
         {
             if (pending == null) return;
@@ -124,8 +99,7 @@ namespace UnityEngine.SceneManagement
                 if (!root.m_KeepOnLoad) Engine.DestroyNow(root);
             }
             if (old.IsValid() && sceneUnloaded != null) sceneUnloaded(old);
-            active = new Scene { m_Name = name, m_Index = index };
-            Time.levelLoadTime = Time.time;
+            active = new Scene { m_Name = name };
             Engine.BeginDefer();
             try
             {

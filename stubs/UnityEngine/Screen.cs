@@ -27,9 +27,7 @@ namespace UnityEngine
         public static int width { get; private set; } = DefaultWidth;
         public static int height { get; private set; } = DefaultHeight;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
 
         public static Resolution currentResolution
         {

@@ -17,18 +17,14 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return FrameLength * scale; } }
         public static float unscaledDeltaTime { get { return FrameLength; } }
         public static float fixedDeltaTime { get; set; } = FrameLength;
-        public static float fixedUnscaledDeltaTime { get { return FrameLength; } }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         public static float time { get; internal set; }
-        public static float fixedTime { get { return time; } }
         public static float unscaledTime { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
         public static int captureFramerate { get; set; }
 
-        internal static float levelLoadTime;
         internal static float fixedAccumulator;
 
         internal static void Advance()
@@ -46,7 +42,6 @@ namespace UnityEngine
             time = 0f;
             unscaledTime = 0f;
             frameCount = 0;
-            levelLoadTime = 0f;
             fixedAccumulator = 0f;
             captureFramerate = 0;
         }

@@ -163,12 +163,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         // ---- point/direction conversions ----
 
         public Vector3 TransformPoint(Vector3 position)
@@ -192,8 +186,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
         public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-        public Vector3 TransformVector(Vector3 vector) { return TransformPoint(vector) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 vector) { return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero); }
 
         private static float SafeDiv(float a, float b)
         {
@@ -239,13 +231,6 @@ namespace UnityEngine
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
@@ -338,11 +323,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
         public Transform Find(string name)
         {
             if (name == null) return null;
@@ -374,46 +354,15 @@ namespace UnityEngine
             return Find(name);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? Engine.RootIndex(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            if (index < 0) index = 0;
-            if (index > list.Count) index = list.Count;
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
         public IEnumerator GetEnumerator()
         {
             return m_Children.ToArray().GetEnumerator();
         }
     }
 
-    // Stand-in for RectTransform: a Transform with a rectangle (only positions are used).
+    // Stand-in for RectTransform: a Transform (only positions are used).
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 
     public class UnityException : Exception

@@ -97,8 +97,6 @@ namespace UnityEngine
         }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static float Magnitude(Vector3 v) { return v.magnitude; }
-        public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
 
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
         public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
@@ -146,13 +144,6 @@ namespace UnityEngine
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
         {
             return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float s = Dot(onNormal, onNormal);
-            if (s < float.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / s;
         }
 
         public static float Angle(Vector3 from, Vector3 to)
