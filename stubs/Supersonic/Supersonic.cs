@@ -1,6 +1,6 @@
 // Stand-in for the Supersonic (IronSource) rewarded-video SDK (global Supersonic* types): no ad network here; after
-// initRewardedVideo a video is available (unless the host's `ads off` sets StandInAds.NoFill), and showing it runs the
-// open/start/end/rewarded/closed events at once.
+// initRewardedVideo a video is available (unless the host's `ads off` sets StandInAds.NoFill), each change of that
+// raises onVideoAvailabilityChangedEvent, and showing a video runs the open/start/end/rewarded/closed events at once.
 using System;
 
 public class SupersonicError
@@ -31,6 +31,15 @@ public static class SupersonicEvents
         if (onRewardedVideoAdRewardedEvent != null) onRewardedVideoAdRewardedEvent(new SupersonicPlacement());
         if (onRewardedVideoAdClosedEvent != null) onRewardedVideoAdClosedEvent();
     }
+
+    /// <summary>Makes a change to what the network can show; when the answer changes, raises the availability event.</summary>
+    internal static void ChangeAvailability(Action change)
+    {
+        bool before = Supersonic.Agent.isRewardedVideoAvailable();
+        change();
+        bool now = Supersonic.Agent.isRewardedVideoAvailable();
+        if (now != before && onVideoAvailabilityChangedEvent != null) onVideoAvailabilityChangedEvent(now);
+    }
 }
 
 /// <summary>
@@ -38,7 +47,13 @@ public static class SupersonicEvents
 /// </summary>
 public static class StandInAds
 {
-    public static bool NoFill { get; set; }
+    static bool noFill;
+
+    public static bool NoFill
+    {
+        get { return noFill; }
+        set { SupersonicEvents.ChangeAvailability(() => noFill = value); }
+    }
 }
 
 public interface SupersonicIAgent
@@ -88,7 +103,7 @@ public class Supersonic
 
         public void initRewardedVideo(string appKey, string userId)
         {
-            rewardedVideoReady = true;
+            SupersonicEvents.ChangeAvailability(() => rewardedVideoReady = true);
         }
 
         public bool isRewardedVideoAvailable()

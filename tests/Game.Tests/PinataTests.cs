@@ -153,8 +153,7 @@ public class PinataTests
         Assert.DoesNotContain("ERROR", output);
     }
 
-    // With no video to show, the offer says so instead of giving the pinata. (The video is gone by the offer: a run
-    // checks for one as it starts, and the gummy comes only then.)
+    // With no video to show, the offer says so instead of giving the pinata.
     [Fact]
     public void WithNoVideoThePinataOfferSaysNoneIsAvailable()
     {
