@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: facts about the player. persistentDataPath is a folder the host sets
-// (default ./save). OpenURL/ExternalEval/Quit only log what was asked.
+// (default ./save). OpenURL/ExternalEval only log what was asked.
 using System;
 using System.IO;
 
@@ -61,9 +61,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        // True once the game asked to quit (the host may stop then).
-        public static bool quitRequested { get; private set; }
-
         public static void OpenURL(string url)
         {
             Debug.Log("Application.OpenURL: " + url);
@@ -72,22 +69,6 @@ namespace UnityEngine
         public static void ExternalEval(string script)
         {
             Debug.Log("Application.ExternalEval: " + script);
-        }
-
-        public static void ExternalCall(string functionName, params object[] args)
-        {
-            Debug.Log("Application.ExternalCall: " + functionName);
-        }
-
-        public static void Quit()
-        {
-            Debug.Log("Application.Quit");
-            quitRequested = true;
-        }
-
-        internal static void Reset()
-        {
-            quitRequested = false;
         }
     }
 }

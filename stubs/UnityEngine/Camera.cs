@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Camera: screen/viewport/world conversions computed from its transform, orthographicSize
-// (or fieldOfView when not orthographic), aspect and the Screen size; Camera.main is the active camera tagged
-// "MainCamera". Render() draws nothing.
+// (or fieldOfView when not orthographic), aspect and the Screen size. Render() draws nothing.
 using System;
 using UnityEngine.Rendering;
 
@@ -52,21 +51,6 @@ namespace UnityEngine
         public void Render()
         {
         }
-
-        public static Camera main
-        {
-            get
-            {
-                foreach (Object o in Engine.FindLoaded(typeof(Camera), false))
-                {
-                    Camera c = (Camera)o;
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
-                }
-                return null;
-            }
-        }
-
-        public static Camera current { get { return null; } }
 
         // Half extents of the view at the given distance in front of the camera.
         private Vector2 HalfSize(float distance)

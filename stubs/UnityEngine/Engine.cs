@@ -126,7 +126,6 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Random.InitState(Random.DefaultSeed);
-            Application.Reset();
             if (OnReset != null) OnReset();
         }
 

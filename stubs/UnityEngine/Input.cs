@@ -64,8 +64,6 @@ namespace UnityEngine
             return touchList[index];
         }
 
-        public static Touch[] touches { get { return touchList.ToArray(); } }
-
         // ================= host-facing setters =================
 
         // Moves the mouse to a screen point (pixels) and sets button 0 held or not; a change makes a one-frame edge.

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Mathf: float math helpers with Unity's semantics (Lerp clamps t, Sign(0) = 1,
-// Round/RoundToInt round half to even like System.Math.Round).
+// Stand-in for UnityEngine.Mathf: float math helpers with Unity's semantics (Lerp clamps t, Round/RoundToInt round
+// half to even like System.Math.Round).
 using System;
 
 namespace UnityEngine
@@ -66,8 +66,6 @@ namespace UnityEngine
             for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
             return m;
         }
-
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
         public static float Clamp(float value, float min, float max)
         {

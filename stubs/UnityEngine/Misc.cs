@@ -1,15 +1,12 @@
 // Stand-in for small UnityEngine pieces: Animator (records what it is told), Gizmos (no-op), GUI (keeps what OnGUI
 // shows this frame; a button is clicked by a press inside it) and the Android bridge (no Java here: calls do
 // nothing and answer defaults).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
         public float speed { get; set; } = 1f;
 
         // The state last asked for with Play (empty when stopped).
@@ -24,18 +21,14 @@ namespace UnityEngine
         }
 
         public void Stop() { currentStateName = ""; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
     }
 
     public static class GUI
@@ -71,8 +64,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
         public T Get<T>(string fieldName) { return Default<T>(); }
         public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) { return Default<T>(); }

@@ -61,11 +61,6 @@ namespace UnityEngine
         {
             Coroutine.Stop(this, c => c.m_MethodName == methodName);
         }
-
-        public void StopAllCoroutines()
-        {
-            Coroutine.Stop(this, c => true);
-        }
     }
 
     // ---- Yield instructions ----

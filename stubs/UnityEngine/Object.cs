@@ -122,16 +122,6 @@ namespace UnityEngine
             DestroyImmediate(obj);
         }
 
-        public static void DestroyObject(Object obj)
-        {
-            Destroy(obj);
-        }
-
-        public static void DestroyObject(Object obj, float t)
-        {
-            Destroy(obj, t);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             if (IsNull(target)) return;

@@ -125,7 +125,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string propertyName, float value) { properties[propertyName] = value; }
-        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetColor(string propertyName, Color value) { properties[propertyName] = value; }
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
         public void SetTexture(string propertyName, Texture value) { properties[propertyName] = value; }
@@ -212,8 +211,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
 
         // The box drawn, in the object's local space. Stand-ins that know their size (sprites, text) set it.
         public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
@@ -360,7 +357,5 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
     }
 }

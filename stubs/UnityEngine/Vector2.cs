@@ -90,14 +90,6 @@ namespace UnityEngine
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
 
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + d / m * maxDistanceDelta;
-        }
-
         public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
         {
             return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
@@ -109,12 +101,6 @@ namespace UnityEngine
             if (d < 1E-15f) return 0f;
             float c = Mathf.Clamp(Dot(from, to) / d, -1f, 1f);
             return (float)Math.Acos(c) * Mathf.Rad2Deg;
-        }
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength) return vector.normalized * maxLength;
-            return vector;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
