@@ -23,9 +23,6 @@ namespace UnityEngine
         // Raised at the end of Reset(), after everything is destroyed, so other stand-ins can clear their statics.
         public static event Action OnReset;
 
-        // Errors logged (Debug.LogError, exceptions in scripts) since the last Reset.
-        public static int ErrorCount { get { return Debug.errorCount; } }
-
         internal static bool InFrame { get { return inFrame; } }
 
         // ================= the frame =================
@@ -129,9 +126,7 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Random.InitState(Random.DefaultSeed);
-            Application.Reset();
             if (OnReset != null) OnReset();
-            Debug.errorCount = 0;
         }
 
         // ================= scene membership =================
@@ -143,11 +138,6 @@ namespace UnityEngine
             sceneObjects.Add(go);
         }
 
-        internal static GameObject[] SceneObjectsSnapshot()
-        {
-            return sceneObjects.ToArray();
-        }
-
         internal static List<GameObject> RootObjects()
         {
             List<GameObject> roots = new List<GameObject>();
@@ -156,11 +146,6 @@ namespace UnityEngine
                 if (!go.m_Destroyed && !go.m_IsAsset && go.m_Transform.m_Parent == null) roots.Add(go);
             }
             return roots;
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            return RootObjects().IndexOf(go);
         }
 
         // Makes a hierarchy a template (prefab): out of the scene, no life cycle.

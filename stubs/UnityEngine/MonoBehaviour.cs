@@ -14,13 +14,6 @@ namespace UnityEngine
         internal LifeCycle.Info m_Info;
         internal System.Action m_Update, m_FixedUpdate, m_LateUpdate, m_OnGUI;
 
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -54,11 +47,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
-        }
-
         public void StopCoroutine(IEnumerator routine)
         {
             Coroutine.Stop(this, c => c.m_Routine == routine);
@@ -72,11 +60,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             Coroutine.Stop(this, c => c.m_MethodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutine.Stop(this, c => true);
         }
     }
 
@@ -154,6 +137,5 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }
