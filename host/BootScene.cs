@@ -29,11 +29,15 @@ public static partial class BootScene
 
         Page<Transition>("Transition", null);
         Page("FocusLost", null);
-        Page("pop_minimizeMe", null, p =>
+        // Escape's prompt is a pack the UI loads when it is first shown (FPI.StartMinimize), as the title is: its
+        // scripts then run after the title's, so its buttons' tap is not the title's start too. The back key closes it.
+        Build.Prefab("pop_minimizeMe", p =>
         {
             Btn("bt_yesQuit", p, "Minimize", 4, 10);
             Btn("bt_noQuit", p, "HideMe", 5, 10);
-        }, typeof(UIControl));
+            Page(p, null);
+            p.AddComponent<UIReactionReturn>().function = "HideMe";
+        }, typeof(UIPack), typeof(UIControl));
 
         TitleScreen();
         Comics();
@@ -94,6 +98,7 @@ public static partial class BootScene
             Item("money", p, typeof(tk2dTextMesh), typeof(ShopMoneyField));
             Btn("bt_settings", p, "ShowSettings", 11, 0);
         });
+        // The hub's buttons answer through its control too, so that a popup with one over it (the chest's) holds them.
         Hook(Page("sc_hub", "main", p =>
         {
             Item("showChestPoster", p);
@@ -102,7 +107,7 @@ public static partial class BootScene
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
             Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12);
-        }, typeof(UIReactionSlideHome)), "OnShowHub", "");
+        }, typeof(UIReactionSlideHome), typeof(UIControl)), "OnShowHub", "");
         // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
         // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
         // "launch" while the debrief shows the shop for an instant, and that must not start a run.
@@ -375,11 +380,12 @@ public static partial class BootScene
         });
         foreach (string name in new[] { "pop_secondChance", "ShaderForChest" })
             Page(name, null);
-        // What a chest level up announces (FPI.UpgradeChest2).
-        Page("pop_pinataTimeUnlocked", null, p => Btn("bt_closePinataTimeUnlocked", p, "HideMe", 6, 11));
-        Page("pop_pinataUpgraded", null, p => Btn("bt_closePinataUpgraded", p, "HideMe", 7, 11));
-        Page("pop_chestUnlockFirst", null, p => Btn("bt_unlockChest", p, "UnlockFirstChest", 4, 11));
-        Page("pop_chestNeedMoreKeys", null, p => Btn("bt_closeNeedKeys", p, "HideMe", 3, 11));
+        // What a chest level up announces (FPI.UpgradeChest2). These popups take the controls of the hub and shop
+        // behind them until they close.
+        Page("pop_pinataTimeUnlocked", null, p => Btn("bt_closePinataTimeUnlocked", p, "HideMe", 6, 11), typeof(UIControl));
+        Page("pop_pinataUpgraded", null, p => Btn("bt_closePinataUpgraded", p, "HideMe", 7, 11), typeof(UIControl));
+        Page("pop_chestUnlockFirst", null, p => Btn("bt_unlockChest", p, "UnlockFirstChest", 4, 11), typeof(UIControl));
+        Page("pop_chestNeedMoreKeys", null, p => Btn("bt_closeNeedKeys", p, "HideMe", 3, 11), typeof(UIControl));
         // The coins the chest throws (ChestMaster.spawnCurrency) and the amount it pops (GiveMoneyPhase2).
         Build.Prefab("MainCharEffects/currencyInterface", null, typeof(Puppet), typeof(MeshRenderer), typeof(tk2dSprite), typeof(CurrencyForChest));
         Build.Prefab("ui/pop_chest", p => Build.Text("amount", p), typeof(Puppet), typeof(PopChest));

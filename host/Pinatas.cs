@@ -29,7 +29,8 @@ public static partial class BootScene
     }
 
     // pop_getPinata is the pinata's clip (PinataPage) and the ad gummy's offer; sc_pinata holds the hits and the
-    // prize cards (Loto.BeginPinata, by the show hook); "pinata" is shown with it.
+    // prize cards (Loto.BeginPinata, by the show hook); "pinata" is shown with it. Both take the controls (UIControl)
+    // from the pages behind, so a hit is not a tap on the title or the shop too.
     static void PinataPages()
     {
         Page("pop_getPinata", null, p =>
@@ -50,7 +51,7 @@ public static partial class BootScene
             // The ad gummy's offer: a video for the pinata, or not.
             Btn("bt_watchPinataAd", p, "ShowPinata", 1, 11);
             Btn("bt_noPinata", p, "NoPinata", 2, 11);
-        }, typeof(PinataPage));
+        }, typeof(PinataPage), typeof(UIControl));
 
         Hook(Page("sc_pinata", null, p =>
         {
@@ -66,7 +67,7 @@ public static partial class BootScene
                 Build.Obj("bonusPlace" + i, p).transform.localPosition = new Vector3(-880f + 160f * cols[i], i >= 4 && i <= 6 ? -240f : -320f, 0f);
             for (int i = 1; i <= 7; i++)
                 Card(Build.Button<PinataCard>("bonusTicket" + i, p, "", Vector2.zero, new Vector2(150f, 70f)));
-        }), "BeginPinata", "");
+        }, typeof(UIControl)), "BeginPinata", "");
         Page("pinata", null);
         // The video that the offer (or the timed pinata's three) waits for is not there.
         Page("pop_noAdavailable", null, p => Btn("bt_closeNoAd", p, "HideMe", 0, 11));

@@ -6,7 +6,7 @@ using UnityEngine;
 public static partial class BootScene
 {
     // The pages Escape closes: FPI.ConfirmPage echoes "return", and a shown page's UIReactionReturn answers it.
-    static readonly string[] closedByBack = { "sc_settings", "sc_credits", "sc_reallyReset", "pop_minimizeMe",
+    static readonly string[] closedByBack = { "sc_settings", "sc_credits", "sc_reallyReset",
         "pop_tutoBarrel", "pop_tutoCactus", "pop_tutoFlappy", "pop_tutoPollo", "pop_tutoPunchGlove", "pop_tutoWorm",
         "pop_chestNeedMoreKeys", "pop_pinataTimeUnlocked", "pop_pinataUpgraded" };
 

@@ -35,15 +35,20 @@ public class ChestAndConsumablesTests
         Assert.Contains("\"chestLevel\": 2,", HostRun.SaveFile(save));
     }
 
+    // The popup holds the hub until it is closed.
     [Fact]
-    public void WithTooFewKeysForTheFirstChestTheHubAsksForMoreKeys()
+    public void WithTooFewKeysForTheFirstChestTheHubAsksForMoreKeysUntilThePopupCloses()
     {
         // The first chest (level 2) takes 14 keys.
         string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":1,\"numKeys\":3"), "frames 60", "button bt_titleStart", "frames 60", "button bt_shopToHub",
-            "frames 60", "button bt_hubToChest", "frames 40", "screen");
-        string screen = HostRun.Screens(output)[0];
-        Assert.Contains("[pop_chestNeedMoreKeys]", screen);
-        Assert.DoesNotContain("[sc_chest]", screen);
+            "frames 60", "button bt_hubToChest", "frames 40", "button bt_hubToShop", "frames 60", "screen", "button bt_closeNeedKeys",
+            "frames 20", "button bt_hubToShop", "frames 60", "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[pop_chestNeedMoreKeys]", screens[0]);
+        Assert.Contains("[sc_hub]", screens[0]);
+        Assert.DoesNotContain("[sc_chest]", screens[0]);
+        Assert.DoesNotContain("[pop_chestNeedMoreKeys]", screens[1]);
+        Assert.Contains("[sc_shop]", screens[1]);
     }
 
     [Fact]

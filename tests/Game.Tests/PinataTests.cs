@@ -53,14 +53,16 @@ public class PinataTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    // The hits are not taps on the title's start behind: the pinata ends on the title.
     [Fact]
-    public void ASaveOwedAPinataGetsItOnTheTitleScreen()
+    public void ASaveOwedAPinataGetsItOnTheTitleScreenAndTheTitleStays()
     {
         string save = HostRun.ReturningPlayer("\"golds\":100", ",\"KongStats\":{\"nP\":1}");
         string output = HostRun.Play(save, new[] { "frames 150", "screen" }.Concat(BustAndOpen).ToArray());
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_titleScreen]", screens[0]);
         Assert.Contains("[sc_pinata]", screens[0]);
+        Assert.Equal("[sc_titleScreen]\n  text_to_play: Tap to start\n", screens[2]);
         string file = HostRun.SaveFile(save);
         Assert.Equal(4, PrizesSaved(screens[1], file, 100));
         Assert.Contains("\"nP\": 0,", file);

@@ -41,6 +41,7 @@ public class ServicesAndDevToolsTests
             Program.Frames(30);
             Screens.TapButton("bt_shopToHub");
             StoreAndAdsTests.FramesUntilShown("sc_hub");
+            Program.Frames(30);
         }
         finally
         {

@@ -77,6 +77,14 @@ public class SettingsBackAndFocusTests
         Assert.Contains("[sc_shop]", screens[4]);
     }
 
+    // The title's start behind the prompt does not take No's tap too.
+    [Fact]
+    public void EscapeThenNoOnTheTitleLeavesTheTitleUp()
+    {
+        string output = HostRun.Play(HostRun.NewSaveFolder(), "frames 60", "key Escape", "frames 20", "button bt_noQuit", "frames 60", "screen");
+        Assert.Equal("[sc_titleScreen]\n  text_to_play: Tap to start\n", HostRun.Screens(output)[0]);
+    }
+
     [Fact]
     public void LosingTheFocusMidRunPausesItAndAfterTheFocusReturnsResumeGoesOn()
     {
