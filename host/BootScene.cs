@@ -236,6 +236,7 @@ public static partial class BootScene
             Btn("bt_resume", p, "ResumeGame", 5, 4);
             Btn("bt_restartFromPause", p, "RestartGameFromPause", 5, 5);
             Btn("bt_shopFromPause", p, "GotoShopFromPause", 5, 6);
+            Btn("bt_settingsFromPause", p, "ShowSettings", 5, 7);
             MissionStrips(p);
         });
 
@@ -347,8 +348,24 @@ public static partial class BootScene
             Build.Obj("glow", p, typeof(tk2dSprite));
         });
         glow.gameObject.AddComponent<UIReactionGlowMeOnShow>().trigger = ReactionTrigger.Show;
-        Page("pop_rateMe", "debrief", p =>
-            Btn("bt_rateLater", p, "DecideNextDebriefScreen", 9, 9));
+        // The rating flow (FPI.GoRatePop ... GoRateOnlineAfterThanks): asked whether the game is liked, yes asks for
+        // a rating online and ends on the thanks, no asks for feedback; a no there ends on the sad end; "later" closes
+        // it. Once it is hidden the debrief goes on (outside a run this does nothing); it is in no group, as the next
+        // debrief screen would hide it a second time while it hides, and the debrief would go on twice.
+        Hook(Page("pop_rateMe", null, p =>
+        {
+            Btn("bt_rateLike", p, "GoRatePop", 7, 9);
+            Btn("bt_rateDislike", p, "GoFeedbackPop", 8, 9);
+            Btn("bt_rateLater", p, "HideMe", 9, 9);
+        }), "", "DecideNextDebriefScreen");
+        Page("sc_rateGamePop", null, p =>
+        {
+            Btn("bt_rateOnline", p, "GoRateOnline", 7, 8);
+            Btn("bt_rateNotNow", p, "HideRatingFlow", 8, 8);
+        });
+        Page("sc_feedbackGamePop", null, p => Btn("bt_closeFeedback", p, "HideRatingFlow", 6, 8));
+        Page("sc_sadRatingFlowEnd", null);
+        Page("sc_thanksRatingFlowEnd", null, p => Btn("bt_closeThanks", p, "GoRateOnlineAfterThanks", 6, 10));
     }
 
     // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----

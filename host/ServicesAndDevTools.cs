@@ -1,6 +1,6 @@
 // The services' buttons and the developer tools: in the hub, Google Play Games' achievements and the Kongregate
-// window with its notification badge; in the settings, the way to a debug page with a button per debug handler of
-// FPI; and the content upload tool's own scene, with the bundle database it and PABM read from Resources.
+// window with its notification badge; in the settings, a button per debug handler of FPI; and the content upload
+// tool's own scene, with the bundle database it and PABM read from Resources.
 using System.IO;
 using UnityEngine;
 
@@ -18,14 +18,10 @@ public static partial class BootScene
         Build.Obj("notifications", kong.gameObject, typeof(tk2dSprite));
         kong.gameObject.AddComponent<KongButtonWithNotifications>();
 
-        // The debug page takes the settings' place (FPI.ShowDebugPage); the back key closes it.
-        Btn("bt_debug", ui.transform.FindChild("sc_settings").gameObject, "ShowDebugPage", 9, 6);
-        Page("sc_debug", null, p =>
-        {
-            for (int i = 0; i < debugHandlers.Length; i++)
-                Btn("bt_" + debugHandlers[i], p, debugHandlers[i], i % 4, 4 + i / 4);
-            p.AddComponent<UIReactionReturn>().function = "HideMe";
-        });
+        // The debug buttons are on the settings page, which their handlers close (FPI.ShowPinataAskTest).
+        GameObject settings = ui.transform.FindChild("sc_settings").gameObject;
+        for (int i = 0; i < debugHandlers.Length; i++)
+            Btn("bt_" + debugHandlers[i], settings, debugHandlers[i], i % 4, 7 + i / 4);
     }
 }
 

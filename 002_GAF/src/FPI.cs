@@ -1219,10 +1219,6 @@ public class FPI : MonoBehaviour {
 	public void ShowSettings(UIItem itm){
 		UI.GetPage("sc_settings").Show();
 	}
-	public void ShowDebugPage(UIItem itm){
-		HideMe(itm);
-		UI.GetPage("sc_debug").Show();
-	}
 	public void OnSFXSliderUpdated(UISlider slider){
 		SaveObject.Get<Settings>().SFXVol=slider.percent;
 		AudioController.SetCategoryVolume("SFXMaster",SaveObject.Get<Settings>().SFXVol);

@@ -71,4 +71,39 @@ public class JobTests
         string again = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "screen");
         Assert.Contains("money: " + amount + "\n", HostRun.Screens(again)[0]);
     }
+
+    static readonly string[] RatingPages = { "[pop_rateMe]", "[sc_rateGamePop]", "[sc_feedbackGamePop]", "[sc_sadRatingFlowEnd]",
+        "[sc_thanksRatingFlowEnd]" };
+
+    // A run past Level1's rating reward (192 800) asks for a rating in the debrief: liked, rated online, thanked, and
+    // the debrief goes on. From the settings: not liked, no feedback, the sad end, and the flow closes.
+    [Fact]
+    public void TheRatingFlowGoesThroughItsPagesInTheDebriefAndFromTheSettings()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"bounciness\":9,\"launchPower\":9,\"maxStomp\":9,\"oil\":9,"
+            + "\"strength\":8,\"speedometer\":9,\"characters\":[\"burritoBison\",\"pineapple\"],\"isLuckUnlocked\":true,"
+            + "\"isCopControlUnlocked\":true,\"isStrengthUnlocked\":true,\"listOfCaughtSpecials\":[1,2,3,4,5],\"opponentsAvailable\":true");
+        var run = new System.Collections.Generic.List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch",
+            "frames 30", "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
+        for (int i = 0; i < 10; i++) run.AddRange(new[] { "tap 640 360", "frames 60" });
+        run.AddRange(new[] { "frames 5500", "screen", "button bt_rateLike", "frames 20", "screen", "button bt_rateOnline", "frames 20",
+            "screen", "button bt_closeThanks", "frames 60", "screen" });
+        string output = HostRun.Play(save, run.ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[pop_rateMe]", screens[0]);
+        Assert.Contains("[sc_rateGamePop]", screens[1]);
+        Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=", output);
+        Assert.Contains("[sc_thanksRatingFlowEnd]", screens[2]);
+        Assert.Contains("[sc_missionsInDebrief]", screens[3]);
+        Assert.DoesNotContain(RatingPages, p => screens[3].Contains(p));
+
+        output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":500"), "frames 60", "button bt_titleStart", "frames 60",
+            "button bt_settings", "frames 40", "button bt_startRatingFlowTest", "frames 20", "button bt_rateDislike", "frames 20",
+            "screen", "button bt_closeFeedback", "frames 5", "screen", "frames 40", "screen");
+        screens = HostRun.Screens(output);
+        Assert.Contains("[sc_feedbackGamePop]", screens[0]);
+        Assert.Contains("[sc_sadRatingFlowEnd]", screens[1]);
+        Assert.DoesNotContain(RatingPages, p => screens[2].Contains(p));
+        Assert.Contains("[sc_settings]", screens[2]);
+    }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The services' buttons in the hub (Play Games, Kongregate), the debug page, the cheat and the content upload tool.
+// The services' buttons in the hub (Play Games, Kongregate), the debug buttons, the cheat and the content upload tool.
 public class ServicesAndDevToolsTests
 {
     static readonly string[] ToTheHub = { "frames 60", "button bt_titleStart", "frames 60", "button bt_shopToHub", "frames 60" };
@@ -55,20 +55,19 @@ public class ServicesAndDevToolsTests
         Engine.Reset();
     }
 
-    // From the settings to the debug page: more cash, four hours on (a level 2 chest fills in six: 5 000 at most)
-    // and a flash sale decided; the back key closes the page. Collecting the chest saves it all.
+    // The settings' debug buttons: more cash, four hours on (a level 2 chest fills in six: 5 000 at most) and a flash
+    // sale decided; the back key closes the settings. Collecting the chest saves it all.
     [Fact]
-    public void TheDebugPagesButtonsAddCashMoveTheTimersOnAndDecideASale()
+    public void TheSettingsDebugButtonsAddCashMoveTheTimersOnAndDecideASale()
     {
         // The chest was last opened "later" than now, so it starts empty.
         string save = HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2", ",\"Times\":{\"lastChestOpened\":1e10}");
-        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "button bt_settings", "frames 40", "button bt_debug", "frames 40",
-            "button bt_AddCash", "button bt_AddTime", "button bt_SpawnFlashSale", "button bt_startRatingFlowTest", "frames 30",
+        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "button bt_settings", "frames 40",
+            "button bt_AddCash", "button bt_AddTime", "button bt_SpawnFlashSale", "frames 30",
             "key Escape", "frames 20", "screen", "button bt_hubToChest", "frames 40", "screen", "button bt_getChestMoney",
             "frames 20", "button bt_collectChest", "frames 400", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("[pop_rateMe]", screens[0]);
-        Assert.DoesNotContain("[sc_debug]", screens[0]);
+        Assert.DoesNotContain("[sc_settings]", screens[0]);
         Assert.Contains("money: 1 550\n", screens[1]);
         Assert.Matches("chestMoney: 3 33\\d\n", screens[1]);
         string file = HostRun.SaveFile(save);
@@ -77,6 +76,21 @@ public class ServicesAndDevToolsTests
         // A sale on one of the money shop's offers.
         Assert.Matches("\"currentSale\": \"t\\d+_[a-z0-9]+\",", file);
         Assert.DoesNotContain("ERROR", output);
+    }
+
+    // In a paused run the pause page opens the settings, whose pinata test brings the pinata fairy: its offer ends the run.
+    [Fact]
+    public void InAPausedRunTheSettingsPinataTestBringsThePinataFairy()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100"), "frames 60", "button bt_titleStart", "frames 60",
+            "button launch", "frames 120", "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240",
+            "tap 640 360", "frames 60", "button bt_pause", "frames 5", "button bt_settingsFromPause", "frames 20",
+            "button bt_ShowPinataAskTest", "frames 20", "screen", "button bt_resume", "frames 600", "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("[sc_pause]", screens[0]);
+        Assert.DoesNotContain("[sc_settings]", screens[0]);
+        Assert.Contains("[pop_getPinata]", screens[1]);
+        Assert.DoesNotContain("Exception", output);
     }
 
     // C, H, E, A and T held together give 1 000 coins and a tenth more; four of them do nothing.
