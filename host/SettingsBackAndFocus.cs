@@ -5,10 +5,21 @@ using UnityEngine;
 
 public static partial class BootScene
 {
-    // The pages Escape closes: FPI.ConfirmPage echoes "return", and a shown page's UIReactionReturn answers it.
+    // The pages Escape closes: FPI.ConfirmPage echoes "return", and a shown page's UIReactionReturn answers it with
+    // the function its close button calls, HideMe for these (and for the two without one, pop_buyChest and
+    // pop_chestUnlockFirst)...
     static readonly string[] closedByBack = { "sc_settings", "sc_credits", "sc_reallyReset",
         "pop_tutoBarrel", "pop_tutoCactus", "pop_tutoFlappy", "pop_tutoPollo", "pop_tutoPunchGlove", "pop_tutoWorm",
-        "pop_chestNeedMoreKeys", "pop_pinataTimeUnlocked", "pop_pinataUpgraded" };
+        "pop_chestNeedMoreKeys", "pop_pinataTimeUnlocked", "pop_pinataUpgraded", "pop_chestUnlockFirst", "pop_buyChest",
+        "pop_missingRecipeBook", "sc_recipes", "sc_recipe1", "sc_recipe2", "pop_noAdavailable", "pop_buySuper",
+        "pop_pinataUnavailable", "pop_pinataUnavailableTime", "sc_BuyWithMoney", "pop_rateMe" };
+
+    // ... and the page's own function for these.
+    static readonly string[][] closedByBackWith = { new[] { "sc_pause", "ResumeGame" }, new[] { "pop_pushNotif", "NoPushNotif0" },
+        new[] { "sc_timedPinatas", "NoPinata" }, new[] { "sc_rateGamePop", "HideRatingFlow" },
+        new[] { "sc_feedbackGamePop", "HideRatingFlow" }, new[] { "sc_thanksRatingFlowEnd", "GoRateOnlineAfterThanks" },
+        new[] { "sc_newSale", "DecideNextDebriefScreen" }, new[] { "sc_recipesPiecePopUp", "DecideNextDebriefScreen" },
+        new[] { "pop_unlock/card/pop_forDebrief", "DecideNextDebriefScreen" } };
 
     static void SettingsBackAndTexts()
     {
@@ -16,8 +27,9 @@ public static partial class BootScene
         // inspector's, here none.
         Build.Text("level", Btn("bt_quality", UIChild("sc_settings"), "ChangeQuality", 9, 3).gameObject);
 
-        BackKey("sc_pause", "ResumeGame");
         foreach (string page in closedByBack) BackKey(page, "HideMe");
+        foreach (string[] page in closedByBackWith) BackKey(page[0], page[1]);
+        ((GameObject)Resources.Load("sc_achievements")).AddComponent<UIReactionReturn>().function = "HideMe";
 
         // The flashes the code shows and never hides: their reaction hides the page once the glow has faded.
         foreach (string flash in new[] { "RedFlash", "WhiteFlash2" })

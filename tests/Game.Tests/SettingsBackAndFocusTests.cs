@@ -85,6 +85,23 @@ public class SettingsBackAndFocusTests
         Assert.Equal("[sc_titleScreen]\n  text_to_play: Tap to start\n", HostRun.Screens(output)[0]);
     }
 
+    // The first chest's popup, the money shop and the missing recipe book's note close on Escape, asking nothing.
+    [Fact]
+    public void EscapeClosesThePopupsOverTheHubAndShop()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":1,\"numKeys\":14"), Cmds(ToShop,
+            "button bt_moneyShop", "frames 40", "key Escape", "frames 20", "screen", "button bt_recipesLocked", "frames 40",
+            "key Escape", "frames 20", "screen", "button bt_shopToHub", "frames 60", "button bt_hubToChest", "frames 40",
+            "key Escape", "frames 20", "screen"));
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("tapped bt_moneyShop", output);
+        Assert.Contains("tapped bt_recipesLocked", output);
+        Assert.Contains("tapped bt_hubToChest", output);
+        foreach (string page in new[] { "[sc_BuyWithMoney]", "[pop_missingRecipeBook]", "[pop_chestUnlockFirst]", "[pop_minimizeMe]" })
+            Assert.DoesNotContain(page, string.Concat(screens));
+        Assert.Contains("[sc_hub]", screens[2]);
+    }
+
     [Fact]
     public void LosingTheFocusMidRunPausesItAndAfterTheFocusReturnsResumeGoesOn()
     {
