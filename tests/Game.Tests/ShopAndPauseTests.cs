@@ -6,7 +6,8 @@ using Xunit;
 public class ShopAndPauseTests
 {
     static string[] BuyBounciness = { "frames 60", "button bt_titleStart", "frames 60", "button tabMainchar", "frames 40",
-        "button bt_cardBounciness", "frames 20", "button buyButton", "frames 20", "screen", "button launch", "frames 60" };
+        "button bt_cardBounciness", "frames 20", "button buyButton", "frames 20", "screen", "frames 30", "button bt_closePinataUpgraded",
+        "frames 20", "button launch", "frames 60" };
 
     static string Saved(string save, string field)
     {

@@ -23,7 +23,7 @@ public class ShopTests
         commands.AddRange(Buy("bt_cardBounciness"));
         commands.Add("screen");
         commands.AddRange(Buy("bt_cardLaunchPower"));
-        commands.Add("screen");
+        commands.AddRange(new[] { "screen", "button bt_closePinataTimeUnlocked", "frames 20" });
         // A locked upgrade and one too costly are refused.
         commands.AddRange(Buy("bt_cardStrength"));
         commands.AddRange(new[] { "button tabEnemies", "frames 40" });
@@ -66,7 +66,8 @@ public class ShopTests
             // Only the way to the shop answers in the debrief, then only the opponents' tab, then only opponent2's card.
             "button bt_restartInDebrief", "frames 30", "screen", "button bt_GoToShopInDebrief", "frames 120",
             "button launch", "frames 30", "button tabOpponent", "frames 60", "screen",
-            "button OpponentUnknown1", "frames 30", "button buyButton", "frames 60", "screen", "button launch", "frames 120", "screen");
+            "button OpponentUnknown1", "frames 30", "button buyButton", "frames 60", "screen", "button bt_closePinataUpgraded", "frames 20",
+            "button launch", "frames 120", "screen");
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_debrief]", screens[0]);
         Assert.Contains("[opponentShop]", screens[1]);
