@@ -29,11 +29,15 @@ public static partial class BootScene
 
         Page<Transition>("Transition", null);
         Page("FocusLost", null);
-        Page("pop_minimizeMe", null, p =>
+        // Escape's prompt is a pack the UI loads when it is first shown (FPI.StartMinimize), as the title is: its
+        // scripts then run after the title's, so its buttons' tap is not the title's start too. The back key closes it.
+        Build.Prefab("pop_minimizeMe", p =>
         {
             Btn("bt_yesQuit", p, "Minimize", 4, 10);
             Btn("bt_noQuit", p, "HideMe", 5, 10);
-        }, typeof(UIControl));
+            Page(p, null);
+            p.AddComponent<UIReactionReturn>().function = "HideMe";
+        }, typeof(UIPack), typeof(UIControl));
 
         TitleScreen();
         Comics();
@@ -94,6 +98,7 @@ public static partial class BootScene
             Item("money", p, typeof(tk2dTextMesh), typeof(ShopMoneyField));
             Btn("bt_settings", p, "ShowSettings", 11, 0);
         });
+        // The hub's buttons answer through its control too, so that a popup with one over it (the chest's) holds them.
         Hook(Page("sc_hub", "main", p =>
         {
             Item("showChestPoster", p);
@@ -102,7 +107,7 @@ public static partial class BootScene
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
             Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12);
-        }, typeof(UIReactionSlideHome)), "OnShowHub", "");
+        }, typeof(UIReactionSlideHome), typeof(UIControl)), "OnShowHub", "");
         // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
         // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
         // "launch" while the debrief shows the shop for an instant, and that must not start a run.
@@ -231,6 +236,7 @@ public static partial class BootScene
             Btn("bt_resume", p, "ResumeGame", 5, 4);
             Btn("bt_restartFromPause", p, "RestartGameFromPause", 5, 5);
             Btn("bt_shopFromPause", p, "GotoShopFromPause", 5, 6);
+            Btn("bt_settingsFromPause", p, "ShowSettings", 5, 7);
             MissionStrips(p);
         });
 
@@ -342,8 +348,24 @@ public static partial class BootScene
             Build.Obj("glow", p, typeof(tk2dSprite));
         });
         glow.gameObject.AddComponent<UIReactionGlowMeOnShow>().trigger = ReactionTrigger.Show;
-        Page("pop_rateMe", "debrief", p =>
-            Btn("bt_rateLater", p, "DecideNextDebriefScreen", 9, 9));
+        // The rating flow (FPI.GoRatePop ... GoRateOnlineAfterThanks): asked whether the game is liked, yes asks for
+        // a rating online and ends on the thanks, no asks for feedback; a no there ends on the sad end; "later" closes
+        // it. Once it is hidden the debrief goes on (outside a run this does nothing); it is in no group, as the next
+        // debrief screen would hide it a second time while it hides, and the debrief would go on twice.
+        Hook(Page("pop_rateMe", null, p =>
+        {
+            Btn("bt_rateLike", p, "GoRatePop", 7, 9);
+            Btn("bt_rateDislike", p, "GoFeedbackPop", 8, 9);
+            Btn("bt_rateLater", p, "HideMe", 9, 9);
+        }), "", "DecideNextDebriefScreen");
+        Page("sc_rateGamePop", null, p =>
+        {
+            Btn("bt_rateOnline", p, "GoRateOnline", 7, 8);
+            Btn("bt_rateNotNow", p, "HideRatingFlow", 8, 8);
+        });
+        Page("sc_feedbackGamePop", null, p => Btn("bt_closeFeedback", p, "HideRatingFlow", 6, 8));
+        Page("sc_sadRatingFlowEnd", null);
+        Page("sc_thanksRatingFlowEnd", null, p => Btn("bt_closeThanks", p, "GoRateOnlineAfterThanks", 6, 10));
     }
 
     // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
@@ -375,11 +397,12 @@ public static partial class BootScene
         });
         foreach (string name in new[] { "pop_secondChance", "ShaderForChest" })
             Page(name, null);
-        // What a chest level up announces (FPI.UpgradeChest2).
-        Page("pop_pinataTimeUnlocked", null, p => Btn("bt_closePinataTimeUnlocked", p, "HideMe", 6, 11));
-        Page("pop_pinataUpgraded", null, p => Btn("bt_closePinataUpgraded", p, "HideMe", 7, 11));
-        Page("pop_chestUnlockFirst", null, p => Btn("bt_unlockChest", p, "UnlockFirstChest", 4, 11));
-        Page("pop_chestNeedMoreKeys", null, p => Btn("bt_closeNeedKeys", p, "HideMe", 3, 11));
+        // What a chest level up announces (FPI.UpgradeChest2). These popups take the controls of the hub and shop
+        // behind them until they close.
+        Page("pop_pinataTimeUnlocked", null, p => Btn("bt_closePinataTimeUnlocked", p, "HideMe", 6, 11), typeof(UIControl));
+        Page("pop_pinataUpgraded", null, p => Btn("bt_closePinataUpgraded", p, "HideMe", 7, 11), typeof(UIControl));
+        Page("pop_chestUnlockFirst", null, p => Btn("bt_unlockChest", p, "UnlockFirstChest", 4, 11), typeof(UIControl));
+        Page("pop_chestNeedMoreKeys", null, p => Btn("bt_closeNeedKeys", p, "HideMe", 3, 11), typeof(UIControl));
         // The coins the chest throws (ChestMaster.spawnCurrency) and the amount it pops (GiveMoneyPhase2).
         Build.Prefab("MainCharEffects/currencyInterface", null, typeof(Puppet), typeof(MeshRenderer), typeof(tk2dSprite), typeof(CurrencyForChest));
         Build.Prefab("ui/pop_chest", p => Build.Text("amount", p), typeof(Puppet), typeof(PopChest));
