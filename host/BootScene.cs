@@ -117,7 +117,7 @@ public static partial class BootScene
             Item("tacoText", p, typeof(tk2dTextMesh));
             Item("bombText", p, typeof(tk2dTextMesh));
             Item("rocketText", p, typeof(tk2dTextMesh));
-            Item("KeyText1", p, typeof(tk2dTextMesh));
+            Item("KeyText1", ChestBlock(p), typeof(tk2dTextMesh));
             Item("numRecipesInMain1", p, typeof(tk2dTextMesh));
             Item("recipeSection", p);
             Item("recipeSectionLocked", p);
@@ -134,6 +134,15 @@ public static partial class BootScene
         GameObject go = Btn<TButton>(name, parent, "", col, row).gameObject;
         go.AddComponent<TScript>();
         return go;
+    }
+
+    // The shop's key and chest block, which ShowChestButtonMaybe parks out of sight until the first chest level.
+    static GameObject ChestBlock(GameObject shop)
+    {
+        GameObject maybe = Build.Obj("chestBlock", shop);
+        GameObject block = Build.Obj("keysAndChest", maybe);
+        maybe.AddComponent<ShowChestButtonMaybe>();
+        return block;
     }
 
     // ---- settings (FPI.Start reads its buttons) ----
@@ -356,6 +365,12 @@ public static partial class BootScene
             Item("NumToUpgrade", p, typeof(tk2dTextMesh));
             Item("fullClip", p);
             Item("chestMoney", p, typeof(tk2dTextMesh), typeof(ShowMoneyInChest)).GetComponent<ShowMoneyInChest>().mult = 1f;
+            // The gold in the chest and its capacity (ChestInfos), over the gauge, which the panel moves out of itself.
+            GameObject infos = Build.Obj("chestInfos", p);
+            Build.Obj("gauge", Build.Obj("gaugeBG", infos), typeof(tk2dSlicedSprite), typeof(MeshRenderer));
+            Build.Text("chestMoneyField", infos);
+            Build.Text("chestTotalMoneyField", infos);
+            infos.AddComponent<ChestInfos>();
             UIButton collect = Btn("bt_getChestMoney", p, "GetChestMoneyPop", 5, 10);
             Build.Obj("shader", collect.gameObject, typeof(MeshRenderer));
             Btn("bt_chestToHub", p, "GotoMainScreen", 0, 12);

@@ -27,7 +27,10 @@ public static partial class BootScene
         foreach (string id in KongregateGameObject.iapNonConsumableIDs)
             StandInStore.Prices[Application.bundleIdentifier + "." + id] = id.EndsWith("_flash") ? "$1.99" : "$3.99";
 
-        Btn("bt_moneyShop", ui.transform.FindChild("sc_shop").gameObject, "ShowBuyWithMoney", 4, 12);
+        // Its button's first child is the sale's badge (ShowOnlyIfFlash): up while a sale runs, down on NoMoreSale.
+        UIButton toMoneyShop = Btn("bt_moneyShop", ui.transform.FindChild("sc_shop").gameObject, "ShowBuyWithMoney", 4, 12);
+        Build.Obj("flashBadge", toMoneyShop.gameObject, typeof(tk2dSprite));
+        toMoneyShop.gameObject.AddComponent<ShowOnlyIfFlash>();
         Hook(Page("sc_BuyWithMoney", null, p =>
         {
             for (int slot = 0; slot < 5; slot++)
@@ -66,9 +69,18 @@ public static partial class BootScene
                         b.myBuy = offers[slot][0];
                         b.myBuyFlash = offers[slot][1];
                         b.shopSlot = slot;
+                        // The super pinatas' offers (ShowOnlyIfSuperPinatas): their buy until they are owned (KongStats.sp),
+                        // their pack once they are.
+                        if (offers[slot][0].Contains("super"))
+                            go.AddComponent<ShowOnlyIfSuperPinatas>().isPositive = offers[slot][0].EndsWith("_super");
                     }
                 }), "OnShowShopBuySection", "");
-                Btn("bt_moneySection" + (s + 1), p, "ShowMoneySection" + (s + 1), 11, 2 + s);
+                // A tab whose section holds the offer on sale shows its flash and selects itself (its UIButton.Select
+                // answers CheckMeIfIHaveFlashSale's SendMessage), showing that section.
+                UIButton tab = Btn("bt_moneySection" + (s + 1), p, "ShowMoneySection" + (s + 1), 11, 2 + s);
+                Build.Obj("myFlash", tab.gameObject, typeof(tk2dSprite));
+                Build.Field(tab.gameObject.AddComponent<CheckMeIfIHaveFlashSale>(), "pageToCheck",
+                    p.transform.FindChild("sc_BuyWithMoneySection" + (s + 1)).GetComponent<UIPage>());
             }
             Btn("bt_closeMoneyShop", p, "HideMe", 11, 5);
         }), "GetGameInventory", "");
@@ -104,10 +116,22 @@ public static partial class BootScene
         return card;
     }
 
-    // The chest page offers the second chest (FPI.GetSecondChestFromChestPage) at its price, and its popup buys it.
+    // The chest page offers the second chest (FPI.GetSecondChestFromChestPage) at its price (ShowChestPrice), and its
+    // popup buys it. Once it is owned (KongStats.bc), ShowIfChest shows the second chest and its gauge in the button's
+    // place; the second chest (a ChestMaster with isSecondary) shows the chest of the first's level, x 500 (chosen).
     static void SecondChest()
     {
-        Btn("bt_secondChest", ui.transform.FindChild("sc_chest").gameObject, "GetSecondChestFromChestPage", 8, 10);
+        GameObject chest = ui.transform.FindChild("sc_chest").gameObject;
+        GameObject get = Btn("bt_getSecondChest", chest, "GetSecondChestFromChestPage", 8, 10).gameObject;
+        get.AddComponent<tk2dTextMesh>();
+        get.AddComponent<ShowChestPrice>();
+        GameObject second = Build.Obj("secondChest", chest);
+        second.transform.localPosition = new Vector3(500f, 0f, 0f);
+        ChestMaster master = second.AddComponent<ChestMaster>();
+        master.isSecondary = true;
+        master.center = chest.transform.FindChild("chests/center");
+        master.allChests = chest.transform.FindChild("chests").GetComponent<ChestMaster>().allChests;
+        second.AddComponent<ShowIfChest>().myGauge = Build.Obj("secondChestGauge", chest, typeof(tk2dSlicedSprite)).transform;
         Page("pop_buyChest", null, p =>
         {
             Item("textForChestBuy", p, typeof(tk2dTextMesh));

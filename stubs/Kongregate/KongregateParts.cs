@@ -1,5 +1,6 @@
 // Stand-in for the Kongregate mobile SDK's sub-APIs (namespace Kongregate): stats and analytics are kept in the
-// static collections below for tests to read; the panel is answered locally; receipt verification always refuses.
+// static collections below for tests to read; the panel is answered locally; receipt verification refuses unless a
+// test sets KongregateMtx.ReceiptsValid.
 using System;
 using System.Collections.Generic;
 
@@ -157,10 +158,13 @@ namespace Kongregate
             api.SendEvent("KONG_API_EVENT_RECEIPT_VERIFICATION_COMPLETED", "{}");
         }
 
-        /// <summary>No receipt is ever verified here.</summary>
+        /// <summary>Test-only switch; false (every receipt refused) unless a test sets it.</summary>
+        public static bool ReceiptsValid;
+
+        /// <summary>No receipt is verified here, unless a test has set ReceiptsValid.</summary>
         public string ReceiptVerificationStatus(string orderId)
         {
-            return "INVALID";
+            return ReceiptsValid ? "VALID" : "INVALID";
         }
     }
 }

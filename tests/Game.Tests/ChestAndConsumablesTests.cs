@@ -58,4 +58,17 @@ public class ChestAndConsumablesTests
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"paparazziPepper\": 1,", file);
     }
+
+    // The chest page shows the gold in the chest and its capacity, and the second chest's button its price; before the
+    // first chest level the shop parks its key block out of sight.
+    [Fact]
+    public void TheChestPageShowsItsGoldCapacityAndSecondChestPriceAndTheShopHasNoKeysBeforeTheFirstChest()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2"), "frames 60", "button bt_titleStart",
+            "frames 60", "button bt_shopToHub", "frames 60", "button bt_hubToChest", "frames 40", "screen");
+        Assert.Contains("chestMoneyField: 5 000\n  chestTotalMoneyField: 5 000\n  bt_getSecondChest: $3.99\n", HostRun.Screens(output)[0]);
+        StoreAndAdsTests.BootToTheShop(HostRun.ReturningPlayer("\"golds\":100"));
+        Assert.True(UI.Get("KeyText1").transform.position.x < -5000f);
+        UnityEngine.Engine.Reset();
+    }
 }

@@ -19,15 +19,16 @@ public class StoreAndAdsTests
 
     // Boots the game in this process from a returning player's save and goes on to the shop, with the analytics
     // records cleared, as in a new process.
-    static void BootToTheShop(string save)
+    internal static void BootToTheShop(string save)
     {
         Engine.Reset();
         Kongregate.KongregateAnalytics.records.Clear();
-        // As in a new process: an earlier boot in this one left the audio controller marked as loaded and the store
-        // initialised.
+        // As in a new process: an earlier boot in this one left the audio controller marked as loaded, the store
+        // initialised and the clock marked as started.
         LoadAudioController.loaded = false;
         KongregateGameObject.IAPInitialized = false;
         typeof(KongregateGameObject).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(RealTimeClock).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Program.Boot(save);
         FramesUntilShown("sc_titleScreen");
         Program.Frames(30);
@@ -43,7 +44,7 @@ public class StoreAndAdsTests
         Assert.Contains(page, Screens.ShownPages());
     }
 
-    static void Tap(string button, int frames)
+    internal static void Tap(string button, int frames)
     {
         Assert.StartsWith("tapped", Screens.TapButton(button));
         Program.Frames(frames);
@@ -152,7 +153,7 @@ public class StoreAndAdsTests
         BootToTheShop(save);
         Tap("bt_shopToHub", 60);
         Tap("bt_hubToChest", 60);
-        Tap("bt_secondChest", 30);
+        Tap("bt_getSecondChest", 30);
         Assert.Contains("[pop_buyChest]\n  textForChestBuy: $3.99\n", Screens.Describe());
         Tap("bt_buySecondChest", 30);
         Assert.Equal(new[] { "StartPurchase " + Application.bundleIdentifier + ".t05_doublechest", "FinishPurchase FAIL" }, Purchases());
@@ -163,6 +164,50 @@ public class StoreAndAdsTests
         Assert.Equal("Double chest offer", adStart.fields["context_of_offer"]);
         // The video plays to its end, as the game's state after it is the process's.
         Program.Frames(400);
+        Engine.Reset();
+    }
+
+    // The store's payment and Kongregate's receipt both let through by the test: the second chest bought from the chest
+    // page comes, with its gauge, in its button's place.
+    [Fact]
+    public void ThePaidSecondChestComesWithItsGaugeInPlaceOfItsButton()
+    {
+        BootToTheShop(HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2"));
+        Tap("bt_shopToHub", 60);
+        Tap("bt_hubToChest", 60);
+        Transform chest = UI.Get("sc_chest").transform;
+        Assert.False(chest.FindChild("secondChest").gameObject.activeSelf);
+        Tap("bt_getSecondChest", 30);
+        StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = true;
+        try
+        {
+            Tap("bt_buySecondChest", 30);
+        }
+        finally
+        {
+            StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = false;
+        }
+        Assert.True((bool)SaveObject.Get<KongStats>().bc);
+        Assert.NotNull(chest.FindChild("secondChest").GetComponentInChildren<MovieClip>());
+        Assert.True(chest.FindChild("secondChestGauge").gameObject.activeInHierarchy);
+        Assert.False(UI.Get("bt_getSecondChest", true).gameObject.activeSelf);
+        Engine.Reset();
+    }
+
+    // A running sale (here the super pinatas') shows its badge on the shop's way to the money shop, which opens on the
+    // offer's section, its tab flashing; a player without super pinatas sees their buy there, not their pack.
+    [Fact]
+    public void ARunningSaleShowsItsBadgesAndAPlayerWithoutSuperPinatasSeesNoSuperPinataPack()
+    {
+        BootToTheShop(HostRun.ReturningPlayer("\"golds\":500,\"currentSale\":\"t12_superpinatas\",\"wasInSale\":true"));
+        Assert.True(UI.Get("bt_moneyShop").transform.FindChild("flashBadge").gameObject.activeSelf);
+        Tap("bt_moneyShop", 60);
+        Assert.Contains("sc_BuyWithMoneySection3", Screens.ShownPages());
+        Assert.True(UI.Get("bt_moneySection3").transform.FindChild("myFlash").gameObject.activeSelf);
+        Assert.False(UI.Get("bt_moneySection1").transform.FindChild("myFlash").gameObject.activeSelf);
+        string screen = Screens.Describe();
+        Assert.Contains("title: t12_superpinatas\n", screen);
+        Assert.DoesNotContain("t01_pinatas1_super", screen);
         Engine.Reset();
     }
 }
