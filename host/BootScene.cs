@@ -220,7 +220,12 @@ public static partial class BootScene
             Build.Obj("leftPeg", p).transform.localPosition = new Vector3(-400f, 0f, 0f);
             Build.Obj("rightPeg", p).transform.localPosition = new Vector3(400f, 0f, 0f);
         }, typeof(DistanceLine));
-        Page("hud_cashThisRun", "hud", p => Item("fieldRiftLevelHud", p, typeof(tk2dTextMesh)), typeof(tk2dTextMesh));
+        Page("hud_cashThisRun", "hud", p =>
+        {
+            Item("fieldRiftLevelHud", p, typeof(tk2dTextMesh));
+            // The double money's time left, beside the run's cash.
+            Build.Obj("doubleMoneyTimeLeft", p, typeof(tk2dTextMesh), typeof(ShowDoubleMoneyTimeLeft));
+        }, typeof(tk2dTextMesh));
         // The pegs of the distance line (DistanceLine.AddPeg), by Resources path.
         Build.Prefab("Peg", null);
         Build.Prefab("PegHiDistance", null);
@@ -232,7 +237,11 @@ public static partial class BootScene
         Item("starTray", ui, typeof(CenterMe));
 
         // "pauseHud": the pause button, from the ring on.
-        Page("hud_pause", "pauseHud", p => Btn("bt_pause", p, "TogglePause", 0, 0));
+        Page("hud_pause", "pauseHud", p =>
+        {
+            Btn("bt_pause", p, "TogglePause", 0, 0);
+            MissionIcons(p);
+        });
         // The pause menu: a main page, so leaving the run for the shop (sc_shop) or restarting it (BeginSession hides
         // the group) closes it.
         Page("sc_pause", "main", p =>

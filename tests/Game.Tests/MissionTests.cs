@@ -85,4 +85,37 @@ public class MissionTests
         Assert.Contains("[sc_achievements]", screens[0]);
         Assert.DoesNotContain("[sc_achievements]", screens[1]);
     }
+
+    // A run with double money: the HUD counts its time down as the clock goes on; each mission icon shows its mission's
+    // tier and progress, and the one that failed (perfectLaunch2: the launch touches the opponent) its mark.
+    [Fact]
+    public void ARunsHudCountsTheDoubleMoneyDownAndItsMissionIconsShowTierProgressAndFailure()
+    {
+        StoreAndAdsTests.BootToTheShop(HostRun.ReturningPlayer("\"golds\":100", ",\"Times\":{\"doubleMoneyTimeLeft\":600}," +
+            "\"MissionSave\":{\"activeMissions\":[{\"id\":\"cop3\",\"state\":2,\"progress\":12,\"slotIndex\":0}," +
+            "{\"id\":\"perfectLaunch2\",\"state\":2,\"slotIndex\":1},{\"id\":\"jellyRoger3\",\"state\":2,\"progress\":5,\"slotIndex\":2}]}"));
+        foreach (string command in PauseARun.Skip(3).Take(10))
+            Program.Run(command, System.IO.TextWriter.Null);
+        UnityEngine.Transform hud = UI.Get("hud_pause").transform;
+        tk2dTextMesh timeLeft = UI.Get("hud_cashThisRun").transform.FindChild("doubleMoneyTimeLeft").GetComponent<tk2dTextMesh>();
+        string before = timeLeft.text;
+        Assert.Matches("^(10:00|09:5[0-9])$", before);
+        // Two minutes pass on the game's clock (its offset, which the debug page moves too).
+        SaveObject.Get<Times>().addedTime += 120;
+        Program.Frames(70);
+        Assert.True(string.CompareOrdinal(timeLeft.text, before) < 0, timeLeft.text + " after " + before);
+        string[] tiers = { "1", "3", "2" };
+        float[] progress = { 12f / 35f, 0f, 5f / 25f };
+        for (int slot = 0; slot < 3; slot++)
+        {
+            UnityEngine.Transform icon = hud.FindChild("missionIcon" + slot);
+            Assert.Equal(tiers[slot], icon.FindChild("tier").GetComponent<tk2dTextMesh>().text);
+            Assert.Equal(progress[slot], icon.FindChild("progressFill").GetComponent<tk2dClippedSprite>().clipTopRight.y, 3);
+            Assert.Equal(slot == 1, icon.FindChild("failed").gameObject.activeSelf);
+        }
+        // Out of the run to the shop, so the next boot in this process starts as a new process does.
+        StoreAndAdsTests.Tap("bt_pause", 30);
+        StoreAndAdsTests.Tap("bt_shopFromPause", 120);
+        UnityEngine.Engine.Reset();
+    }
 }
