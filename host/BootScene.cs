@@ -122,7 +122,7 @@ public static partial class BootScene
             Item("tacoText", p, typeof(tk2dTextMesh));
             Item("bombText", p, typeof(tk2dTextMesh));
             Item("rocketText", p, typeof(tk2dTextMesh));
-            Item("KeyText1", p, typeof(tk2dTextMesh));
+            Item("KeyText1", ChestBlock(p), typeof(tk2dTextMesh));
             Item("numRecipesInMain1", p, typeof(tk2dTextMesh));
             Item("recipeSection", p);
             Item("recipeSectionLocked", p);
@@ -139,6 +139,15 @@ public static partial class BootScene
         GameObject go = Btn<TButton>(name, parent, "", col, row).gameObject;
         go.AddComponent<TScript>();
         return go;
+    }
+
+    // The shop's key and chest block, which ShowChestButtonMaybe parks out of sight until the first chest level.
+    static GameObject ChestBlock(GameObject shop)
+    {
+        GameObject maybe = Build.Obj("chestBlock", shop);
+        GameObject block = Build.Obj("keysAndChest", maybe);
+        maybe.AddComponent<ShowChestButtonMaybe>();
+        return block;
     }
 
     // ---- settings (FPI.Start reads its buttons) ----
@@ -216,7 +225,12 @@ public static partial class BootScene
             Build.Obj("leftPeg", p).transform.localPosition = new Vector3(-400f, 0f, 0f);
             Build.Obj("rightPeg", p).transform.localPosition = new Vector3(400f, 0f, 0f);
         }, typeof(DistanceLine));
-        Page("hud_cashThisRun", "hud", p => Item("fieldRiftLevelHud", p, typeof(tk2dTextMesh)), typeof(tk2dTextMesh));
+        Page("hud_cashThisRun", "hud", p =>
+        {
+            Item("fieldRiftLevelHud", p, typeof(tk2dTextMesh));
+            // The double money's time left, beside the run's cash.
+            Build.Obj("doubleMoneyTimeLeft", p, typeof(tk2dTextMesh), typeof(ShowDoubleMoneyTimeLeft));
+        }, typeof(tk2dTextMesh));
         // The pegs of the distance line (DistanceLine.AddPeg), by Resources path.
         Build.Prefab("Peg", null);
         Build.Prefab("PegHiDistance", null);
@@ -228,7 +242,11 @@ public static partial class BootScene
         Item("starTray", ui, typeof(CenterMe));
 
         // "pauseHud": the pause button, from the ring on.
-        Page("hud_pause", "pauseHud", p => Btn("bt_pause", p, "TogglePause", 0, 0));
+        Page("hud_pause", "pauseHud", p =>
+        {
+            Btn("bt_pause", p, "TogglePause", 0, 0);
+            MissionIcons(p);
+        });
         // The pause menu: a main page, so leaving the run for the shop (sc_shop) or restarting it (BeginSession hides
         // the group) closes it.
         Page("sc_pause", "main", p =>
@@ -378,6 +396,12 @@ public static partial class BootScene
             Item("NumToUpgrade", p, typeof(tk2dTextMesh));
             Item("fullClip", p);
             Item("chestMoney", p, typeof(tk2dTextMesh), typeof(ShowMoneyInChest)).GetComponent<ShowMoneyInChest>().mult = 1f;
+            // The gold in the chest and its capacity (ChestInfos), over the gauge, which the panel moves out of itself.
+            GameObject infos = Build.Obj("chestInfos", p);
+            Build.Obj("gauge", Build.Obj("gaugeBG", infos), typeof(tk2dSlicedSprite), typeof(MeshRenderer));
+            Build.Text("chestMoneyField", infos);
+            Build.Text("chestTotalMoneyField", infos);
+            infos.AddComponent<ChestInfos>();
             UIButton collect = Btn("bt_getChestMoney", p, "GetChestMoneyPop", 5, 10);
             Build.Obj("shader", collect.gameObject, typeof(MeshRenderer));
             Btn("bt_chestToHub", p, "GotoMainScreen", 0, 12);
