@@ -79,7 +79,7 @@ public class PinataTests
         // Nearly every draw is a discount; a chili bomb is the prize drawn in place of one that finds no item.
         string save = HostRun.ReturningPlayer("\"golds\":5000,\"bonusPercentAppear1\":[0.75,3],\"bonusPercentAppear2\":[31,0.01]" + maxed,
             ",\"KongStats\":{\"nP\":1,\"version\":4}");
-        string output = HostRun.Play(save, new[] { "frames 150" }.Concat(BustAndOpen).Concat(new[] { "button tabMainchar", "frames 40",
+        string output = HostRun.Play(save, new[] { "frames 150" }.Concat(BustAndOpen).Concat(new[] { "button bt_titleStart", "frames 60", "button tabMainchar", "frames 40",
             "button bt_cardBounciness", "frames 30", "button buyButton", "frames 60", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
         int saving = int.Parse(Regex.Matches(screens[0], "rebatePrice: ([0-9 ]+)\n").Last().Groups[1].Value.Replace(" ", ""));

@@ -207,8 +207,8 @@ public class StoreAndAdsTests
         Assert.True(UI.Get("bt_moneySection3").transform.FindChild("myFlash").gameObject.activeSelf);
         Assert.False(UI.Get("bt_moneySection1").transform.FindChild("myFlash").gameObject.activeSelf);
         string screen = Screens.Describe();
-        Assert.Contains("title: t12_superpinatas\n", screen);
-        Assert.DoesNotContain("t01_pinatas1_super", screen);
+        Assert.Contains("title: Super Piñatas\n", screen);
+        Assert.DoesNotContain("title: 1 Piñata\n", screen);
         Engine.Reset();
     }
 }
