@@ -2285,12 +2285,13 @@ public class MainChar : BasicSimpleEntity
         bool noPointPowLost = false;
         if (colliding is EnemyVictim) {
 			if (!(currentState is MainCharStateHoneyPot)) {
+				// The gummy it stands for is made first: the pogo's explosion and the smash pool the victim, and a pooled
+				// one has no sprite to read.
+				EnemyVictim victim = (EnemyVictim)colliding;
+				colliding = victim.RevertToEnemy (false);
 				if (currentState is MainCharStatePogo) {
 					((MainCharStatePogo)currentState).OnLandOnGummy(null);
 				}
-				// The gummy it stands for is made first: smashing pools the victim, and a pooled one has no sprite to read.
-				EnemyVictim victim = (EnemyVictim)colliding;
-				colliding = victim.RevertToEnemy (false);
 				victim.GetSmashed ();
 				noPointPowLost = true;
 				if (stomping) {

@@ -51,4 +51,18 @@ public class SpecialGummiesTests
         Assert.Contains("[sc_shop]", screens[8]);
         Assert.DoesNotContain("NullReferenceException", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
     }
+
+    [Fact]
+    public void APogoRunLandsOnTheGummiesItLeavesWithNoError()
+    {
+        // The pogo is the only special gummy; a tap every 19 frames lands it on the gummy it leaves just after a punch,
+        // whose explosion splats that gummy (MainChar.Attack).
+        string save = HostRun.ReturningPlayer("\"pogo\":7,\"stickyBall\":5,\"balloon\":7,\"corruptedCop\":7,\"explosives\":7,\"cashFilled\":7," +
+            "\"bounciness\":7,\"launchPower\":7,\"maxStomp\":7,\"oil\":7,\"speedometer\":7,\"strength\":7,\"luck\":7," +
+            "\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]", ",\"Times\":{\"adTime\":400}");
+        var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
+        for (int i = 0; i < 40; i++) commands.AddRange(new[] { "tap 640 360", "frames 19" });
+        Assert.DoesNotContain("NullReferenceException", HostRun.Play(save, commands.ToArray()));
+    }
 }
