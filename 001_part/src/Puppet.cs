@@ -429,6 +429,10 @@ public class Puppet : MonoBehaviour
 
     static void Fill(GameObject prefab, string path, Stack<GameObject> pool, int count, bool force)
     {
+        // Entries destroyed since they were pooled (by a scene load) are dropped, so they are not counted.
+        GameObject[] alive = Array.FindAll(pool.ToArray(), g => g != null);
+        pool.Clear();
+        for (int i = alive.Length - 1; i >= 0; i--) pool.Push(alive[i]);
         int n = force ? count : count - pool.Count;
         while (n-- > 0)
         {

@@ -67,6 +67,19 @@ public class RingAndEndingTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    // After a restart from the pause, the next run's doors are made anew (those preloaded for the first run went with
+    // the scene), and the second door comes with no error.
+    [Fact]
+    public void ARunAfterARestartGoesThroughTheSecondDoor()
+    {
+        List<string> commands = LaunchAfter(30);
+        commands.AddRange(new[] { "frames 120", "button bt_pause", "frames 5", "button bt_restartFromPause", "frames 120",
+            "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" });
+        for (int i = 0; i < 12; i++) commands.AddRange(new[] { "tap 640 360", "frames 60" });
+        string output = HostRun.Play(Champion(1500), commands.ToArray());
+        Assert.DoesNotContain("ERROR", output.Substring(output.LastIndexOf("> release")));
+    }
+
     // A player with every upgrade, a taco pepper, fajitas and chili bombs, stomping once a second, goes through
     // the last door.
     static string[] ToTheLastDoor(params string[] after)
