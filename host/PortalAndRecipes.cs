@@ -10,8 +10,12 @@ public static partial class BootScene
 
     static void PortalAndRecipes()
     {
-        // In the ring, before the launch: opens or closes the portal (FPI.TogglePortal, which needs the session).
-        Btn("bt_portal", ui.transform.FindChild("battleHud").gameObject, "TogglePortal", 3, 0);
+        // In the ring, before the launch: opens or closes the portal (FPI.TogglePortal, which needs the session). The
+        // rift comes after the story, so its holder shows it only once the story is finished (Progress.reachedBag, read
+        // each time the ring shows).
+        GameObject portal = Build.Obj("portalButton", ui.transform.FindChild("battleHud").gameObject);
+        Btn("bt_portal", portal, "TogglePortal", 3, 0);
+        portal.AddComponent<HideIfNotYetUnlocked>().availableVariable = "reachedBag";
 
         // The debrief's screen for the piece a rift gives (Debrief.DecideNextDebriefScreen); its button goes on.
         Page("sc_recipesPiecePopUp", "debrief", p => Btn("bt_closeRecipePiece", p, "DecideNextDebriefScreen", 9, 1));

@@ -24,7 +24,7 @@ public class PortalAndRecipesTests
     [Fact]
     public void ThePortalButtonInTheRingOpensThePortalAndTheRunGoesIntoTheRift()
     {
-        string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true");
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true,\"reachedBag\":true");
         string output = HostRun.Play(save, Commands(toRing, new[] { "button bt_portal", "frames 30" }, launch,
             new[] { "frames 60", "screen", "frames 1500", "button missionContinue", "frames 240", "screen" }));
         string[] screens = HostRun.Screens(output);
@@ -38,9 +38,18 @@ public class PortalAndRecipesTests
     }
 
     [Fact]
+    public void ThePortalButtonIsInTheRingOnlyOnceTheStoryIsFinished()
+    {
+        string[] tap = { "button bt_portal", "frames 30" };
+        Assert.Contains("no button bt_portal on the screen", HostRun.Play(HostRun.ReturningPlayer("\"golds\":100"), Commands(toRing, tap)));
+        Assert.Contains("tapped bt_portal", HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"reachedBag\":true"), Commands(toRing, tap)));
+    }
+
+    [Fact]
     public void ClosingThePortalInTheRingKeepsTheRunOutOfTheRift()
     {
-        string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true,\"rift\":1");
+        string save = HostRun.ReturningPlayer("\"golds\":100,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true,\"rift\":1," +
+            "\"reachedBag\":true");
         string output = HostRun.Play(save, Commands(toRing, new[] { "button bt_portal", "frames 30" }, launch,
             new[] { "frames 60", "screen", "frames 1500", "button missionContinue", "frames 240" }));
         string run = HostRun.Screens(output)[0];
