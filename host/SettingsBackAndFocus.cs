@@ -19,8 +19,9 @@ public static partial class BootScene
         BackKey("sc_pause", "ResumeGame");
         foreach (string page in closedByBack) BackKey(page, "HideMe");
 
-        // The flashes the code shows and never hides: their reaction hides the page once the glow has faded.
-        foreach (string flash in new[] { "RedFlash", "WhiteFlash2" })
+        // The flashes the code shows and never hides (WhiteFlash only at the session's end): their reaction hides the
+        // page once the glow has faded.
+        foreach (string flash in new[] { "RedFlash", "WhiteFlash", "WhiteFlash2" })
         {
             GameObject p = UIChild(flash);
             Build.Obj("rays", p, typeof(tk2dSprite));

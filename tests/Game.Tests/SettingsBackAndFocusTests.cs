@@ -1,8 +1,8 @@
 using System.Linq;
 using Xunit;
 
-// The settings' language and quality, the back key, focus loss and the red flash, played through the host from the
-// program's start.
+// The settings' language and quality, the back key, focus loss and the red and white flashes, played through the host
+// from the program's start.
 public class SettingsBackAndFocusTests
 {
     // From the title to the shop, as a returning player.
@@ -101,5 +101,17 @@ public class SettingsBackAndFocusTests
         string[] screens = HostRun.Screens(output);
         Assert.Contains(screens, s => s.Contains("[RedFlash]"));
         Assert.DoesNotContain("[RedFlash]", screens.Last());
+    }
+
+    [Fact]
+    public void AKnockoutsWhiteFlashIsGoneAMomentLater()
+    {
+        // The third opponent nearly beaten: the launch knocks it out, which flashes white some 20 frames later.
+        string[] watch = Enumerable.Repeat(new[] { "frames 5", "screen" }, 12).SelectMany(c => c).ToArray();
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":0,\"curOpponent\":2,\"curOpponentHealth\":1,\"opponentsAvailable\":true"),
+            Cmds(ToShop, "button launch", "frames 90", Launch, watch));
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains(screens, s => s.Contains("[WhiteFlash]"));
+        Assert.DoesNotContain("[WhiteFlash]", screens.Last());
     }
 }
