@@ -15,6 +15,7 @@ public static class Screens
         Collider2D c = b.GetComponentInChildren<Collider2D>(true);
         Camera cam = b.gameObject.layer == LayerMask.NameToLayer("UI") ? UI.camera : GameObject.Find("gameCamera").GetComponent<Camera>();
         Vector3 at = cam.WorldToScreenPoint(c != null ? c.bounds.center : b.transform.position);
+        if (!OnScreen(at)) return "no button " + name + " on the screen";
         Program.Tap(at);
         return "tapped " + name + " at " + Mathf.RoundToInt(at.x) + " " + Mathf.RoundToInt(at.y);
     }
@@ -31,7 +32,8 @@ public static class Screens
             {
                 // A text that fell back to the dynamic font (LocalizedTextMesh) is drawn by its TextMesh.
                 TextMesh dynamic = t.GetComponent<TextMesh>();
-                if (!string.IsNullOrEmpty(t.text)) s.AppendLine("  " + t.name + ": " + t.text + (dynamic != null ? " (font " + dynamic.font.name + ")" : ""));
+                if (!string.IsNullOrEmpty(t.text) && OnScreen(UI.camera.WorldToScreenPoint(t.transform.position)))
+                    s.AppendLine("  " + t.name + ": " + t.text + (dynamic != null ? " (font " + dynamic.font.name + ")" : ""));
             }
             // The texts drawn in the dynamic font alone.
             foreach (TextMesh t in page.GetComponentsInChildren<TextMesh>())
@@ -39,6 +41,12 @@ public static class Screens
         }
         foreach (string text in GUI.shown) s.AppendLine("[GUI] " + text);
         return s.ToString();
+    }
+
+    // A button or text moved out of the view (parked, as ShowConsumButtonMaybe and ShopItemPartPrice do) is not seen.
+    static bool OnScreen(Vector3 at)
+    {
+        return at.x >= 0f && at.x <= Screen.width && at.y >= 0f && at.y <= Screen.height;
     }
 
     public static List<string> ShownPages()

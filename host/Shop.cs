@@ -1,7 +1,8 @@
 // The shop's sections (job 15), built inside sc_shop so they wake before it hides and hide with it: a card for each
-// upgrade, special gummy and opponent that Progress holds a level of, the detail card whose buy button buys the
-// chosen one, the key a purchase earns (FPI.SpawnKey) and the first-opponent tutorial's pointer.
+// upgrade, special gummy and opponent that Progress holds a level of, the detail card that shows the chosen one and
+// whose buy button buys it, the key a purchase earns (FPI.SpawnKey) and the first-opponent tutorial's pointer.
 using System;
+using I2.Loc;
 using UnityEngine;
 
 public static partial class BootScene
@@ -62,7 +63,8 @@ public static partial class BootScene
     }
 
     // A card is its ShopItem's own button (ShopItem.myButton, dimmed while locked); its part button shows the item in
-    // the detail card. The detail card titles it with ShopItem.curTitle: the stat's name here (the inspector held it).
+    // the detail card. Its title and description terms (the inspector held them) are "<stat> title" and "<stat> desc",
+    // and one term for any locked item, chosen here.
     static ShopItem Card(string name, GameObject parent, string card, int col, int row)
     {
         string[] c = card.Split(' ');
@@ -74,7 +76,9 @@ public static partial class BootScene
         item.stat = c[0];
         item.costLookup = c[1];
         item.availableVariable = c.Length > 2 ? c[2] : "";
-        Build.Field(item, "title", new[] { c[0] });
+        Build.Field(item, "title", new[] { c[0] + " title" });
+        Build.Field(item, "description", new[] { c[0] + " desc" });
+        Build.Field(item, "unavailableDescription", "shop locked desc");
         return item;
     }
 
@@ -94,9 +98,48 @@ public static partial class BootScene
         collider.size = new Vector2(150f, 70f);
         collider.enabled = false;
         Build.Obj("lock", Build.Obj("actual", card, typeof(tk2dSprite)), typeof(MeshRenderer));
-        Build.Text("title", card);
+        Build.Text("title", card).gameObject.AddComponent<Localize>();
         // The title's colour in each section (looks): the four the code indexes.
         card.AddComponent<ShopItemExtensionCard>().colors = new Color[4];
+        DetailParts(extension);
         extension.AddComponent<ShopItemExtension>();
+    }
+
+    // The detail card's other parts (positions chosen): the price (fullPrice: before a discount) and, only while a
+    // discount is held, the group that ShopItemPartPrice moves off the view otherwise (its price's grandparent): the
+    // price to pay, the total discount and a ticket per discount (DiscountZone, spread over discountSpan's x). Then
+    // the level, the description and the level marks (ShowLevels: one ShowLevelsPart per level up to 9, the most
+    // any price table has, laid out up to right's x).
+    static void DetailParts(GameObject extension)
+    {
+        DetailText<ShopItemPartPrice>("price", Build.Obj("priceTag", extension), 300f, 200f).fullPrice = true;
+        GameObject discounted = Build.Obj("discounted", extension);
+        DetailText<ShopItemPartPrice>("discountedPrice", Build.Obj("priceTag", discounted), 300f, 150f);
+        DetailText<ShopItemPartDiscount>("discount", discounted, 500f, 150f);
+        GameObject tickets = Build.Obj("tickets", discounted, typeof(DiscountZone));
+        tickets.transform.localPosition = new Vector3(300f, 100f, 0f);
+        Build.Obj("discountSpan", tickets).transform.localPosition = new Vector3(300f, 0f, 0f);
+        Build.Prefab("ui/discountTicket", p => Build.Text("ticket", p));
+        DetailText<ShopItemPartShowLevel>("level", extension, 300f, 50f);
+        DetailText<ShopItemPartDescription>("description", extension, 300f, 0f).gameObject.AddComponent<Localize>();
+        GameObject levels = Build.Obj("levels", extension);
+        levels.transform.localPosition = new Vector3(300f, -100f, 0f);
+        Build.Obj("right", levels).transform.localPosition = new Vector3(540f, 0f, 0f);
+        GameObject[] marks = new GameObject[9];
+        for (int i = 0; i < marks.Length; i++)
+        {
+            marks[i] = Build.Text("mark", levels).gameObject;
+            Build.Obj("delimiter", marks[i]);
+            Build.Text("got", Build.Obj("gotTag", marks[i]));
+            marks[i].AddComponent<ShowLevelsPart>();
+        }
+        levels.AddComponent<ShowLevels>().allLevels = marks;
+    }
+
+    static T DetailText<T>(string name, GameObject parent, float x, float y) where T : ShopItemPart
+    {
+        tk2dTextMesh text = Build.Text(name, parent);
+        text.transform.localPosition = new Vector3(x, y, 0f);
+        return text.gameObject.AddComponent<T>();
     }
 }

@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
+using I2.Loc;
+using UnityEngine;
 using Xunit;
 
 // The whole shop (job 15) with its keys (job 18), and the first-opponent tutorial, played through the host.
@@ -41,7 +45,7 @@ public class ShopTests
         Assert.Contains("KeyText1: 13 / 14\n", screens[0]);
         Assert.Contains("[pop_pinataTimeUnlocked]", screens[1]);
         Assert.Contains("money: 2 200\n", screens[2]);
-        Assert.Contains("title: opponent2\n", screens[2]);
+        Assert.Contains("title: Bernerd\n", screens[2]);
         Assert.Contains("[sc_chest]", screens[3]);
         Assert.DoesNotContain("ERROR", output);
         string file = HostRun.SaveFile(save);
@@ -78,5 +82,59 @@ public class ShopTests
         Assert.Equal("1", Saved(file, "opponent2"));
         Assert.Equal("1", Saved(file, "newOpponent"));
         Assert.Equal("true", Saved(file, "opponentsAvailable"));
+    }
+
+    // The detail card of a chosen upgrade: its title, description, price and level; with a discount held, the price
+    // to pay under the full one, the total and a ticket per discount; after the purchase the next price and level
+    // (the discount spent), and "max level" at the last.
+    [Fact]
+    public void TheDetailCardShowsTheChosenUpgradesTextsPriceDiscountAndLevel()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":5000,\"oil\":9,\"discounts\":{\"launchPower\":[0.5]}");
+        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button tabMainchar", "frames 40",
+            "button bt_cardLaunchPower", "frames 30", "screen", "button buyButton", "frames 60", "screen", "button bt_cardOil", "frames 30",
+            "screen");
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("title: Launch Power\n  price: 450\n  discountedPrice: 225\n  discount: 50%\n  ticket: -50%\n  level: 0\n" +
+            "  description: Get launched out of the ring faster.\n", screens[0]);
+        Assert.Contains("money: 4 775\n", screens[1]);
+        Assert.Contains("price: 6 100\n  level: 1\n", screens[1]);
+        Assert.Contains("got: 1\n", screens[1]);
+        Assert.DoesNotContain("discountedPrice", screens[1]);
+        Assert.Contains("title: Oil\n  price: max level\n  level: MAX\n", screens[2]);
+    }
+
+    // Every card's title and description, and the text of a locked card, have their text in each language: no
+    // term shows, and a description differs from the English one.
+    [Fact]
+    public void EveryCardShowsItsTitleAndDescriptionInEachLanguage()
+    {
+        StoreAndAdsTests.BootToTheShop(HostRun.ReturningPlayer("\"golds\":500"));
+        Transform extension = GameObject.Find("itemExtension").transform;
+        ShopItem[] cards = extension.parent.GetComponentsInChildren<ShopItem>(true).Where(c => !c.consumable).ToArray();
+        tk2dTextMesh title = extension.FindChild("buyButton/card/title").GetComponent<tk2dTextMesh>();
+        tk2dTextMesh description = extension.FindChild("description").GetComponent<tk2dTextMesh>();
+        var english = new Dictionary<string, string>();
+        foreach (string language in new[] { "English", "French", "Italian (Italy)", "Portuguese (Brazil)", "Spanish (Castilian)",
+            "German (Germany)", "Russian", "Japanese", "Korean", "Chinese (Traditional)", "Chinese (Simplified)" })
+        {
+            LocalizationManager.CurrentLanguage = language;
+            foreach (ShopItem card in cards)
+                foreach (bool open in new[] { true, false })
+                {
+                    if (card.availableInfo == null && !open) continue;
+                    if (card.availableInfo != null) card.availableInfo.SetValue(SaveObject.Get<Progress>(), open);
+                    card.UpdateMe(true);
+                    FPI.shopItemExtension.showItem(card);
+                    title.transform.parent.SendMessage("FlipTransition");
+                    if (open) Assert.NotEqual(card.curTitle, title.text);
+                    Assert.NotEqual(card.curDescription, description.text);
+                    if (language == "English") english[card.curDescription] = description.text;
+                    else Assert.NotEqual(english[card.curDescription], description.text);
+                }
+        }
+        Assert.Equal(26, cards.Length);
+        LocalizationManager.CurrentLanguage = "English";
+        Engine.Reset();
     }
 }

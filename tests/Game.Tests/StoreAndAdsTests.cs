@@ -19,7 +19,7 @@ public class StoreAndAdsTests
 
     // Boots the game in this process from a returning player's save and goes on to the shop, with the analytics
     // records cleared, as in a new process.
-    static void BootToTheShop(string save)
+    internal static void BootToTheShop(string save)
     {
         Engine.Reset();
         Kongregate.KongregateAnalytics.records.Clear();
