@@ -101,7 +101,7 @@ public static partial class BootScene
             Item("showRecipePoster", p);
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
-            Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12);
+            Badge(Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12).gameObject, "");
         }, typeof(UIReactionSlideHome)), "OnShowHub", "");
         // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
         // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
@@ -109,9 +109,13 @@ public static partial class BootScene
         Hook(Page("sc_shop", "main", p =>
         {
             Btn("launch", p, "PlayGame", 11, 12);
-            Btn("tabMainchar", p, "ShowShopMain", 1, 1);
-            Btn("tabOpponent", p, "ShowTabOpponents", 2, 1);
-            Btn("tabConsumables", p, "ShowTabConsumables", 3, 1);
+            Badge(Btn("tabMainchar", p, "ShowShopMain", 1, 1).gameObject, "mainShop");
+            // The tabs the code unlocks: the opponents' shows once the first knockout sets opponentsAvailable, the
+            // consumables' is parked off the view until the third door is passed (consumablesAvailable).
+            GameObject opponents = Build.Obj("opponentsTab", p);
+            Badge(Btn("tabOpponent", opponents, "ShowTabOpponents", 2, 1).gameObject, "opponentShop");
+            opponents.AddComponent<HideIfNotYetUnlocked>().availableVariable = "opponentsAvailable";
+            Btn("tabConsumables", Build.Obj("consumablesTab", p, typeof(ShowConsumButtonMaybe)), "ShowTabConsumables", 3, 1);
             Btn("bt_shopToHub", p, "GotoMainScreen", 0, 12);
             Item("doubleMoneyText", p, typeof(tk2dTextMesh));
             Item("tacoText", p, typeof(tk2dTextMesh));

@@ -1,6 +1,7 @@
 // The shop's sections (job 15), built inside sc_shop so they wake before it hides and hide with it: a card for each
 // upgrade, special gummy and opponent that Progress holds a level of, the detail card that shows the chosen one and
-// whose buy button buys it, the key a purchase earns (FPI.SpawnKey) and the first-opponent tutorial's pointer.
+// whose buy button buys it, the shop's badges, the key a purchase earns (FPI.SpawnKey) and the first-opponent
+// tutorial's pointer.
 using System;
 using I2.Loc;
 using UnityEngine;
@@ -22,7 +23,7 @@ public static partial class BootScene
 
     static void ShopSections(GameObject shop)
     {
-        Btn("tabEnemies", shop, "ShowShopEnemies", 4, 1);
+        Badge(Btn("tabEnemies", shop, "ShowShopEnemies", 4, 1).gameObject, "enemyShop");
         // Where the key a purchase earns flies to (KeyForChest).
         Item("keySymb", shop);
         Build.Prefab("KeyForChest", null, typeof(Puppet), typeof(KeyForChest));
@@ -43,9 +44,9 @@ public static partial class BootScene
         // the second slot and lets only opponent2's card answer (FPI.ShowTabOpponents).
         Section("opponentShop", shop, s =>
         {
-            GameObject slot = Build.Obj("Slot2", s);
-            Build.Obj("inside", slot);
-            Card("OpponentUnknown1", slot, "opponent2 opponent2 opponentsAvailable", 0, 5).opponentNum = 1;
+            // The card is in the section itself: a ShopItem answers its section's echoes under its parent's name.
+            Build.Obj("inside", Build.Obj("Slot2", s));
+            Card("OpponentUnknown1", s, "opponent2 opponent2 opponentsAvailable", 0, 5).opponentNum = 1;
             for (int n = 3; n <= 5; n++)
                 Card("bt_cardOpponent" + n, s, "opponent" + n + " opponent" + n + " opponents" + n + "Available", n - 2, 5).opponentNum = n - 1;
         });
@@ -141,5 +142,15 @@ public static partial class BootScene
         tk2dTextMesh text = Build.Text(name, parent);
         text.transform.localPosition = new Vector3(x, y, 0f);
         return text.gameObject.AddComponent<T>();
+    }
+
+    // A shop badge (ShopNotification): its child "visual" shows while something can be bought, in the section named
+    // after "checkCanBeBought" (each ShopItem answers under its parent's name). The consumables' tab has none: a
+    // consumable never answers (ShopItem.canBeBoughtCallback).
+    static void Badge(GameObject on, string section)
+    {
+        GameObject badge = Build.Obj("badge", on);
+        Build.Obj("visual", badge, typeof(tk2dSprite));
+        badge.AddComponent<ShopNotification>().toEcho = "checkCanBeBought" + section;
     }
 }

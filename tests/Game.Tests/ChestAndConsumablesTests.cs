@@ -49,7 +49,7 @@ public class ChestAndConsumablesTests
     [Fact]
     public void BuyingATacoPepperInTheConsumablesShopTakesItsPriceAndKeepsThePepper()
     {
-        string save = HostRun.ReturningPlayer("\"golds\":300000000");
+        string save = HostRun.ReturningPlayer("\"golds\":300000000,\"consumablesAvailable\":true");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button tabConsumables", "frames 40",
             "button bt_buyPepper", "frames 40", "screen", "button launch", "frames 30");
         string shop = HostRun.Screens(output)[0];

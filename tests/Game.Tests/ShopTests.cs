@@ -137,4 +137,51 @@ public class ShopTests
         LocalizationManager.CurrentLanguage = "English";
         Engine.Reset();
     }
+
+    // A new player's shop has neither the consumables' nor the opponents' tab; a run that knocks the first opponent
+    // out and passes the third door unlocks both in its debrief (a player with every upgrade, stomping once a second).
+    [Fact]
+    public void TheConsumablesAndOpponentsTabsAppearAfterTheDebriefThatUnlocksThem()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"bounciness\":9,\"launchPower\":9,\"maxStomp\":9,\"oil\":9," +
+            "\"strength\":8,\"speedometer\":9,\"cakecarver\":9,\"bodybuilding\":9,\"luck\":8,\"extractor\":8,\"copControl\":8," +
+            "\"curOpponentHealth\":1,\"characters\":[\"burritoBison\",\"pineapple\",\"pollo\"],\"listOfCaughtSpecials\":[1,2,3,4,5,6,66]");
+        var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button tabConsumables",
+            "button tabOpponent", "button launch", "frames 90", "press 324 140", "press 300 120", "press 250 100", "frames 3",
+            "release", "frames 240" };
+        for (int i = 0; i < 125; i++) commands.AddRange(new[] { "tap 640 360", "frames 60" });
+        commands.AddRange(new[] { "frames 600", "screen", "button bt_closeUnlock", "frames 200", "screen", "button bt_closeUnlock",
+            "frames 200", "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120",
+            "button tabConsumables", "button tabOpponent", "frames 60", "screen" });
+        string output = HostRun.Play(save, commands.ToArray());
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("> button tabConsumables\nno button tabConsumables on the screen\n> button tabOpponent\nno button", output);
+        Assert.Contains("cardTitle: Opponents\n", screens[0]);
+        Assert.Contains("cardTitle: Consumables\n", screens[1]);
+        Assert.Contains("> button tabConsumables\ntapped tabConsumables at 373 627\n> button tabOpponent\ntapped", output);
+        Assert.Contains("[opponentShop]", screens[2]);
+    }
+
+    static bool Badge(string button)
+    {
+        return UI.Get<UIButton>(button).transform.FindChild("badge/visual").gameObject.activeSelf;
+    }
+
+    // The badge of a shop tab shows while its section has something that can be bought, the hub's while the shop
+    // has; they go once it is bought and nothing else can be (500: launch power 450, opponent2 100, the pogo 750).
+    [Fact]
+    public void TheShopsBadgesShowWhileSomethingCanBeBoughtAndGoOnceItIsBought()
+    {
+        StoreAndAdsTests.BootToTheShop(HostRun.ReturningPlayer("\"golds\":500,\"opponentsAvailable\":true"));
+        Assert.True(Badge("tabMainchar") && Badge("tabOpponent"));
+        Assert.False(Badge("tabEnemies"));
+        StoreAndAdsTests.Tap("bt_shopToHub", 60);
+        Assert.True(Badge("bt_hubToShop"));
+        StoreAndAdsTests.Tap("bt_hubToShop", 60);
+        StoreAndAdsTests.Tap("tabMainchar", 40);
+        StoreAndAdsTests.Tap("bt_cardLaunchPower", 30);
+        StoreAndAdsTests.Tap("buyButton", 60);
+        Assert.False(Badge("tabMainchar") || Badge("tabOpponent") || Badge("bt_hubToShop"));
+        Engine.Reset();
+    }
 }

@@ -43,7 +43,7 @@ public class StoreAndAdsTests
         Assert.Contains(page, Screens.ShownPages());
     }
 
-    static void Tap(string button, int frames)
+    internal static void Tap(string button, int frames)
     {
         Assert.StartsWith("tapped", Screens.TapButton(button));
         Program.Frames(frames);
