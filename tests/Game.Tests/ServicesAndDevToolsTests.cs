@@ -41,6 +41,8 @@ public class ServicesAndDevToolsTests
             Program.Frames(30);
             Screens.TapButton("bt_shopToHub");
             StoreAndAdsTests.FramesUntilShown("sc_hub");
+            // The hub slides in before its buttons are on the screen.
+            Program.Frames(30);
         }
         finally
         {
