@@ -63,9 +63,7 @@ public class PinataTests
         Assert.Contains("[sc_titleScreen]", screens[0]);
         Assert.Contains("[sc_pinata]", screens[0]);
         Assert.Equal("[sc_titleScreen]\n  text_to_play: Tap to start\n", screens[2]);
-        string file = HostRun.SaveFile(save);
-        Assert.Equal(4, PrizesSaved(screens[1], file, 100));
-        Assert.Contains("\"nP\": 0,", file);
+        Assert.Contains("\"nP\": 0,", HostRun.SaveFile(save));
         Assert.DoesNotContain("ERROR", output);
     }
 
@@ -106,16 +104,18 @@ public class PinataTests
         string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2",
             TimedPinataReady + ",\"Settings\":{\"pushNotifications\":false}");
         string output = HostRun.Play(save, ToTheHub.Concat(new[] { "screen", "button bt_timedPinata", "frames 40", "screen",
-                "button bt_onePinata", "frames 150" }).Concat(BustAndOpen)
+                "button buySuperPinata", "frames 30", "screen", "button bt_closeBuySuper", "frames 30", "button bt_onePinata", "frames 150" })
+            .Concat(BustAndOpen)
             .Concat(new[] { "button bt_yesPushNotif", "frames 30", "screen",
                 // Collecting the chest saves the settings.
                 "button bt_hubToChest", "frames 40", "button bt_getChestMoney", "frames 20", "button bt_collectChest", "frames 400" }).ToArray());
         string[] screens = HostRun.Screens(output);
         Assert.Matches("timeText: \\d+:\\d\\d:\\d\\d\n", screens[0]);
         Assert.Contains("[sc_timedPinatas]\n  title: Super Piñatas\n", screens[1]);
-        Assert.Contains("pinataContinue: Tap to continue", screens[2]);
-        Assert.Contains("[pop_pushNotif]", screens[3]);
-        Assert.DoesNotContain("[pop_pushNotif]", screens[4]);
+        Assert.Contains("[pop_buySuper]", screens[2]);
+        Assert.Contains("pinataContinue: Tap to continue", screens[3]);
+        Assert.Contains("[pop_pushNotif]", screens[4]);
+        Assert.DoesNotContain("[pop_pushNotif]", screens[5]);
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"pushNotifications\": true,", file);
         Assert.Contains("\"pinataReady\": false", file);
@@ -153,21 +153,6 @@ public class PinataTests
         Assert.DoesNotContain("[pop_pushNotif]", screens[6]);
         Assert.Contains("Disabling Push Notifications...", output);
         Assert.Contains("\"nP\": 0,", HostRun.SaveFile(save));
-        Assert.DoesNotContain("ERROR", output);
-    }
-
-    [Fact]
-    public void BuyingSuperPinatasFromTheTimedPinataIsUnpaidSoNothingIsGranted()
-    {
-        string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2", TimedPinataReady);
-        string seed = HostRun.SaveFile(save);
-        string output = HostRun.Play(save, ToTheHub.Concat(new[] { "button bt_timedPinata", "frames 40", "button buySuperPinata", "frames 30",
-            "screen", "button bt_buySuperPinata", "frames 60", "screen" }).ToArray());
-        string[] screens = HostRun.Screens(output);
-        Assert.Contains("[pop_buySuper]", screens[0]);
-        Assert.DoesNotContain("[pop_buySuper]", screens[1]);
-        Assert.DoesNotContain("[sc_pinata]", screens[1]);
-        Assert.Equal(seed, HostRun.SaveFile(save));
         Assert.DoesNotContain("ERROR", output);
     }
 

@@ -5,7 +5,8 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-// The whole shop (job 15) with its keys (job 18), and the first-opponent tutorial, played through the host.
+// The whole shop (job 15) with its keys (job 18) and its consumables (job 16), and the first-opponent tutorial, played
+// through the host.
 public class ShopTests
 {
     static string Saved(string file, string field)
@@ -185,4 +186,18 @@ public class ShopTests
         Assert.False(Badge("tabMainchar") || Badge("tabOpponent") || Badge("bt_hubToShop"));
         Engine.Reset();
     }
+
+    [Fact]
+    public void BuyingATacoPepperInTheConsumablesShopTakesItsPriceAndKeepsThePepper()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":300000000,\"consumablesAvailable\":true");
+        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button tabConsumables", "frames 40",
+            "button bt_buyPepper", "frames 40", "screen", "button launch", "frames 30");
+        string shop = HostRun.Screens(output)[0];
+        Assert.Contains("money: 50 000 000\n", shop);
+        Assert.Contains("tacoText: 1\n", shop);
+        string file = HostRun.SaveFile(save);
+        Assert.Contains("\"paparazziPepper\": 1,", file);
+    }
+
 }

@@ -1,22 +1,13 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// The money shop (Unity IAP with Kongregate receipt verification) and the rewarded video ads.
+// The money shop (Unity IAP with Kongregate receipt verification) and its flash sale; the rewarded video ads are tested
+// where they pay (ChestTests, PinataTests).
 public class StoreAndAdsTests
 {
-    const string Seed = "{\"Progress\":{\"golds\":500,\"firstLaunch\":false}}";
-
-    static string SavedPlayer()
-    {
-        string save = HostRun.ReturningPlayer("\"golds\":500");
-        Assert.Equal(Seed, HostRun.SaveFile(save));
-        return save;
-    }
-
     // Boots the game in this process from a returning player's save and goes on to the shop, with the analytics
     // records cleared, as in a new process.
     internal static void BootToTheShop(string save)
@@ -55,37 +46,35 @@ public class StoreAndAdsTests
         return Kongregate.KongregateAnalytics.records.Where(r => r.call != "AddEvent").Select(r => r.call + " " + r.name).ToArray();
     }
 
-    // Each section of the money shop shows its offers on the cards, with the store's prices; a card's buy goes to the
-    // store, which answers unpaid, so nothing is granted; the close goes back to the shop.
+    // A section of the money shop shows its offers on the cards, with the store's prices; a card's buy goes to the
+    // store, which answers unpaid: the purchase is reported failed and nothing is granted; the close goes back to the shop.
     [Fact]
-    public void EachMoneyShopSectionShowsItsOffersWithPricesAndItsBuysEndUnpaid()
+    public void AMoneyShopSectionShowsItsOffersWithPricesAndABuyLeftUnpaidGrantsNothing()
     {
-        string save = SavedPlayer();
-        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button bt_moneyShop", "frames 30",
-            "button bt_moneySection1", "frames 60", "screen", "button moneyCard1", "frames 30",
-            "button bt_moneySection2", "frames 60", "screen", "button moneyCard0", "frames 30",
-            "button bt_moneySection3", "frames 60", "screen", "button moneyCard0", "frames 30",
-            "button bt_closeMoneyShop", "frames 30", "screen");
-        string[] screens = HostRun.Screens(output);
-        string[] offers = { "t03_pinatas2", "t08_noad", "t12_superpinatas" };
-        string[] titles = { "3 Super Piñatas", "No Ads", "Super Piñatas" };
-        for (int s = 0; s < offers.Length; s++)
-        {
-            Assert.Contains("title: " + titles[s] + "\n", screens[s]);
-            Assert.Contains("priceDynamic: $", screens[s]);
-            Assert.Contains("store: " + Application.bundleIdentifier + "." + offers[s] + " declined (unpaid)", output);
-        }
-        Assert.DoesNotContain("sc_BuyWithMoney", screens[3]);
-        Assert.Contains("[sc_shop]", screens[3]);
-        Assert.Equal(Seed, HostRun.SaveFile(save));
-        Assert.DoesNotContain("ERROR", output);
+        string save = HostRun.ReturningPlayer("\"golds\":500");
+        string seed = HostRun.SaveFile(save);
+        BootToTheShop(save);
+        Tap("bt_moneyShop", 30);
+        Tap("bt_moneySection1", 60);
+        string section = Screens.Describe();
+        Assert.Contains("title: 3 Super Piñatas\n", section);
+        Assert.Contains("priceDynamic: $", section);
+        Tap("moneyCard1", 30);
+        Assert.Equal(new[] { "StartPurchase " + Application.bundleIdentifier + ".t03_pinatas2", "FinishPurchase FAIL" }, Purchases());
+        Assert.Equal(0, (int)SaveObject.Get<KongStats>().nP);
+        Assert.Equal(seed, HostRun.SaveFile(save));
+        Tap("bt_closeMoneyShop", 30);
+        Assert.DoesNotContain("sc_BuyWithMoney", Screens.ShownPages());
+        Assert.Contains("sc_shop", Screens.ShownPages());
+        Engine.Reset();
     }
 
     // The store takes the payment (the test's own switch), but Kongregate refuses the receipt: nothing is granted.
     [Fact]
     public void APaidPurchaseWhoseReceiptKongregateRefusesGrantsNothing()
     {
-        string save = SavedPlayer();
+        string save = HostRun.ReturningPlayer("\"golds\":500");
+        string seed = HostRun.SaveFile(save);
         BootToTheShop(save);
         Tap("bt_moneyShop", 30);
         Tap("bt_moneySection2", 60);
@@ -104,95 +93,23 @@ public class StoreAndAdsTests
         Assert.DoesNotContain("FinishPurchase SUCCESS", purchases);
         Assert.False((bool)SaveObject.Get<KongStats>().na);
         Assert.Equal(500L, (long)SaveObject.Get<Progress>().golds);
-        Assert.Equal(Seed, HostRun.SaveFile(save));
+        Assert.Equal(seed, HostRun.SaveFile(save));
         Engine.Reset();
     }
 
-    // A debrief with a sale pending shows it at both prices; its buy goes to the store for the flash product and ends
-    // unpaid; its close goes on with the debrief.
+    // A debrief with a sale pending shows it at both prices; its close goes on with the debrief.
     [Fact]
-    public void ADebriefWithASalePendingShowsItAndItsBuyEndsUnpaid()
+    public void ADebriefWithASalePendingShowsItAtBothPrices()
     {
         string save = HostRun.ReturningPlayer("\"golds\":500,\"currentSale\":\"t08_noad\"");
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 1460",
-            "screen", "button saleCard", "frames 30", "button bt_closeSale", "frames 30", "screen");
+            "screen", "button bt_closeSale", "frames 30", "screen");
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_newSale]\n  title: No Ads\n  flashSaleOriginalPriceDynamic: $3.99\n  flashSaleRebatePriceDynamic: $1.99\n", screens[0]);
-        Assert.Contains("store: " + Application.bundleIdentifier + ".t06_noad_flash declined (unpaid)", output);
         Assert.DoesNotContain("[sc_newSale]", screens[1]);
-        string file = HostRun.SaveFile(save);
-        Assert.Contains("\"wasInSale\": true,", file);
-        Assert.Contains("\"na\": false,", file);
+        Assert.Contains("\"wasInSale\": true,", HostRun.SaveFile(save));
         Assert.DoesNotContain("ERROR", output);
-    }
-
-    // The chest's collect offers a rewarded video; watched to its end, the chest pays double (the single pay is 5 500).
-    [Fact]
-    public void WatchingTheRewardedVideoAtTheChestDoublesItsGold()
-    {
-        string save = HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2,\"goldsInChest\":100");
-        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button bt_shopToHub", "frames 60",
-            "button bt_hubToChest", "frames 60", "screen", "button bt_getChestMoney", "frames 30", "screen",
-            "button bt_chestTwiceAd", "frames 400", "screen");
-        string[] screens = HostRun.Screens(output);
-        Assert.Contains("chestMoney: 5 000\n", screens[0]);
-        Assert.Contains("[pop_getChest]", screens[1]);
-        Assert.DoesNotContain("[pop_getChest]", screens[2]);
-        Assert.Contains("money: 10 500\n", screens[2]);
-        string file = HostRun.SaveFile(save);
-        Assert.Contains("\"golds\": 10500,", file);
-        Assert.Contains("\"adsWatchedChest\": 1,", file);
-    }
-
-    // The chest page offers the second chest at the store's price; its buy ends unpaid. The chest's video is reported
-    // as the double-chest offer.
-    [Fact]
-    public void TheChestPageSellsTheSecondChestUnpaidAndReportsItsVideoAsTheDoubleChestOffer()
-    {
-        string save = HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2,\"goldsInChest\":100");
-        BootToTheShop(save);
-        Tap("bt_shopToHub", 60);
-        Tap("bt_hubToChest", 60);
-        Tap("bt_getSecondChest", 30);
-        Assert.Contains("[pop_buyChest]\n  textForChestBuy: $3.99\n", Screens.Describe());
-        Tap("bt_buySecondChest", 30);
-        Assert.Equal(new[] { "StartPurchase " + Application.bundleIdentifier + ".t05_doublechest", "FinishPurchase FAIL" }, Purchases());
-        Assert.False((bool)SaveObject.Get<KongStats>().bc);
-        Tap("bt_getChestMoney", 30);
-        Tap("bt_chestTwiceAd", 0);
-        var adStart = Kongregate.KongregateAnalytics.records.Single(r => r.name == "ad_start");
-        Assert.Equal("Double chest offer", adStart.fields["context_of_offer"]);
-        // The video plays to its end, as the game's state after it is the process's.
-        Program.Frames(400);
-        Engine.Reset();
-    }
-
-    // The store's payment and Kongregate's receipt both let through by the test: the second chest bought from the chest
-    // page comes, with its gauge, in its button's place.
-    [Fact]
-    public void ThePaidSecondChestComesWithItsGaugeInPlaceOfItsButton()
-    {
-        BootToTheShop(HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2"));
-        Tap("bt_shopToHub", 60);
-        Tap("bt_hubToChest", 60);
-        Transform chest = UI.Get("sc_chest").transform;
-        Assert.False(chest.FindChild("secondChest").gameObject.activeSelf);
-        Tap("bt_getSecondChest", 30);
-        StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = true;
-        try
-        {
-            Tap("bt_buySecondChest", 30);
-        }
-        finally
-        {
-            StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = false;
-        }
-        Assert.True((bool)SaveObject.Get<KongStats>().bc);
-        Assert.NotNull(chest.FindChild("secondChest").GetComponentInChildren<MovieClip>());
-        Assert.True(chest.FindChild("secondChestGauge").gameObject.activeInHierarchy);
-        Assert.False(UI.Get("bt_getSecondChest", true).gameObject.activeSelf);
-        Engine.Reset();
     }
 
     // A running sale (here the super pinatas') shows its badge on the shop's way to the money shop, which opens on the

@@ -1,8 +1,12 @@
-using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
+using static StoreAndAdsTests;
 
-// The chest (job 18), played through the host from the program's start.
-public class ChestAndConsumablesTests
+// The chest (job 18), its rewarded video and the second chest bought through the store, played through the host from
+// the program's start.
+public class ChestTests
 {
     [Fact]
     public void AReturningPlayerOpensTheFullChestFromTheHubAndCollectsItsGold()
@@ -51,19 +55,6 @@ public class ChestAndConsumablesTests
         Assert.Contains("[sc_shop]", screens[1]);
     }
 
-    [Fact]
-    public void BuyingATacoPepperInTheConsumablesShopTakesItsPriceAndKeepsThePepper()
-    {
-        string save = HostRun.ReturningPlayer("\"golds\":300000000,\"consumablesAvailable\":true");
-        string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button tabConsumables", "frames 40",
-            "button bt_buyPepper", "frames 40", "screen", "button launch", "frames 30");
-        string shop = HostRun.Screens(output)[0];
-        Assert.Contains("money: 50 000 000\n", shop);
-        Assert.Contains("tacoText: 1\n", shop);
-        string file = HostRun.SaveFile(save);
-        Assert.Contains("\"paparazziPepper\": 1,", file);
-    }
-
     // The chest page shows the gold in the chest and its capacity, and the second chest's button its price; before the
     // first chest level the shop parks its key block out of sight.
     [Fact]
@@ -72,8 +63,59 @@ public class ChestAndConsumablesTests
         string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2"), "frames 60", "button bt_titleStart",
             "frames 60", "button bt_shopToHub", "frames 60", "button bt_hubToChest", "frames 40", "screen");
         Assert.Contains("chestMoneyField: 5 000\n  chestTotalMoneyField: 5 000\n  bt_getSecondChest: $3.99\n", HostRun.Screens(output)[0]);
-        StoreAndAdsTests.BootToTheShop(HostRun.ReturningPlayer("\"golds\":100"));
+        BootToTheShop(HostRun.ReturningPlayer("\"golds\":100"));
         Assert.True(UI.Get("KeyText1").transform.position.x < -5000f);
-        UnityEngine.Engine.Reset();
+        Engine.Reset();
+    }
+
+    // The chest's collect offers a rewarded video, reported as the double-chest offer; watched to its end, the chest
+    // pays double (the single pay is 5 500).
+    [Fact]
+    public void WatchingTheRewardedVideoAtTheChestDoublesItsGold()
+    {
+        string save = HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2,\"goldsInChest\":100");
+        BootToTheShop(save);
+        Tap("bt_shopToHub", 60);
+        Tap("bt_hubToChest", 60);
+        Assert.Contains("chestMoney: 5 000\n", Screens.Describe());
+        Tap("bt_getChestMoney", 30);
+        Assert.Contains("pop_getChest", Screens.ShownPages());
+        Tap("bt_chestTwiceAd", 400);
+        var adStart = Kongregate.KongregateAnalytics.records.Single(r => r.name == "ad_start");
+        Assert.Equal("Double chest offer", adStart.fields["context_of_offer"]);
+        Assert.DoesNotContain("pop_getChest", Screens.ShownPages());
+        Assert.Contains("money: 10 500\n", Screens.Describe());
+        string file = HostRun.SaveFile(save);
+        Assert.Contains("\"golds\": 10500,", file);
+        Assert.Contains("\"adsWatchedChest\": 1,", file);
+        Engine.Reset();
+    }
+
+    // The store's payment and Kongregate's receipt both let through by the test: the second chest bought from the chest
+    // page's popup, at the store's price, comes with its gauge in its button's place.
+    [Fact]
+    public void ThePaidSecondChestComesWithItsGaugeInPlaceOfItsButton()
+    {
+        BootToTheShop(HostRun.ReturningPlayer("\"golds\":500,\"chestLevel\":2"));
+        Tap("bt_shopToHub", 60);
+        Tap("bt_hubToChest", 60);
+        Transform chest = UI.Get("sc_chest").transform;
+        Assert.False(chest.FindChild("secondChest").gameObject.activeSelf);
+        Tap("bt_getSecondChest", 30);
+        Assert.Contains("[pop_buyChest]\n  textForChestBuy: $3.99\n", Screens.Describe());
+        StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = true;
+        try
+        {
+            Tap("bt_buySecondChest", 30);
+        }
+        finally
+        {
+            StandInStore.PurchasesSucceed = Kongregate.KongregateMtx.ReceiptsValid = false;
+        }
+        Assert.True((bool)SaveObject.Get<KongStats>().bc);
+        Assert.NotNull(chest.FindChild("secondChest").GetComponentInChildren<MovieClip>());
+        Assert.True(chest.FindChild("secondChestGauge").gameObject.activeInHierarchy);
+        Assert.False(UI.Get("bt_getSecondChest", true).gameObject.activeSelf);
+        Engine.Reset();
     }
 }
