@@ -1,8 +1,9 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
-// The settings' language and quality, the back key, focus loss and the red and white flashes, played through the host
-// from the program's start.
+// The settings' language and quality, the pause, the back key, focus loss and the red and white flashes, played through
+// the host from the program's start.
 public class SettingsBackAndFocusTests
 {
     // From the title to the shop, as a returning player.
@@ -15,6 +16,12 @@ public class SettingsBackAndFocusTests
     static string[] Cmds(params object[] parts)
     {
         return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
+    }
+
+    // The run's speed and cash as the HUD shows them.
+    static string Hud(string screen)
+    {
+        return Regex.Match(screen, "hud_currentSpeed: [0-9]+").Value + " " + Regex.Match(screen, "hud_cashThisRun: [0-9 ]+").Value;
     }
 
     static string[] Language(string name)
@@ -68,7 +75,7 @@ public class SettingsBackAndFocusTests
         Assert.Contains("tapped bt_pause", output);
         Assert.DoesNotContain("[sc_pause]", screens[0]);
         Assert.DoesNotContain("[pop_minimizeMe]", screens[0]);
-        Assert.NotEqual(ShopAndPauseTests.Hud(screens[0]), ShopAndPauseTests.Hud(screens[1]));
+        Assert.NotEqual(Hud(screens[0]), Hud(screens[1]));
         Assert.DoesNotContain("[sc_settings]", screens[2]);
         Assert.DoesNotContain("[pop_minimizeMe]", screens[2]);
         Assert.Contains("[pop_minimizeMe]", screens[3]);
@@ -110,9 +117,9 @@ public class SettingsBackAndFocusTests
             "screen", "frames 60", "screen"));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_pause]", screens[0]);
-        Assert.Equal(ShopAndPauseTests.Hud(screens[0]), ShopAndPauseTests.Hud(screens[1]));
+        Assert.Equal(Hud(screens[0]), Hud(screens[1]));
         Assert.DoesNotContain("[sc_pause]", screens[2]);
-        Assert.NotEqual(ShopAndPauseTests.Hud(screens[2]), ShopAndPauseTests.Hud(screens[3]));
+        Assert.NotEqual(Hud(screens[2]), Hud(screens[3]));
         Assert.DoesNotContain("ERROR", output);
     }
 
