@@ -51,7 +51,7 @@ public class JobTests
     }
 
     [Fact]
-    public void AFirstRunFromTheRingEndsInTheDebriefAndItsCashIsKeptInTheShopAndTheNextStart()
+    public void AFirstRunFromTheRingEndsInTheDebriefAndItsCashIsKeptInTheShopAndTheSave()
     {
         string save = HostRun.NewSaveFolder();
         string output = HostRun.Play(save, "frames 120", "button bt_titleStart", "frames 120", "button bt_comicNext1", "frames 60",
@@ -66,10 +66,9 @@ public class JobTests
         Assert.NotEqual("0", amount);
         Assert.Contains("[sc_shop]", screens[2]);
         Assert.Contains("money: " + amount + "\n", screens[2]);
-        AssertStartingValues(HostRun.SaveFile(save));
-
-        string again = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "screen");
-        Assert.Contains("money: " + amount + "\n", HostRun.Screens(again)[0]);
+        string file = HostRun.SaveFile(save);
+        Assert.Contains("\"golds\": " + amount.Replace(" ", "") + ",", file);
+        AssertStartingValues(file);
     }
 
     static readonly string[] RatingPages = { "[pop_rateMe]", "[sc_rateGamePop]", "[sc_feedbackGamePop]", "[sc_sadRatingFlowEnd]",

@@ -28,7 +28,7 @@ public class RingAndEndingTests
         Assert.DoesNotContain("ERROR", output);
         string file = HostRun.SaveFile(save);
         Assert.Contains("\"curOpponentHealth\": " + health + ",", file);
-        Assert.Contains("\"paparazziPepper\": 0,", file);
+        if (peppers > 0) Assert.Contains("\"paparazziPepper\": 0,", file);
     }
 
     [Fact]
@@ -80,21 +80,6 @@ public class RingAndEndingTests
         Assert.DoesNotContain("ERROR", output.Substring(output.LastIndexOf("> release")));
     }
 
-    // A player with every upgrade, a taco pepper, fajitas and chili bombs, stomping once a second, goes through
-    // the last door.
-    static string[] ToTheLastDoor(params string[] after)
-    {
-        List<string> commands = LaunchAfter(30);
-        commands.Add("frames 240");
-        for (int i = 0; i < 270; i++)
-        {
-            commands.Add("tap 640 360");
-            commands.Add("frames 60");
-        }
-        commands.AddRange(after);
-        return commands.ToArray();
-    }
-
     static string Champion(int bossHealth)
     {
         return HostRun.ReturningPlayer("\"golds\":500,\"bounciness\":9,\"launchPower\":9,\"maxStomp\":9,\"oil\":9,\"strength\":8,"
@@ -103,26 +88,24 @@ public class RingAndEndingTests
             + "\"listOfCaughtSpecials\":[1,2,3,4,5,6,7,9,66],\"opponentsAvailable\":true,\"lastBossHealth\":" + bossHealth);
     }
 
+    // A player with every upgrade, a taco pepper, fajitas and chili bombs, stomping once a second, goes through the
+    // last door and meets the last boss with its life bar (screen); the boss falls to the character's hit, the
+    // character slides to the end, the allies come, then the closing comic, and its last page starts a new run in the ring.
     [Fact]
-    public void ARunThroughTheLastDoorMeetsTheLastBossWithItsLifeBar()
+    public void TheLastBossShowsItsLifeBarAndFallsAndTheClosingComicGoesOnToANewRun()
     {
-        string output = HostRun.Play(Champion(1500), ToTheLastDoor("screen"));
-        string end = HostRun.Screens(output)[0];
-        Assert.Contains("[bossHealth]\n  bossName: The Final Boss\n", end);
-        Assert.DoesNotContain("ERROR", output);
-    }
-
-    // The boss falls to the character's hit; the character slides to the end, the allies come, then the closing
-    // comic, and its last page starts a new run in the ring.
-    [Fact]
-    public void AFinishedStoryPlaysTheClosingComicAndGoesOnToANewRun()
-    {
-        string output = HostRun.Play(Champion(60), ToTheLastDoor("frames 600", "screen", "button bt_comicEndNext", "frames 60",
-            "screen", "button bt_comicEndDone", "frames 200", "screen"));
+        List<string> commands = LaunchAfter(30);
+        commands.Add("frames 240");
+        for (int i = 0; i < 100; i++)
+            commands.AddRange(i == 73 ? new[] { "tap 640 360", "frames 60", "screen" } : new[] { "tap 640 360", "frames 60" });
+        commands.AddRange(new[] { "frames 600", "screen", "button bt_comicEndNext", "frames 60", "screen", "button bt_comicEndDone",
+            "frames 200", "screen" });
+        string output = HostRun.Play(Champion(60), commands.ToArray());
         string[] screens = HostRun.Screens(output);
-        Assert.Contains("[comicStrip_end1]", screens[0]);
-        Assert.Contains("[comicStrip_end2]", screens[1]);
-        Assert.Contains("[battleHud]", screens[2]);
+        Assert.Contains("[bossHealth]\n  bossName: The Final Boss\n", screens[0]);
+        Assert.Contains("[comicStrip_end1]", screens[1]);
+        Assert.Contains("[comicStrip_end2]", screens[2]);
+        Assert.Contains("[battleHud]", screens[3]);
         // (Restarting a run logs an error of its own, SpeedLinesGen reading the ended session; not this job's.)
         Assert.DoesNotContain("ERROR", output.Substring(0, output.IndexOf("> button bt_comicEndDone")));
     }

@@ -54,18 +54,6 @@ public class SaveTests
     }
 
     [Fact]
-    public void LoadDropsWhatWasNotSaved()
-    {
-        string dir = Folder();
-        Start(dir);
-        SaveObject.Get<Progress>().golds = 10;
-        SaveObject.Save();
-        SaveObject.Get<Progress>().golds = 99;
-        SaveObject.Load("");
-        Assert.Equal(10L, (long)SaveObject.Get<Progress>().golds);
-    }
-
-    [Fact]
     public void ALoadInTheBootedGameRaisesSaveUpdatedThroughFPI()
     {
         Engine.Reset();

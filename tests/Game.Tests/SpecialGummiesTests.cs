@@ -5,18 +5,16 @@ using Xunit;
 // The special gummies and their power-up states (job 9), played through the host from the program's start.
 public class SpecialGummiesTests
 {
-    // The power-ups whose first hit unlocks the next special gummy: the tutorial it shows, the debrief's card's title and the
-    // flag that card saves (MainCharStatePogo/Barrel/Flappy/InfiniteStomp.OnStart, Debrief.DecideNextDebriefScreen).
+    // The power-ups the run below enters, whose first hit unlocks the next special gummy: the tutorial it shows, the
+    // debrief's card's title and the flag that card saves (MainCharStatePogo/Flappy.OnStart, Debrief.DecideNextDebriefScreen).
     static readonly string[][] chain =
     {
         new[] { "pop_tutoPunchGlove", "Launching Barrel", "isBarrelUnlocked" },
-        new[] { "pop_tutoBarrel", "Corrupt Cop", "isCorruptedCopsUnlocked" },
         new[] { "pop_tutoFlappy", "Prickly Pair", "isCactusUnlocked" },
-        new[] { "pop_tutoCactus", "Wormaggedon", "isDrillUnlocked" },
     };
 
     [Fact]
-    public void ARunAmongEverySpecialGummyEntersTheirPowerUpsWhoseFirstHitsShowTheirTutorialAndUnlockTheNextGummy()
+    public void ARunAmongEverySpecialGummyEntersThePogoAndTheFlappyWhoseFirstHitsShowTheirTutorialAndUnlockTheNextGummy()
     {
         // Every upgrade and every special gummy; the run's distance rewards are had already and the ad gummy is far
         // off, so the debrief shows what the power-ups unlock.
@@ -37,12 +35,11 @@ public class SpecialGummiesTests
 
         string[] screens = HostRun.Screens(output);
         string cards = string.Join("", screens.Take(8));
-        // No tutorial's ok is tapped, so the first screen after the run still shows each tutorial that came.
-        string[][] hit = chain.Where(c => screens[0].Contains("[" + c[0] + "]")).ToArray();
-        Assert.NotEmpty(hit);
         string file = HostRun.SaveFile(save);
-        foreach (string[] c in hit)
+        foreach (string[] c in chain)
         {
+            // No tutorial's ok is tapped, so the first screen after the run still shows each tutorial that came.
+            Assert.Contains("[" + c[0] + "]", screens[0]);
             Assert.Contains("cardTitle: " + c[1] + "\n", cards);
             Assert.Contains("\"" + c[2] + "\": true,", file);
         }
