@@ -15,7 +15,9 @@ public class StoreAndAdsTests
         Engine.Reset();
         Kongregate.KongregateAnalytics.records.Clear();
         // As in a new process: an earlier boot in this one left the audio controller marked as loaded, the store
-        // initialised and the clock marked as started.
+        // initialised, the clock marked as started and its handlers on the ad network's events.
+        foreach (FieldInfo handlers in typeof(SupersonicEvents).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            handlers.SetValue(null, null);
         LoadAudioController.loaded = false;
         KongregateGameObject.IAPInitialized = false;
         typeof(KongregateGameObject).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
