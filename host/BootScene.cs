@@ -98,7 +98,8 @@ public static partial class BootScene
             Item("money", p, typeof(tk2dTextMesh), typeof(ShopMoneyField));
             Btn("bt_settings", p, "ShowSettings", 11, 0);
         });
-        // The hub's buttons answer through its control too, so that a popup with one over it (the chest's) holds them.
+        // The hub's buttons answer through a control too (on its child "buttons"), so that a popup with one over it
+        // (the chest's) holds them; the timed pinata's, which must answer while unavailable, is outside it.
         Hook(Page("sc_hub", "main", p =>
         {
             Item("showChestPoster", p);
@@ -106,8 +107,8 @@ public static partial class BootScene
             Item("showRecipePoster", p);
             Item("noRecipePoster", p);
             Item("numRecipesInMain", p, typeof(tk2dTextMesh));
-            Badge(Btn("bt_hubToShop", p, "GotoShopFromHub", 10, 12).gameObject, "");
-        }, typeof(UIReactionSlideHome), typeof(UIControl)), "OnShowHub", "");
+            Badge(Btn("bt_hubToShop", Build.Obj("buttons", p, typeof(UIControl)), "GotoShopFromHub", 10, 12).gameObject, "");
+        }, typeof(UIReactionSlideHome)), "OnShowHub", "");
         // The shop's buttons answer through its control (UIControl), which takes input only once the page has been
         // up a moment and no transition holds the controls (UIControl.canControl): FPI.ResetSelectionInShop selects
         // "launch" while the debrief shows the shop for an instant, and that must not start a run.
@@ -161,6 +162,7 @@ public static partial class BootScene
 
     static void Settings()
     {
+        // Its buttons answer through its control, so that a popup over it (the rating flow's) holds them.
         Hook(Page("sc_settings", null, p =>
         {
             Slider("SFXSlider", p, "OnSFXSliderUpdated", new Vector2(-640f, 240f));
@@ -174,7 +176,7 @@ public static partial class BootScene
             Btn("bt_closeSettings", p, "HideMe", 10, 0);
             for (int i = 0; i < languages.Length; i++)
                 Btn("btChangeLanguage" + languages[i], p, "ChangeLanguage", i, 2).group = "languages";
-        }), "OnShowSettings", "");
+        }, typeof(UIControl)), "OnShowSettings", "");
         Page("sc_reallyReset", null, p =>
         {
             Btn("bt_yesReset", p, "ResetGame", 4, 9);
@@ -351,18 +353,26 @@ public static partial class BootScene
         missions.gameObject.AddComponent<MissionPageForDebrief>();
         Hook(missions, "VerifyIfMissionsCompleted", "DecideNextDebriefScreen");
 
-        // The unlock popup, shown inside its clip (FPI.ShowUnlockPopup); its button goes on to the next screen.
+        // The unlock popup, shown inside its clip (FPI.ShowUnlockPopup), its card hidden: the button's first tap
+        // flashes white and reveals it, the second flashes, hides it and goes on to the next screen
+        // (UIReactionShowLauncha, by FPI.ClickParent, which holds the button a while after each tap: a hold that the
+        // button obeys under the card's control).
         GameObject clip = Build.Obj("pop_unlock", ui, typeof(GAFMovieClip), typeof(MovieClip));
         clip.GetComponent<MovieClip>().clip = clip.GetComponent<GAFMovieClip>();
         GameObject card = Build.Obj("card", clip);
-        PageIn<UIBBPopup>("pop_forDebrief", card, "debrief", p =>
+        UIBBPopup unlock = PageIn<UIBBPopup>("pop_forDebrief", card, "debrief", p =>
         {
             Build.Obj("title", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("cardTitle", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("description", p, typeof(tk2dTextMesh), typeof(Localize));
             Build.Obj("icon", p, typeof(tk2dSprite));
-            Btn("bt_closeUnlock", p, "DecideNextDebriefScreen", 9, 10);
-        });
+            Btn("bt_closeUnlock", p, "ClickParent", 9, 10);
+        }, typeof(UIControl));
+        UIReactionShowLauncha launcha = unlock.gameObject.AddComponent<UIReactionShowLauncha>();
+        launcha.trigger = ReactionTrigger.Show;
+        launcha.whiteFlash = Build.Obj("whiteFlash", unlock.gameObject, typeof(tk2dSprite), typeof(MeshRenderer)).GetComponent<tk2dSprite>();
+        launcha.hiddenGO = Build.Obj("hidden", unlock.gameObject);
+        launcha.revealedGO = Build.Obj("revealed", unlock.gameObject);
         // The glow behind a new card: its reaction hides the page again once the glow has faded.
         UIPage glow = Page("card_glow", null, p =>
         {
@@ -379,22 +389,22 @@ public static partial class BootScene
             Btn("bt_rateLike", p, "GoRatePop", 7, 9);
             Btn("bt_rateDislike", p, "GoFeedbackPop", 8, 9);
             Btn("bt_rateLater", p, "HideMe", 9, 9);
-        }), "", "DecideNextDebriefScreen");
+        }, typeof(UIControl)), "", "DecideNextDebriefScreen");
         Page("sc_rateGamePop", null, p =>
         {
             Btn("bt_rateOnline", p, "GoRateOnline", 7, 8);
             Btn("bt_rateNotNow", p, "HideRatingFlow", 8, 8);
-        });
-        Page("sc_feedbackGamePop", null, p => Btn("bt_closeFeedback", p, "HideRatingFlow", 6, 8));
+        }, typeof(UIControl));
+        Page("sc_feedbackGamePop", null, p => Btn("bt_closeFeedback", p, "HideRatingFlow", 6, 8), typeof(UIControl));
         Page("sc_sadRatingFlowEnd", null);
-        Page("sc_thanksRatingFlowEnd", null, p => Btn("bt_closeThanks", p, "GoRateOnlineAfterThanks", 6, 10));
+        Page("sc_thanksRatingFlowEnd", null, p => Btn("bt_closeThanks", p, "GoRateOnlineAfterThanks", 6, 10), typeof(UIControl));
     }
 
     // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
 
     static void Chest()
     {
-        Btn("bt_hubToChest", ui.transform.FindChild("sc_hub").gameObject, "ShowChest", 9, 12);
+        Btn("bt_hubToChest", UIChild("sc_hub/buttons"), "ShowChest", 9, 12);
         Hook(Page("sc_chest", "main", p =>
         {
             Item("NumToUpgrade", p, typeof(tk2dTextMesh));

@@ -14,7 +14,7 @@ public static partial class BootScene
             Btn("bt_closeAchievements", p, "HideMe", 10, 10);
             Page(p, null);
         }, typeof(UIPack));
-        Btn("bt_achievements", ui.transform.FindChild("sc_hub").gameObject, "ShowAchievements", 6, 12);
+        Btn("bt_achievements", UIChild("sc_hub/buttons"), "ShowAchievements", 6, 12);
     }
 
     // A strip per slot: the mission's description and its progress. Where the strips lie is chosen here (the

@@ -63,7 +63,7 @@ public static partial class BootScene
         }, typeof(UIControl)), "BeginPinata", "");
         Page("pinata", null);
         // The video that the offer (or the timed pinata's three) waits for is not there.
-        Page("pop_noAdavailable", null, p => Btn("bt_closeNoAd", p, "HideMe", 0, 11));
+        Page("pop_noAdavailable", null, p => Btn("bt_closeNoAd", p, "HideMe", 0, 11), typeof(UIControl));
     }
 
     // A prize card's parts (PinataCard): the glow behind it, its background and the three faces it may show.
@@ -109,6 +109,7 @@ public static partial class BootScene
         get.readyClip = Build.Obj("readyClip", get.gameObject);
         get.notReadyClip = Build.Obj("notReadyClip", get.gameObject);
 
+        // The offer and its popups take the controls from the pages behind them.
         Page("sc_timedPinatas", null, p =>
         {
             Btn("bt_onePinata", p, "GetSinglePinataFromTimed", 0, 9);
@@ -120,21 +121,21 @@ public static partial class BootScene
                 .GetComponent<ProxyForMoneyShop>();
             super.isFlash = true;
             super.shopSlot = -1;
-        });
+        }, typeof(UIControl));
         Page("pop_buySuper", null, p =>
         {
             Item("textForPinataBuy", p, typeof(tk2dTextMesh));
             Item("textDynamicForPinataBuy", p, typeof(TextMesh));
             Btn("bt_buySuperPinata", p, "BuySuperPinata", 1, 10);
             Btn("bt_closeBuySuper", p, "HideMe", 2, 10);
-        });
-        Page("pop_pinataUnavailable", null, p => Btn("bt_closePinataUnavailable", p, "HideMe", 0, 11));
-        Page("pop_pinataUnavailableTime", null, p => Btn("bt_closePinataUnavailableTime", p, "HideMe", 1, 11));
+        }, typeof(UIControl));
+        Page("pop_pinataUnavailable", null, p => Btn("bt_closePinataUnavailable", p, "HideMe", 0, 11), typeof(UIControl));
+        Page("pop_pinataUnavailableTime", null, p => Btn("bt_closePinataUnavailableTime", p, "HideMe", 1, 11), typeof(UIControl));
         Page("pop_pushNotif", null, p =>
         {
             Btn("bt_yesPushNotif", p, "YesPushNotif0", 0, 9);
             Btn("bt_noPushNotif", p, "NoPushNotif0", 1, 9);
-        });
+        }, typeof(UIControl));
     }
 }
 

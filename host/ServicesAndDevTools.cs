@@ -11,7 +11,7 @@ public static partial class BootScene
 
     static void ServicesAndDevTools()
     {
-        GameObject hub = ui.transform.FindChild("sc_hub").gameObject;
+        GameObject hub = UIChild("sc_hub/buttons");
         Btn("bt_gameServices", hub, "OpenGameServices", 5, 12);
         // The badge (KongButtonWithNotifications) is the button's child "notifications".
         UIButton kong = Btn("bt_kong", hub, "OnPressKong", 3, 12);

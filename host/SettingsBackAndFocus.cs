@@ -14,12 +14,12 @@ public static partial class BootScene
         "pop_missingRecipeBook", "sc_recipes", "sc_recipe1", "sc_recipe2", "pop_noAdavailable", "pop_buySuper",
         "pop_pinataUnavailable", "pop_pinataUnavailableTime", "sc_BuyWithMoney", "pop_rateMe" };
 
-    // ... and the page's own function for these.
+    // ... and the page's own function for these. The unlock card has none: its button's handler (FPI.ClickParent)
+    // reads the button, which the back key does not hand on.
     static readonly string[][] closedByBackWith = { new[] { "sc_pause", "ResumeGame" }, new[] { "pop_pushNotif", "NoPushNotif0" },
         new[] { "sc_timedPinatas", "NoPinata" }, new[] { "sc_rateGamePop", "HideRatingFlow" },
         new[] { "sc_feedbackGamePop", "HideRatingFlow" }, new[] { "sc_thanksRatingFlowEnd", "GoRateOnlineAfterThanks" },
-        new[] { "sc_newSale", "DecideNextDebriefScreen" }, new[] { "sc_recipesPiecePopUp", "DecideNextDebriefScreen" },
-        new[] { "pop_unlock/card/pop_forDebrief", "DecideNextDebriefScreen" } };
+        new[] { "sc_newSale", "DecideNextDebriefScreen" }, new[] { "sc_recipesPiecePopUp", "DecideNextDebriefScreen" } };
 
     static void SettingsBackAndTexts()
     {

@@ -105,4 +105,19 @@ public class JobTests
         Assert.DoesNotContain(RatingPages, p => screens[2].Contains(p));
         Assert.Contains("[sc_settings]", screens[2]);
     }
+
+    // The rating flow's pages hold the buttons behind them (the settings' under pop_rateMe), and each page's own for a
+    // moment as it comes: the store page opens once, at the tap after that moment.
+    [Fact]
+    public void TheRatingFlowsPagesHoldTheButtonsBehindThemAndTheirOwnAsTheyCome()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":500"), "frames 60", "button bt_titleStart", "frames 60",
+            "button bt_settings", "frames 40", "button bt_startRatingFlowTest", "frames 20", "button bt_AddCash", "frames 20",
+            "button bt_rateLike", "frames 2", "button bt_rateOnline", "frames 20", "button bt_rateOnline", "frames 20",
+            "button bt_rateOnline", "frames 20", "screen");
+        string screen = HostRun.Screens(output)[0];
+        Assert.Contains("[sc_thanksRatingFlowEnd]", screen);
+        Assert.Contains("money: 500\n", screen);
+        Assert.Equal(2, output.Split("Application.OpenURL").Length);
+    }
 }

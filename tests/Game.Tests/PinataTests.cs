@@ -32,25 +32,40 @@ public class PinataTests
         return n;
     }
 
+    // The debrief's unlock card reveals itself at a first tap (its chime), holds a second, goes on at the next and then
+    // is gone: the pinata comes once, its four cards' prizes are saved, and the missions screen follows, where a
+    // completed mission's two cards turn, then the debrief and the shop.
     [Fact]
-    public void TheDebriefsUnlockCardOpensThePinataWhoseFourCardsPrizesAreSaved()
+    public void TheDebriefsUnlockCardRevealsThenOpensThePinataOnceWhosePrizesAreSavedAndTheDebriefGoesOn()
     {
-        // Upgraded enough for a run past the pinatas' unlock (Level1: 49 500).
-        string save = HostRun.ReturningPlayer("\"launchPower\":9,\"bounciness\":9,\"maxStomp\":9,\"oil\":9");
-        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_closeUnlock", "frames 150", "screen" }).Concat(BustAndOpen)
-            .Concat(new[] { "button missionContinue", "frames 240", "screen" }).ToArray());
+        // Upgraded enough for a run past the pinatas' unlock (Level1: 49 500), one gummy short of basicGummies3; the
+        // draw weights leave only the smallest cash prize, 125, to the mission's cards.
+        string save = HostRun.ReturningPlayer("\"launchPower\":9,\"bounciness\":9,\"maxStomp\":9,\"oil\":9,\"bonusPercentAppear1\":[0.1]," +
+            "\"bonusPercentAppear2\":[31]", ",\"KongStats\":{\"version\":4},\"MissionSave\":{\"activeMissions\":[{\"id\":\"basicGummies3\",\"state\":2,\"progress\":2015,\"slotIndex\":0}]}");
+        string output = HostRun.Play(save, Run.Concat(new[] { "button bt_closeUnlock", "frames 30", "sounds", "button bt_closeUnlock",
+                "frames 30", "screen", "frames 70", "button bt_closeUnlock", "frames 150", "button bt_closeUnlock", "screen" })
+            .Concat(BustAndOpen).Concat(new[] { "tap 490 360", "frames 10", "tap 790 360", "frames 60", "button missionContinue",
+                "frames 60", "button missionContinue", "frames 240", "screen", "button bt_GoToShopInDebrief", "frames 120", "screen" }).ToArray());
         string[] screens = HostRun.Screens(output);
         Assert.Contains("Piñatas unlocked!", screens[0]);
-        Assert.Contains("[pop_getPinata]", screens[1]);
-        Assert.Contains("[sc_pinata]", screens[1]);
-        Assert.Contains("pinataContinue: Tap to continue", screens[2]);
-        Assert.DoesNotContain("[sc_pinata]", screens[3]);
-        long runCash = long.Parse(Regex.Match(screens[4], "fieldCashThisRun: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", ""));
+        Assert.Contains("sounds: BB3_SFX_Pinata_Celebration_Chime", output);
+        Assert.Contains("[pop_forDebrief]", screens[1]);
+        Assert.DoesNotContain("[pop_getPinata]", screens[1]);
+        Assert.Contains("no button bt_closeUnlock on the screen", output);
+        Assert.Contains("[pop_getPinata]", screens[2]);
+        Assert.Contains("[sc_pinata]", screens[2]);
+        Assert.DoesNotContain("[pop_forDebrief]", screens[2]);
+        Assert.Contains("pinataContinue: Tap to continue", screens[3]);
+        Assert.DoesNotContain("[sc_pinata]", screens[4]);
+        Assert.Contains("progress: 2016 / 2016", screens[4]);
+        long runCash = long.Parse(Regex.Match(screens[5], "fieldCashThisRun: ([0-9 ]+)\n").Groups[1].Value.Replace(" ", ""));
+        Assert.Contains("[sc_shop]", screens[6]);
         string file = HostRun.SaveFile(save);
-        Assert.Equal(4, PrizesSaved(screens[2], file, runCash));
+        Assert.Equal(4, PrizesSaved(screens[3], file, runCash + 2 * 125));
         // The pinata was given, not bought: the count spent goes below zero.
         Assert.Contains("\"nP\": -1,", file);
-        Assert.DoesNotContain("ERROR", output);
+        // (Leaving the run logs SpeedLinesGen's error of its own, reading the ended session; not this job's.)
+        Assert.DoesNotContain("ERROR", output.Substring(0, output.IndexOf("> button bt_GoToShopInDebrief")));
     }
 
     // The hits are not taps on the title's start behind: the pinata ends on the title.
@@ -104,7 +119,7 @@ public class PinataTests
         string save = HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":2",
             TimedPinataReady + ",\"Settings\":{\"pushNotifications\":false}");
         string output = HostRun.Play(save, ToTheHub.Concat(new[] { "screen", "button bt_timedPinata", "frames 40", "screen",
-                "button buySuperPinata", "frames 30", "screen", "button bt_closeBuySuper", "frames 30", "button bt_onePinata", "frames 150" })
+                "button buySuperPinata", "frames 30", "screen", "button bt_onePinata", "frames 30", "button bt_closeBuySuper", "frames 30", "button bt_onePinata", "frames 150" })
             .Concat(BustAndOpen)
             .Concat(new[] { "button bt_yesPushNotif", "frames 30", "screen",
                 // Collecting the chest saves the settings.
@@ -122,6 +137,22 @@ public class PinataTests
         Assert.Contains("\"firstTimedPinata\": true", file);
         Assert.Contains("\"nP\": 0,", file);
         Assert.DoesNotContain("ERROR", output);
+    }
+
+    // While no pinata is ready the button still answers: below the first chest its popup says the chest comes first,
+    // after it that the pinata is not ready yet; either popup holds the hub's buttons behind it.
+    [Fact]
+    public void WhileNoPinataIsReadyTheTimedPinataSaysWhyInAPopupThatHoldsTheHub()
+    {
+        foreach (string[] level in new[] { new[] { "1", "[pop_pinataUnavailable]" }, new[] { "2", "[pop_pinataUnavailableTime]" } })
+        {
+            string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100,\"chestLevel\":" + level[0]),
+                ToTheHub.Concat(new[] { "button bt_timedPinata", "frames 30", "button bt_hubToShop", "frames 60", "screen" }).ToArray());
+            string screen = HostRun.Screens(output)[0];
+            Assert.Contains(level[1], screen);
+            Assert.Contains("[sc_hub]", screen);
+            Assert.DoesNotContain("[sc_shop]", screen);
+        }
     }
 
     // With three pinatas or more to open, turning one card turns them all; the next pinata follows.

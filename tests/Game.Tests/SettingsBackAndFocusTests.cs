@@ -35,8 +35,8 @@ public class SettingsBackAndFocusTests
         // The third opponent nearly beaten: the run knocks it out and the debrief announces the next one.
         string save = HostRun.ReturningPlayer("\"golds\":500,\"curOpponent\":2,\"curOpponentHealth\":1,\"opponentsAvailable\":true");
         string output = HostRun.Play(save, Cmds("frames 60", "screen", ToShop, Language("French"), "button launch", "frames 90", "screen",
-            Launch, "frames 240", "tap 640 360", "frames 1460", "screen", "button bt_closeUnlock", "frames 200",
-            "button missionContinue", "frames 240"));
+            Launch, "frames 240", "tap 640 360", "frames 1460", "screen", "button bt_closeUnlock", "frames 130",
+            "button bt_closeUnlock", "frames 200", "button missionContinue", "frames 240"));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("text_to_play: Tap to start\n", screens[0]);
         Assert.Contains("opponentName: Lapin Choco\n", screens[1]);

@@ -67,7 +67,8 @@ public class ShopTests
         // (A launch 90 frames into the ring meets the opponent's "normal" stance.)
         string output = HostRun.Play(save, "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 90",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240", "tap 640 360", "frames 1460",
-            "button bt_closeUnlock", "frames 200", "button missionContinue", "frames 240",
+            "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 200", "button missionContinue",
+            "frames 240",
             // Only the way to the shop answers in the debrief, then only the opponents' tab, then only opponent2's card.
             "button bt_restartInDebrief", "frames 30", "screen", "button bt_GoToShopInDebrief", "frames 120",
             "button launch", "frames 30", "button tabOpponent", "frames 60", "screen",
@@ -152,8 +153,8 @@ public class ShopTests
             "button tabOpponent", "button launch", "frames 90", "press 324 140", "press 300 120", "press 250 100", "frames 3",
             "release", "frames 240" };
         for (int i = 0; i < 125; i++) commands.AddRange(new[] { "tap 640 360", "frames 60" });
-        commands.AddRange(new[] { "frames 600", "screen", "button bt_closeUnlock", "frames 200", "screen", "button bt_closeUnlock",
-            "frames 200", "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120",
+        commands.AddRange(new[] { "frames 600", "screen", "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 200",
+            "screen", "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 200", "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120",
             "button tabConsumables", "button tabOpponent", "frames 60", "screen" });
         string output = HostRun.Play(save, commands.ToArray());
         string[] screens = HostRun.Screens(output);

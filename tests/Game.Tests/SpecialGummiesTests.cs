@@ -29,7 +29,8 @@ public class SpecialGummiesTests
         var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
         for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 90" });
-        for (int i = 0; i < 8; i++) commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 40" });
+        for (int i = 0; i < 8; i++)
+            commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 90" });
         commands.AddRange(new[] { "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120", "screen" });
         string output = HostRun.Play(save, commands.ToArray());
 
