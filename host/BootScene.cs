@@ -134,7 +134,7 @@ public static partial class BootScene
             ShopSections(p);
         }, typeof(UIControl)), "OnShowShop", "OnHideShop");
         // Holds the recipe count the hub and shop refresh (FPI.UpdateRecipeNumber).
-        Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh))), "OnRecipesOpen", "");
+        Hook(Page("sc_recipes", null, p => Item("nbPieces", p, typeof(tk2dTextMesh)), typeof(UIControl)), "OnRecipesOpen", "");
     }
 
     // A shop button (a UIButton subclass with its part script), in the grid cell col,row as Btn places them.
@@ -181,8 +181,8 @@ public static partial class BootScene
         {
             Btn("bt_yesReset", p, "ResetGame", 4, 9);
             Btn("bt_noReset", p, "HideMe", 5, 9);
-        });
-        Page("sc_credits", null, p => Btn("bt_closeCredits", p, "HideMe", 9, 0));
+        }, typeof(UIControl));
+        Page("sc_credits", null, p => Btn("bt_closeCredits", p, "HideMe", 9, 0), typeof(UIControl));
     }
 
     // A slider: the track's ends (point0, point1), its peg and its fill.
@@ -254,7 +254,7 @@ public static partial class BootScene
             MissionIcons(p);
         });
         // The pause menu: a main page, so leaving the run for the shop (sc_shop) or restarting it (BeginSession hides
-        // the group) closes it.
+        // the group) closes it. Its buttons answer through its control, so that the settings over it hold them.
         Page("sc_pause", "main", p =>
         {
             Btn("bt_resume", p, "ResumeGame", 5, 4);
@@ -262,7 +262,7 @@ public static partial class BootScene
             Btn("bt_shopFromPause", p, "GotoShopFromPause", 5, 6);
             Btn("bt_settingsFromPause", p, "ShowSettings", 5, 7);
             MissionStrips(p);
-        });
+        }, typeof(UIControl));
 
         // The ring's life bars: GameHelper.LoadOpponent fills them as the session starts, while the battle group
         // is still hidden, and a hidden page's parts are not found (GetComponentInChildren), so they are outside it.
@@ -432,7 +432,7 @@ public static partial class BootScene
         {
             Btn("bt_chestTwiceAd", p, "ChestTwiceAd", 4, 9);
             Btn("bt_collectChest", p, "GetChestMoney", 6, 9);
-        });
+        }, typeof(UIControl));
         foreach (string name in new[] { "pop_secondChance", "ShaderForChest" })
             Page(name, null);
         // What a chest level up announces (FPI.UpgradeChest2). These popups take the controls of the hub and shop

@@ -13,7 +13,7 @@ public static partial class BootScene
         {
             Btn("bt_closeAchievements", p, "HideMe", 10, 10);
             Page(p, null);
-        }, typeof(UIPack));
+        }, typeof(UIPack), typeof(UIControl));
         Btn("bt_achievements", UIChild("sc_hub/buttons"), "ShowAchievements", 6, 12);
     }
 

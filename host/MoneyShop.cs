@@ -85,7 +85,7 @@ public static partial class BootScene
                     p.transform.FindChild("sc_BuyWithMoneySection" + (s + 1)).GetComponent<UIPage>());
             }
             Btn("bt_closeMoneyShop", p, "HideMe", 11, 5);
-        }), "GetGameInventory", "");
+        }, typeof(UIControl)), "GetGameInventory", "");
 
         // The debrief's flash sale (Debrief.ShowSale): its card mirrors the offer on sale (updateFlash) and buys it
         // at its flash price (FPI.BuyInFlashSale); a buy hides the page (FPI.OnPurchase), its close goes on.
@@ -138,6 +138,6 @@ public static partial class BootScene
         {
             Item("textForChestBuy", p, typeof(tk2dTextMesh));
             Btn("bt_buySecondChest", p, "BuySecondChest", 8, 11);
-        });
+        }, typeof(UIControl));
     }
 }

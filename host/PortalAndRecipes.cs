@@ -25,7 +25,7 @@ public static partial class BootScene
         GameObject shop = ui.transform.FindChild("sc_shop").gameObject;
         Btn("bt_recipes", shop.transform.FindChild("recipeSection").gameObject, "ShowRecipes", 7, 12);
         Btn("bt_recipesLocked", shop.transform.FindChild("recipeSectionLocked").gameObject, "ShowRecipesLocked", 8, 12);
-        Page("pop_missingRecipeBook", null, p => Btn("bt_closeMissingRecipeBook", p, "HideMe", 9, 1));
+        Page("pop_missingRecipeBook", null, p => Btn("bt_closeMissingRecipeBook", p, "HideMe", 9, 1), typeof(UIControl));
 
         // The book: a thumb per recipe, whose unlock button (showing the pieces it takes) spends the pieces and
         // whose open button shows the recipe's page, sc_<recipe>.
@@ -39,7 +39,7 @@ public static partial class BootScene
             RecipeThumb t = thumb.AddComponent<RecipeThumb>();
             t.myRecipe = recipes[i];
             t.numPiecesNeeded = piecesNeeded[i];
-            Page("sc_" + recipes[i], null, p => Btn("bt_close_" + recipes[i], p, "HideMe", 7 + i, 1));
+            Page("sc_" + recipes[i], null, p => Btn("bt_close_" + recipes[i], p, "HideMe", 7 + i, 1), typeof(UIControl));
         }
     }
 }

@@ -39,10 +39,12 @@ public static partial class Program
     public static void Boot(string saveDir = null, string scene = Scenes.First)
     {
         if (saveDir != null) Application.persistentDataPath = saveDir;
-        // The game's event buses are statics: a boot after Engine.Reset in the same process (the in-process tests)
-        // starts them empty, as a new start of the program does.
+        // The game's event buses and the UI's ready flag are statics: a boot after Engine.Reset in the same process
+        // (the in-process tests) starts them empty and the UI not ready (so the first focus schedules nothing on the
+        // scheduler that is not awake yet), as a new start of the program does.
         PuppetMaster.caller.Destroy();
         UI.caller.Destroy();
+        UI.ready = false;
         Scenes.Register();
         Scenes.LoadFirst(scene);
     }

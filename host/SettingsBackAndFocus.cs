@@ -7,18 +7,19 @@ public static partial class BootScene
 {
     // The pages Escape closes: FPI.ConfirmPage echoes "return", and a shown page's UIReactionReturn answers it with
     // the function its close button calls, HideMe for these (and for the two without one, pop_buyChest and
-    // pop_chestUnlockFirst)...
+    // pop_chestUnlockFirst, and for the rating flow's thanks page: it is only up over sc_rateGamePop, whose
+    // HideRatingFlow answers the same Escape and closes the rest of the flow)...
     static readonly string[] closedByBack = { "sc_settings", "sc_credits", "sc_reallyReset",
         "pop_tutoBarrel", "pop_tutoCactus", "pop_tutoFlappy", "pop_tutoPollo", "pop_tutoPunchGlove", "pop_tutoWorm",
         "pop_chestNeedMoreKeys", "pop_pinataTimeUnlocked", "pop_pinataUpgraded", "pop_chestUnlockFirst", "pop_buyChest",
         "pop_missingRecipeBook", "sc_recipes", "sc_recipe1", "sc_recipe2", "pop_noAdavailable", "pop_buySuper",
-        "pop_pinataUnavailable", "pop_pinataUnavailableTime", "sc_BuyWithMoney", "pop_rateMe" };
+        "pop_pinataUnavailable", "pop_pinataUnavailableTime", "sc_BuyWithMoney", "pop_rateMe", "sc_thanksRatingFlowEnd" };
 
     // ... and the page's own function for these. The unlock card has none: its button's handler (FPI.ClickParent)
     // reads the button, which the back key does not hand on.
     static readonly string[][] closedByBackWith = { new[] { "sc_pause", "ResumeGame" }, new[] { "pop_pushNotif", "NoPushNotif0" },
         new[] { "sc_timedPinatas", "NoPinata" }, new[] { "sc_rateGamePop", "HideRatingFlow" },
-        new[] { "sc_feedbackGamePop", "HideRatingFlow" }, new[] { "sc_thanksRatingFlowEnd", "GoRateOnlineAfterThanks" },
+        new[] { "sc_feedbackGamePop", "HideRatingFlow" },
         new[] { "sc_newSale", "DecideNextDebriefScreen" }, new[] { "sc_recipesPiecePopUp", "DecideNextDebriefScreen" } };
 
     static void SettingsBackAndTexts()

@@ -19,7 +19,8 @@ namespace I2.Loc
 
         /// <summary>
         /// The language the terms are shown in; starts as the file's first language (English). A language the
-        /// terms file has no column for is ignored. A change re-localizes every active Localize.
+        /// terms file has no column for is ignored. A change re-localizes every active Localize, first calling its
+        /// object's OnLocalize scripts back.
         /// </summary>
         public static string CurrentLanguage
         {
@@ -36,7 +37,10 @@ namespace I2.Loc
                 currentLanguage = value;
                 Localize[] all = UnityEngine.Object.FindObjectsOfType<Localize>();
                 for (int i = 0; i < all.Length; i++)
+                {
+                    all[i].SendMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
                     all[i].ApplyTerm();
+                }
             }
         }
 

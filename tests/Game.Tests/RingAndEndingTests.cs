@@ -73,7 +73,7 @@ public class RingAndEndingTests
     public void ARunAfterARestartGoesThroughTheSecondDoor()
     {
         List<string> commands = LaunchAfter(30);
-        commands.AddRange(new[] { "frames 120", "button bt_pause", "frames 5", "button bt_restartFromPause", "frames 120",
+        commands.AddRange(new[] { "frames 120", "button bt_pause", "frames 20", "button bt_restartFromPause", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" });
         for (int i = 0; i < 12; i++) commands.AddRange(new[] { "tap 640 360", "frames 60" });
         string output = HostRun.Play(Champion(1500), commands.ToArray());

@@ -85,7 +85,7 @@ public class ServicesAndDevToolsTests
     {
         string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":100"), "frames 60", "button bt_titleStart", "frames 60",
             "button launch", "frames 120", "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240",
-            "tap 640 360", "frames 60", "button bt_pause", "frames 5", "button bt_settingsFromPause", "frames 20",
+            "tap 640 360", "frames 60", "button bt_pause", "frames 20", "button bt_settingsFromPause", "frames 20",
             "button bt_ShowPinataAskTest", "frames 20", "screen", "button bt_resume", "frames 600", "screen");
         string[] screens = HostRun.Screens(output);
         Assert.Contains("[sc_pause]", screens[0]);

@@ -52,6 +52,18 @@ public class SettingsBackAndFocusTests
         Assert.DoesNotContain("ERROR", output);
     }
 
+    // The detail card up behind the settings switches to the dynamic font as Russian is chosen, and back as English is.
+    [Fact]
+    public void ALanguageChangeSwitchesTheFontOfTheTextsOnTheScreenAtOnce()
+    {
+        string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":500"), Cmds(ToShop, "button tabMainchar", "frames 40",
+            "button bt_cardLaunchPower", "frames 30", "button bt_settings", "frames 40", "button btChangeLanguageRussian", "frames 5",
+            "screen", "button btChangeLanguageEnglish", "frames 5", "screen"));
+        string[] screens = HostRun.Screens(output);
+        Assert.Contains("title: Сила броска (font Arial.ttf)\n", screens[0]);
+        Assert.Contains("title: Launch Power\n", screens[1]);
+    }
+
     [Fact]
     public void TheQualityButtonCyclesAndShowsItsLevel()
     {
@@ -69,7 +81,7 @@ public class SettingsBackAndFocusTests
         // The back key is still there after a run has been left (the gameplay's cycle).
         string output = HostRun.Play(HostRun.ReturningPlayer("\"golds\":0"), Cmds(ToShop, "button launch", "frames 120", Launch, MidRun,
             "button bt_pause", "frames 5", "key Escape", "frames 5", "screen", "frames 60", "screen",
-            "button bt_pause", "frames 5", "button bt_shopFromPause", "frames 120", "button bt_settings", "frames 40",
+            "button bt_pause", "frames 20", "button bt_shopFromPause", "frames 120", "button bt_settings", "frames 40",
             "key Escape", "frames 20", "screen", "key Escape", "frames 20", "screen", "button bt_noQuit", "frames 20", "screen"));
         string[] screens = HostRun.Screens(output);
         Assert.Contains("tapped bt_pause", output);
