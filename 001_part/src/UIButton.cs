@@ -240,6 +240,7 @@ public class UIButton : UIGrouped
         if (myControl != null)
             myControl.UpdateBehaviours();
 
+        UI.caller.CancelListen("DisableAll", OnDisableAll);
         UI.caller.CancelListen<string[]>("DisableAllBut", OnDisableAllBut);
         UI.caller.CancelListen("RecoverFromDisable", OnRecoverFromDisable);
 
