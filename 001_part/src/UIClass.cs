@@ -37,6 +37,8 @@ public class UIClass : MonoBehaviour
 
     void OnDestroy()
     {
+        if (model != null)
+            Destroy(model.gameObject);
     }
 
     //Creates the model instance.
