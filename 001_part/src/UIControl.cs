@@ -238,7 +238,7 @@ public class UIControl : MonoBehaviour
 		isEnabled = false;
 		if (!allowPagesBehind) UI.caller.Call("hidPage", this);
 		interrupted = false;
-		if (keepSelectedButton)
+		if (!keepSelectedButton)
 			_theSelectedButton = selectedButton;
 		selectedButton = null;
 		controlled.Remove(this);
