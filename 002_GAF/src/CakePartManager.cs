@@ -121,12 +121,13 @@ public class CakePartManager : MonoBehaviour {
 					prog.doors.Add(null);
 					isBorrowed= true;
 				}
-				if (isBorrowed) prog.doors.Add(doorLayer);
+				if (isBorrowed || prog.doors.Count == currentStep) prog.doors.Add(doorLayer);
 				else prog.doors[currentStep] = doorLayer;
 			}
 			else
 			{
-				prog.doors.Add(doorLayer);
+				while (prog.doors.Count <= currentStep) prog.doors.Add(null);
+				prog.doors[currentStep] = doorLayer;
 			}
 			
 			//Marking every section as untouched:
@@ -150,12 +151,13 @@ public class CakePartManager : MonoBehaviour {
 					prog.doorAssets.Add(null);
 					isBorrowed= true;
 				}
-				if (isBorrowed) prog.doorAssets.Add(new List<int>());
+				if (isBorrowed || prog.doorAssets.Count == currentStep) prog.doorAssets.Add(new List<int>());
 				else prog.doorAssets[currentStep] = new List<int>();
 			}
 			else
 			{
-				prog.doorAssets.Add(new List<int>());
+				while (prog.doorAssets.Count <= currentStep) prog.doorAssets.Add(null);
+				prog.doorAssets[currentStep] = new List<int>();
 			}
 			
 			//Actually creating the rift!
@@ -550,6 +552,7 @@ public class PartSection {
 	
 	public void Unload(){//Unloading (Removing gameObjects)
 		CakePartManager.currentManager.graphics.RemoveSection(y,x);
+		positions.Clear();
 		loaded = false;
 	}
 	

@@ -62,9 +62,10 @@ public class PortalAndRecipesTests
     public void TheRiftsDoorEndsTheRunWithARecipePieceAndTheNextRunGoesIntoTheNextRift()
     {
         // A player with every upgrade, a taco pepper for a perfect launch, fajitas and chili bombs, just after opening
-        // the portal (rift 1, a new rift), who stomps once a second, goes through the run to the rift's door
-        // (1 000 000 in).
-        string save = HostRun.ReturningPlayer("\"golds\":500,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true," +
+        // the portal (rift 1, a new rift) after the story's ten doors (ten saved door slots), who stomps once a second,
+        // goes through the run to the rift's door (1 000 000 in).
+        string save = HostRun.ReturningPlayer("\"doors\":[" + string.Join(",", Enumerable.Repeat("null", 10)) + "]," +
+            "\"golds\":500,\"opponentsAvailable\":true,\"portalOpen\":true,\"portalOpenedOnce\":true," +
             "\"rift\":1,\"newRift\":true,\"recipePieces\":3,\"reachedBag\":true,\"bounciness\":9,\"launchPower\":9,\"maxStomp\":9," +
             "\"oil\":9,\"strength\":8,\"speedometer\":9,\"cakecarver\":9,\"bodybuilding\":9,\"luck\":8,\"extractor\":8,\"copControl\":8," +
             "\"opponent1\":8,\"fuelFajita\":3,\"chiliBomb\":2,\"paparazziPepper\":1,\"characters\":[\"burritoBison\",\"pineapple\",\"pollo\"]");

@@ -24,11 +24,11 @@ public class SpecialGummiesTests
             "\"adGummy\":true,\"isLuckUnlocked\":true,\"isCopControlUnlocked\":true,\"isStrengthUnlocked\":true,\"isRatingFlowUnlocked\":true," +
             "\"consumablesAvailable\":true,\"isLuckyGummyUnlocked\":true,\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]",
             ",\"Times\":{\"adTime\":400}");
-        // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 1.5 s until the run has ended; then the
+        // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 100 frames until the run has ended; then the
         // debrief's cards one after the other, its missions screen, and the shop.
         var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
-        for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 90" });
+        for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 100" });
         for (int i = 0; i < 8; i++)
             commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 90" });
         commands.AddRange(new[] { "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120", "screen" });
