@@ -162,7 +162,7 @@ public class CenterMe : MonoBehaviour
         if (lRot == rotIn || !autoUpdate)
         {
             Vector4 bounds = GetBounds();
-            if (centerX)
+            if (centerX && bounds.x <= bounds.y)
             {
 
                 Vector2 bdsX = new Vector2(bounds.x, bounds.y);
@@ -181,7 +181,7 @@ public class CenterMe : MonoBehaviour
 
                 }
             }
-            if (centerY)
+            if (centerY && bounds.z <= bounds.w)
             {
                 Vector2 bdsY = new Vector2(bounds.z, bounds.w);
                 // The Y threshold compares squared distance, unlike the plain distance used for X.
