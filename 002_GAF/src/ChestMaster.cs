@@ -80,7 +80,7 @@ public class ChestMaster : MonoBehaviour {
         leftSpawn = currentClip.transform.FindChild("leftSpawn");
         rightSpawn = currentClip.transform.FindChild("rightSpawn");
         popPoint = currentClip.transform.FindChild("popPoint");
-        // The shadow is found here; LateUpdate reads it every frame, so a chest must be showing.
+        // The shadow is found here; LateUpdate reads it every frame while a chest is showing.
         shadow = currentClip.transform.FindChild("2_13");
     }
 
@@ -298,6 +298,8 @@ public class ChestMaster : MonoBehaviour {
 
 
     void LateUpdate() {
+        if (shadow == null)
+            return;
         Vector3 shadowPos = shadow.localPosition;
         // The shadow z is pinned to 220 every frame after the animation has moved it.
         shadowPos.z = 220;
