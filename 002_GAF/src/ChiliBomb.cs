@@ -54,6 +54,8 @@ public class ChiliBomb : Fairy {
 		// character.
 		vX = -36;
 		vY = 20;
+		spdX = 0;
+		returning = false;
 
 		pup.SetUpdate (Homein);
 	}
