@@ -311,6 +311,7 @@ public class Door : Base
         atMid = false;
         exited = false;
         finished = false;
+        doNotBlock = false;
 
         particleCollider.gameObject.SetActive(true);
         particleCollider.localPosition = particleColliderPos;
