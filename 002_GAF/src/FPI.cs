@@ -138,11 +138,20 @@ public class FPI : MonoBehaviour {
 
 	/// <summary>
 	/// Runs on an unset (-1) or out-of-range saved index, or when forced. The system language is
-	/// looked up by its enum name, and a miss (-1) is clamped to 0, which is English.
+	/// matched to a table entry by its enum name, and a miss (-1) is clamped to 0, which is English.
 	/// </summary>
 	void StartLanguage(bool force=false){
-		if(SaveObject.Get<Settings>().language==-1 || SaveObject.Get<Settings>().language>=languages.Length || force) SaveObject.Get<Settings>().language=Mathf.Max(0,Array.IndexOf(languages,Application.systemLanguage.ToString()));
+		if(SaveObject.Get<Settings>().language==-1 || SaveObject.Get<Settings>().language>=languages.Length || force) SaveObject.Get<Settings>().language=Mathf.Max(0,SystemLanguageIndex());
 		SetLanguage();
+	}
+
+	int SystemLanguageIndex(){
+		string s=Application.systemLanguage.ToString();
+		if(s.StartsWith("Chinese") && s.Length>7) s="Chinese ("+s.Substring(7)+")";
+		for(int i=0;i<languages.Length;i++){
+			if(languages[i]==s || languages[i].StartsWith(s+" (")) return i;
+		}
+		return -1;
 	}
 
 	void OnPurchase(){

@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using I2.Loc;
+using UnityEngine;
 using Xunit;
 
 // The settings' language and quality, the pause, the back key, focus loss and the red and white flashes, played through
@@ -50,6 +52,27 @@ public class SettingsBackAndFocusTests
         Assert.Contains("text_to_play: Touchez pour commencer\n", screens[0]);
         Assert.Contains("allyName: ブリトー・バイソン (font Arial.ttf)\n", screens[1]);
         Assert.DoesNotContain("ERROR", output);
+    }
+
+    // A first start takes the device's language; Italian is named with its region in the game's list (FPI.StartLanguage).
+    [Fact]
+    public void AFirstStartOnAnItalianDeviceIsInItalian()
+    {
+        Application.systemLanguage = SystemLanguage.Italian;
+        try
+        {
+            Engine.Reset();
+            LoadAudioController.loaded = false;
+            Program.Boot(HostRun.NewSaveFolder());
+            Program.Frames(30);
+            Assert.Equal(2, SaveObject.Get<Settings>().language);
+            Assert.Equal("Italian (Italy)", LocalizationManager.CurrentLanguage);
+        }
+        finally
+        {
+            Application.systemLanguage = SystemLanguage.English;
+            Engine.Reset();
+        }
     }
 
     // The detail card up behind the settings switches to the dynamic font as Russian is chosen, and back as English is.
