@@ -22,6 +22,7 @@ public class LevelEventItem : Base
 
         if (x < -500)
         {
+            hasBeenTouched = false;
             pup.Pool();
         }
     }
