@@ -4489,6 +4489,7 @@ public class MainChar : BasicSimpleEntity
     void OnDestroy()
     {
         GameMaster.caller.CancelListen("nextDoor", enterDoorState);
+        GameMaster.caller.CancelListen("goldenMolePop", onGoldenMolePop);
         if (instance == this)
         {
             instance = null;
@@ -4694,6 +4695,7 @@ public class MainChar : BasicSimpleEntity
             boucaneAfterBurn.Stop();
             boucaneAfterBurn.GetComponent<ParticlePuppet>().Pool();
             isThereBoucaneAfterBurn = false;
+            pup.SetUpdate(null, "waitTillNoMoreParticlesBoucane", UpdatePhase.MAIN, 0);
         }
     }
 
