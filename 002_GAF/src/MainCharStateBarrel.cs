@@ -262,7 +262,7 @@ public class MainCharStateBarrel : MainCharState {
 	}
 
     void stopShoot() {
-		justShot = false;
+		if (isLastShoot) { justShot = false; }
         // Speed is removed over slowingSpan - 1 frames, and endMode runs after that many frames.
         pup.SetLimitedUpdate(stopShootUpdate, "updateStop", slowingSpan-1, UpdatePhase.LateUpdate);
         pup.SetUpdate(increaseGravity, "increasedGravity", UpdatePhase.LateUpdate);
