@@ -204,7 +204,10 @@ public class MainCharStateInfiniteStomp : MainCharState
         myChar.transform.rotation = Quaternion.Euler(0, 0, -10);
 
         if (balloonFlated)
+        {
             balloonFlated.GetComponent<Pooled>().Pool();
+            balloonFlated = null;
+        }
         Puppet.instantiate("enemies/99_misc/BigSmackExplosion", myChar.transform.position + new Vector3(0, 0, -10));
         GameHelper.instance.shaker.Shock(0.3f, new Vector2(25, 25), 16);
 
