@@ -64,7 +64,7 @@ public class MissionStrip2 : MonoBehaviour
         // Re-running OnEnable rebinds to the slot, which may now hold a different mission, before
         // sliding back.
         OnEnable();
-        transform.DOMoveX(startPos.x, 0.2f, false);
+        transform.DOLocalMoveX(startPos.x, 0.2f, false);
     }
 
     void OnEnable()
