@@ -51,6 +51,7 @@ public static class PABM
     /// </summary>
     private static bool downloadReady;
     private static MonoBehaviour _go;
+    private class CoroutineHolder : MonoBehaviour { }
 
     //runs the coroutines of this static class
     private static MonoBehaviour go
@@ -62,7 +63,7 @@ public static class PABM
             if (_go == null)
             {
                 GameObject holder = new GameObject();
-                _go = holder.AddComponent<MonoBehaviour>();
+                _go = holder.AddComponent<CoroutineHolder>();
                 UnityEngine.Object.DontDestroyOnLoad(_go);
                 holder.hideFlags = HideFlags.HideInHierarchy | HideFlags.HideInInspector;
             }
@@ -93,6 +94,7 @@ public static class PABM
             }, (PlayFabError e) => { // Initial Login for PlayFab on our title failed - we may not have this player set-up properly on the PlayFab side of things. 
                 PlayFabErrorHandler.HandlePlayFabError(e);
                 ok = false;
+                inQueue = false;
             });
         }
     }
@@ -165,8 +167,8 @@ public static class PABM
 		// The key is prefix, bundle and version, so bundle "bg" at version 3 with the default
 		// prefix gives "a_bg_v3".
 		request.Key = PlatformLink(bundleName);
-        // On failure only a warning is logged and the callback is not called.
-        PlayFab.PlayFabClientAPI.GetContentDownloadUrl(request, result => OnGetContentDownloadURLSuccess(result, bundleName, assetName, callback), OnPlayFabError, null);          
+        // On failure a warning is logged, the callback is not called and the queue moves on.
+        PlayFab.PlayFabClientAPI.GetContentDownloadUrl(request, result => OnGetContentDownloadURLSuccess(result, bundleName, assetName, callback), error => { OnPlayFabError(error); inQueue = false; DoAfter1Second(ContinueDownloadQueue); }, null);          
     }
 
 
@@ -567,8 +569,8 @@ public static class PABM
             {
                 callback(cached);
             }
-            // The queue is advanced on an immediate hit as well.
-            ContinueDownloadQueue();
+            // The queue is advanced on an immediate hit as well, unless a download is in process.
+            if (!inQueue) ContinueDownloadQueue();
             return cached;
         }
         // An unknown asset gives an empty bundle name. A version lookup for it later throws.
@@ -655,7 +657,7 @@ public static class PABM
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                     // One minute: 0 hours, 1 minute, 0 seconds.
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                     bool chainIsValid = chain.Build((X509Certificate2)certificate);//build the chain
                     if (!chainIsValid)//if the chain is not made properly
                     {
