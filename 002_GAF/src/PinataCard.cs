@@ -45,6 +45,13 @@ public class PinataCard:UIButton
 		Master.caller.CancelListen("rewardReceived",OnRewardReceived);
 	}
 
+	protected override void OnDestroy()
+	{
+		if(!isMissionReward)
+			Master.caller.CancelListen("OpenAllCards",OnOpenAllCards);
+		base.OnDestroy();
+	}
+
 	void OnRewardReceived()
 	{
 		Destroy(gameObject);
