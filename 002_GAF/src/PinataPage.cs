@@ -116,7 +116,7 @@ public class PinataPage : GAFForPage
 		mc.gotoAndPlay("hit0" + num);
 		lastHit = num;
 		// The super pack bursts only on the first hit of each pinata; StartPinata resets hitYet.
-		if (isSuper && !hitYet) {
+		if (Loto.isSuper && !hitYet) {
 			hitYet = true;
 			Puppet.instantiate("ui/SuperPack").GetComponent<NormalParticleExplosion>().explode(mc.transform.position + new Vector3(974, -401, -10));
 		}
