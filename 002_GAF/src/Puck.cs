@@ -10,6 +10,8 @@ public class Puck : MonoBehaviour {
     tk2dClippedSprite clip;
     tk2dSprite bg;
     public float height{ set{
+        if (anim)
+            return;
         // y scale is reset to 1 first so the renderer bounds give the unscaled height to divide
         // by; value 2 with unscaled height 0.5 gives scale 4.
         Vector3 scale = bg.scale;
