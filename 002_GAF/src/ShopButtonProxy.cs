@@ -39,7 +39,7 @@ public class ShopButtonProxy : UIButton {
 		buttonSprite = GetComponent<tk2dSprite>();
 		mainSprite = transform.FindChild("graph").GetComponent<tk2dSprite>();
 		// If the card has no lock child, this only logs and locked stays null. UpdateToNewProxy
-		// uses locked without a null check.
+		// skips locked when it is null.
 		try {
 		locked = mainSprite.transform.FindChild("lock").GetComponent<Renderer>();
 			} catch {
@@ -163,7 +163,8 @@ public class ShopButtonProxy : UIButton {
 			
 			highlightSprite.enabled=false;
 			gauge.gameObject.SetActive(false);
-			locked.enabled=false;
+			if (locked)
+				locked.enabled=false;
 			if (shadow) 
 				shadow.enabled=false;
 		} else {
@@ -177,7 +178,8 @@ public class ShopButtonProxy : UIButton {
 			newSprite.SetActive(toProxy.isNew);
 			//show gauge + fill + frame
 			gauge.gameObject.SetActive(true);
-			locked.enabled= !toProxy.isAvailable;
+			if (locked)
+				locked.enabled= !toProxy.isAvailable;
 			// The gauge background follows the colour word in the button sprite name. Other names
 			// keep the previous gauge sprite.
 			if (toProxy.buttonSpr.CurrentSprite.name.Contains("blue")) {
