@@ -77,7 +77,7 @@ public class ShopItem : MonoBehaviour
         prog = SaveObject.Get<Progress>();
         Master.caller.Listen("SaveUpdated", UpdateLinkToSaveObject);
         Master.caller.Listen("shopUpdated", UpdateMe);
-        Master.caller.Listen("shopUpdatedFromTuto", delegate { UpdateMe(true); });
+        Master.caller.Listen("shopUpdatedFromTuto", UpdateMeFromTuto);
         Master.caller.ListenEcho("checkCanBeBought", canBeBoughtCallback);
         Master.caller.ListenEcho("checkCanBeBought" + transform.parent.name, canBeBoughtCallback);
         Master.caller.ListenEcho("checkCanBeBought" + transform.parent.name+"New", isNewCalback);
@@ -132,6 +132,11 @@ public class ShopItem : MonoBehaviour
     void UpdateLinkToSaveObject()
     {
         prog = SaveObject.Get<Progress>();
+        UpdateMe(true);
+    }
+
+    private void UpdateMeFromTuto()
+    {
         UpdateMe(true);
     }
 	
@@ -523,9 +528,14 @@ public class ShopItem : MonoBehaviour
 	
 	void OnDestroy()
 	{
+        Master.caller.CancelListen("SaveUpdated", UpdateLinkToSaveObject);
         Master.caller.CancelListen("shopUpdated", UpdateMe);
+        Master.caller.CancelListen("shopUpdatedFromTuto", UpdateMeFromTuto);
         Master.caller.CancelListenEcho("checkCanBeBought", canBeBoughtCallback);
+        Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name, canBeBoughtCallback);
+        Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name+"New", isNewCalback);
         Master.caller.CancelListenEcho<ShopItem>("getAvailableDiscounts", canBeDiscountedCallback);
+        Master.caller.CancelListenEcho<Vector2>("checkBoughtAdvancement", OnCheckBought);
 	}
 
 	public static void AddDiscount(string product, float amount)
