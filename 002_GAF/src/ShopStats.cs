@@ -264,9 +264,8 @@ public class ShopStats
     /// </summary>
     public static string nextChest()
     {
-        // At the last chest level, plus one runs past the tables and throws
-        // IndexOutOfRangeException.
-        var chestLevel = SaveObject.Get<Progress>().chestLevel+1;
+        // At the last chest level, the last chest is returned.
+        var chestLevel = Math.Min(SaveObject.Get<Progress>().chestLevel+1, chestGraph.Length - 1);
         var tmp = chestGraph[chestLevel];
         var maxTier = chestGraph[chestLevel].Length - 1;
         return tmp[maxTier];
