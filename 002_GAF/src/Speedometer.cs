@@ -37,6 +37,7 @@ public class Speedometer : MonoBehaviour
 
         this.maxSpeed = maxSpeed;
 
+        lastUpdate = new DateTime();
         SetSpeed(0, 0);
 
         #region Mission
