@@ -13,6 +13,7 @@ using UnityEngine.SocialPlatforms;
 /// </summary>
 public class Mission2 {
 	protected static MonoBehaviour _go;
+	private class CoroutineHolder : MonoBehaviour { }
 	private List<Action> baseActions;
 	private List<Action> actions;
 	/// <summary>
@@ -93,7 +94,7 @@ public class Mission2 {
 	/// </summary>
 	public void AddUpdate(Action<Mission2> update) {
 		if (_go == null) {
-			_go = new GameObject().AddComponent<MonoBehaviour>();
+			_go = new GameObject().AddComponent<CoroutineHolder>();
 			liveActions = new List<Action>();
 			_go.StartCoroutine(UpdateAll());
 			UnityEngine.Object.DontDestroyOnLoad(_go);
@@ -118,7 +119,7 @@ public class Mission2 {
 
 	protected void AddDelay(Action<Mission2> action, float time) {
 		if (_go == null) {
-			_go = new GameObject().AddComponent<MonoBehaviour>();
+			_go = new GameObject().AddComponent<CoroutineHolder>();
 		}
 		_go.StartCoroutine(DelayAction(time, () => action(this)));
 	}
