@@ -400,7 +400,7 @@ public static partial class BootScene
         Page("sc_thanksRatingFlowEnd", null, p => Btn("bt_closeThanks", p, "GoRateOnlineAfterThanks", 6, 10), typeof(UIControl));
     }
 
-    // ---- the chest (job 18): reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
+    // ---- the chest: reached from the hub (FPI.ShowChest), its gold collected by bt_getChestMoney ----
 
     static void Chest()
     {
@@ -495,7 +495,7 @@ public static partial class BootScene
         data.events.Add(ev);
     }
 
-    // ---- the consumables (job 16): a button per consumable in the consumables' section (ConsumableButton) ----
+    // ---- the consumables: a button per consumable in the consumables' section (ConsumableButton) ----
 
     static void Consumables(GameObject section)
     {

@@ -1,4 +1,4 @@
-// The pinatas (job 19): the pinata's pages and prize cards, the hub's timed pinata and its offers, the ad gummy's
+// The pinatas: the pinata's pages and prize cards, the hub's timed pinata and its offers, the ad gummy's
 // offer, and what they load from Resources. Their buttons sit in the cells of columns 0..3, rows 9..11, and (1,12)
 // of the hub.
 using GAF.Core;

@@ -1,4 +1,4 @@
-// The portal's button, the rift's recipe piece and the recipe book (job 11) in the first scene. The portal itself is
+// The portal's button, the rift's recipe piece and the recipe book in the first scene. The portal itself is
 // in the Gameplay scene (PortalAndRift.cs).
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// The portal to the rift (job 11) in the "Gameplay" scene: PortalGraphic opens or closes it as Progress.portalOpen
+// The portal to the rift in the "Gameplay" scene: PortalGraphic opens or closes it as Progress.portalOpen
 // says (and as FPI.TogglePortal's openPortal/closePortal events say), and once the run is under way the world
 // carries it left: crossing x 0 takes the run into the rift (GameHelper.GotoRift).
 using GAF.Core;

@@ -1,5 +1,5 @@
 // The settings' quality button, the pages that the back key closes, the flashes that hide themselves, the texts that
-// take the dynamic font in the languages that need it (issue 20), and the start's `focus` command.
+// take the dynamic font in the languages that need it, and the start's `focus` command.
 using I2.Loc;
 using UnityEngine;
 

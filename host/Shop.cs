@@ -1,4 +1,4 @@
-// The shop's sections (job 15), built inside sc_shop so they wake before it hides and hide with it: a card for each
+// The shop's sections, built inside sc_shop so they wake before it hides and hide with it: a card for each
 // upgrade, special gummy and opponent that Progress holds a level of, the detail card that shows the chosen one and
 // whose buy button buys it, the shop's badges, the key a purchase earns (FPI.SpawnKey) and the first-opponent
 // tutorial's pointer.

@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static StoreAndAdsTests;
 
-// The chest (job 18), its rewarded video and the second chest bought through the store, played through the host from
+// The chest, its rewarded video and the second chest bought through the store, played through the host from
 // the program's start.
 public class ChestTests
 {

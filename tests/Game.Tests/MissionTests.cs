@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The missions (job 20): one mission per slot, their strips on the pause page and on the debrief's missions screen,
+// The missions: one mission per slot, their strips on the pause page and on the debrief's missions screen,
 // a completed mission's reward cards, and the achievements page; played through the host from the program's start.
 public class MissionTests
 {

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The pinatas (job 19), played through the host from the program's start.
+// The pinatas, played through the host from the program's start.
 public class PinataTests
 {
     // Eight hits bust the pinata; its four cards are turned one by one (screen), then Continue (screen).

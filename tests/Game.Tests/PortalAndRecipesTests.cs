@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// The portal, the rift and the recipes (job 11), played through the host from the program's start.
+// The portal, the rift and the recipes, played through the host from the program's start.
 public class PortalAndRecipesTests
 {
     // From the title through the shop's launch button into the ring.

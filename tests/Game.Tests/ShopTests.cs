@@ -5,7 +5,7 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-// The whole shop (job 15) with its keys (job 18) and its consumables (job 16), and the first-opponent tutorial, played
+// The whole shop with its keys and its consumables, and the first-opponent tutorial, played
 // through the host.
 public class ShopTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// The special gummies and their power-up states (job 9), played through the host from the program's start.
+// The special gummies and their power-up states, played through the host from the program's start.
 public class SpecialGummiesTests
 {
     // The power-ups the run below enters, whose first hit unlocks the next special gummy: the tutorial it shows, the
