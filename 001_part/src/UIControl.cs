@@ -68,8 +68,7 @@ public class UIControl : MonoBehaviour
 	//Setup my test item.
 	void Awake()
     {
-        var value = gameObject;
-        SetMyItem(value);
+        SetMyItem(gameObject);
         _theSelectedButton = selectedButton;
     }
 

@@ -69,7 +69,7 @@ public class ChestMaster : MonoBehaviour {
         {
             currentClip.gotoAndPlay("idleSilhouette");
             // The silhouette is pushed back to z 220.
-            currentClip.transform.localPosition = new Vector3(0, 0, (float)220.0f);
+            currentClip.transform.localPosition = new Vector3(0, 0, 220.0f);
         }
         else
         {
