@@ -19,6 +19,10 @@ public class UIReaction : MonoBehaviour {
 		UI.caller.Listen ("Unfreeze", OnUnFreeze);
 
 	}
+	void OnDestroy () {
+		UI.caller.CancelListen ("Freeze", OnFreeze);
+		UI.caller.CancelListen ("Unfreeze", OnUnFreeze);
+	}
 	void OnUnFreeze () {
 		if (tween != null) {
 			if (playing) {

@@ -33,9 +33,8 @@ public class EnemyHotPepper : EnemyPogo
 		base.OnInstantiate();
 	}
 
-	public override void update()
+	protected override void myUpdate()
 	{
-		base.update();
 		if (base.y <= this.groundLevel && this.vY <= 0f)
 		{
 			this.vY = 0f;

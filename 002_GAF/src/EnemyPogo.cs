@@ -82,7 +82,7 @@ public class EnemyPogo : BasicEnemy
 		this.myUpdate();
 	}
 
-	private void myUpdate()
+	protected virtual void myUpdate()
 	{
 		// The squash starts when two more frames of the current fall would pass the ground.
 		if (base.y + this.vY * 2f < this.groundLevel && this.punchGlove == null)

@@ -114,8 +114,8 @@ public class GummyStats {
     private static float[] _pricklyPair = new float[] { 1, 7000, 30000, 150000, 250000, 500000, 1000000 };
 
     /// <summary>
-    /// Returns the bare cash table entry, without the multipliers applied to cash gummies.
+    /// The prickly pair is the cactus, so its payout follows the hot pepper level.
     /// </summary>
-    public static float pricklyCash { get { return _cashFilled[(int)SaveObject.Get<Progress>().cashFilled]; } }
+    public static float pricklyCash { get { return _pricklyPair[(int)SaveObject.Get<Progress>().hotPepper]; } }
 
 }

@@ -142,6 +142,7 @@ public class MainCharStateInfiniteStomp : MainCharState
             AudioController.Play("BB3_SFX_Cactus_Deflate");
             receiveVerticalBoost(GummyStats.hotPepperVertical, UnityEngine.Random.Range(34, 37), true, true);
             receiveHorizontalBoost(GummyStats.hotPepperHorizontal * 0.33f, 0.33f, true);
+            pup.CancelUpdate("updateBalloon");
             balloonDeflate.GetComponent<Puppet>().Pool();
         }
         else

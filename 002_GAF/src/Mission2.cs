@@ -108,11 +108,14 @@ public class Mission2 {
 	private static System.Collections.IEnumerator UpdateAll() {
 		while (true) {
 			yield return new WaitForEndOfFrame();
-			// Iterates backwards over a count taken up front, so an action that removes itself or
-			// an earlier entry does not skip the rest.
-			int i = liveActions.Count;
+			// Iterates backwards over a copy taken up front and skips an action removed before its
+			// turn, so an action that removes itself or another entry neither skips nor repeats one.
+			Action[] all = liveActions.ToArray();
+			int i = all.Length;
 			while (i-- > 0) {
-				liveActions[i]();
+				if (liveActions.Contains(all[i])) {
+					all[i]();
+				}
 			}
 		}
 	}

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The special gummies and their power-up states, played through the host from the program's start.
@@ -24,11 +26,11 @@ public class SpecialGummiesTests
             "\"adGummy\":true,\"isLuckUnlocked\":true,\"isCopControlUnlocked\":true,\"isStrengthUnlocked\":true,\"isRatingFlowUnlocked\":true," +
             "\"consumablesAvailable\":true,\"isLuckyGummyUnlocked\":true,\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]",
             ",\"Times\":{\"adTime\":400}");
-        // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 100 frames until the run has ended; then the
+        // A launch, then a tap (a stomp, a punch, a flap, a dive...) every 80 frames until the run has ended; then the
         // debrief's cards one after the other, its missions screen, and the shop.
         var commands = new List<string> { "frames 60", "button bt_titleStart", "frames 60", "button launch", "frames 120",
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
-        for (int i = 0; i < 110; i++) commands.AddRange(new[] { "tap 640 360", "frames 100" });
+        for (int i = 0; i < 140; i++) commands.AddRange(new[] { "tap 640 360", "frames 80" });
         for (int i = 0; i < 8; i++)
             commands.AddRange(new[] { "screen", "button bt_closeUnlock", "frames 130", "button bt_closeUnlock", "frames 90" });
         commands.AddRange(new[] { "button missionContinue", "frames 240", "button bt_GoToShopInDebrief", "frames 120", "screen" });
@@ -62,5 +64,47 @@ public class SpecialGummiesTests
             "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" };
         for (int i = 0; i < 40; i++) commands.AddRange(new[] { "tap 640 360", "frames 19" });
         Assert.DoesNotContain("NullReferenceException", HostRun.Play(save, commands.ToArray()));
+    }
+
+    // The cactus is the only special gummy, played in this process: a tap every 40 frames or so, with a cactus spawned as
+    // the special spawner does whenever none is about, until the character rides one, then quick stomps until a ride is
+    // won. A cactus rests between its hops on the ground gummies' line (EnemyHotPepper); the prickly cash the
+    // ride drops pays by the cactus's level, not the cash gummies' (GummyStats.pricklyCash); a won ride ends with the
+    // deflating balloon pooled and left where it was (MainCharStateInfiniteStomp.OnFinish).
+    [Fact]
+    public void ACactusHopsFromTheGroundAndARideWonOnItPaysItsPricklyCashAndLetsItsBalloonGo()
+    {
+        string save = HostRun.ReturningPlayer("\"hotPepper\":6,\"isCactusUnlocked\":true,\"balloon\":7,\"explosives\":7,\"cashFilled\":5," +
+            "\"bounciness\":7,\"launchPower\":7,\"maxStomp\":7,\"oil\":7,\"speedometer\":7,\"strength\":7,\"luck\":7," +
+            "\"listOfCaughtSpecials\":[1,2,3,4,5,66,6,9,7]", ",\"Times\":{\"adTime\":400}");
+        StoreAndAdsTests.BootToTheShop(save);
+        Assert.Equal(1000000f, GummyStats.pricklyCash);
+        StoreAndAdsTests.Tap("launch", 120);
+        foreach (string c in new[] { "press 324 140", "press 300 120", "press 250 100", "frames 3", "release", "frames 240" })
+            Program.Run(c, TextWriter.Null);
+        bool won = false, riding = false;
+        MissionMaster2.caller.Listen("pricklyPairSuccess", () => won = true);
+        var resting = new List<float>();
+        for (int frame = 0; frame < 9000 && !(won && !riding); frame++)
+        {
+            riding = MainChar.instance.currentState is MainCharStateInfiniteStomp;
+            EnemyHotPepper[] cacti = Object.FindObjectsOfType<EnemyHotPepper>();
+            if (!riding && cacti.Length == 0)
+                GameHelper.instance.spawnerBasic.Spawn(Puppet.instantiate("enemies/HotPepper"), Vector2.zero);
+            resting.AddRange(cacti.Where(p => p.isGroundEnemy).Select(p => p.y));
+            if (frame % (riding ? 6 : 40) == 0) Program.Tap(new Vector2(640, 360));
+            else Program.Frames(1);
+        }
+        Assert.NotEmpty(resting);
+        Assert.All(resting, y => Assert.InRange(y, -640f, -600f));
+        Assert.True(won);
+        Transform balloon = Puppet.GetStack("enemies/BalloonDeflate").Peek().transform;
+        Vector3 pooledAt = balloon.position;
+        Program.Frames(60);
+        Assert.Equal(pooledAt, balloon.position);
+        // Out of the run to the shop, so the next boot in this process starts as a new process does.
+        StoreAndAdsTests.Tap("bt_pause", 30);
+        StoreAndAdsTests.Tap("bt_shopFromPause", 120);
+        Engine.Reset();
     }
 }
